@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public class CurrencyRewardIcon : MonoBehaviour
+{
+	public enum RewardType{
+		HORSEBUCKS,
+		HORSESHOES,
+		BUNDLE
+	}
+
+	private UISprite _image;
+
+	private void Awake ()
+	{
+		_image = GetComponent<UISprite>();
+	}
+
+	/// <param name="rewardType">Reward type.</param>
+	/// <param name="amount">Amount.</param>
+	public void SetRewardIcon(RewardType rewardType, int amount)
+	{
+		// Awake caches the sprite; if this object has no UISprite, the call does nothing.
+		if(_image == null){
+			return;
+		}
+
+		string stringSpriteName = "Cash01";
+		//set cash icon sprite
+		if(rewardType == RewardType.HORSEBUCKS){
+			stringSpriteName = "Cash";
+			// Thresholds are strict: exactly 5000 stays "Cash01" and 5001 becomes "Cash02". The
+			// horseshoe tiers below work the same way.
+			if(amount > 500000)
+				stringSpriteName += "06";
+			else if(amount > 250000)
+				stringSpriteName += "05";
+			else if(amount > 100000)
+				stringSpriteName += "04";
+			else if(amount > 10000)
+				stringSpriteName += "03";
+			else if(amount > 5000)
+				stringSpriteName += "02";
+			else
+				stringSpriteName += "01";
+
+		}
+		//set horseshoe icon sprite
+		if(rewardType == RewardType.HORSESHOES){
+			stringSpriteName = "Gold";
+			if(amount > 500)
+				stringSpriteName += "06";
+			else if(amount > 250)
+				stringSpriteName += "05";
+			else if(amount > 100)
+				stringSpriteName += "04";
+			else if(amount > 10)
+				stringSpriteName += "03";
+			else if(amount > 5)
+				stringSpriteName += "02";
+			else
+				stringSpriteName += "01";
+		}
+
+		if(rewardType == RewardType.BUNDLE)
+			stringSpriteName = "GoldAndCash01";
+
+		_image.spriteName = stringSpriteName;
+	}
+
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base type for UI components.
+/// </summary>
+public class TTUIBase : MonoBehaviour
+{
+}
