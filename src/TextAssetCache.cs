@@ -5,7 +5,6 @@ using System.Text;
 using System.Security.Cryptography;
 using RenmeTec;
 using UnityEngine;
-using TT;
 using Newtonsoft.Json;
 
 /// <summary>
