@@ -25,6 +25,7 @@ namespace UnityEngine
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly List<Action> s_Posted = new List<Action>();
 		static float s_FixedAccumulator;
 		static string s_PendingScene;
 		static AsyncOperation s_PendingSceneOp;
@@ -42,7 +43,7 @@ namespace UnityEngine
 		public static void Start(string assetsPath, string persistentDataPath)
 		{
 			foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed) DestroyNow(go);
-			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
+			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_Posted.Clear();
 			s_PendingScene = null; s_FixedAccumulator = 0f;
 			Errors.Clear();
 			AssetsPath = assetsPath;
@@ -69,6 +70,9 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.BeginFrame(FrameTime);
+			Action[] posted = s_Posted.ToArray();
+			s_Posted.Clear();
+			foreach (Action a in posted) Call(a.Target, a.Method, null);
 			foreach (MonoBehaviour b in Behaviours()) if (!b.m_Started && Runs(b)) StartBehaviour(b);
 
 			s_FixedAccumulator += Time.deltaTime;
@@ -446,6 +450,12 @@ namespace UnityEngine
 				if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
 				else Call(i.owner, m, null);
 			}
+		}
+
+		/// <summary>Runs an outside service's callback at the start of the next frame, as SDKs call back on the main thread.</summary>
+		internal static void Post(Action a)
+		{
+			s_Posted.Add(a);
 		}
 
 		// ---- scenes ----
