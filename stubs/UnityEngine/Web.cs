@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.WWW and JsonUtility: real HTTP through HttpClient; JSON through Newtonsoft.
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	/// <summary>A GET started at once; yield it in a coroutine to wait until it is done.</summary>
+	public class WWW : CustomYieldInstruction
+	{
+		static readonly HttpClient s_Client = new HttpClient();
+		readonly Task m_Task;
+
+		public WWW(string url)
+		{
+			this.url = url;
+			m_Task = Fetch();
+		}
+
+		public string url { get; private set; }
+		public string error { get; private set; }
+		public byte[] bytes { get; private set; }
+		public bool isDone { get { return m_Task.IsCompleted; } }
+		public override bool keepWaiting { get { return !isDone; } }
+		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
+		/// <summary>A blank placeholder: images are not decoded.</summary>
+		public Texture2D texture { get { return new Texture2D(8, 8) { name = url }; } }
+
+		async Task Fetch()
+		{
+			try {
+				HttpResponseMessage response = await s_Client.GetAsync(url);
+				if (response.IsSuccessStatusCode) bytes = await response.Content.ReadAsByteArrayAsync();
+				else error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e) { error = e.Message; }
+		}
+	}
+
+	public static class JsonUtility
+	{
+		public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json); }
+	}
+}
