@@ -1,4 +1,5 @@
-// Stand-in for NGUI's click handling: UIButtonMessage forwards a tap to its target, UIButton runs its onClick delegates.
+// Stand-in for NGUI's controls: UIButtonMessage forwards a tap to its target, UIButton runs its onClick delegates,
+// UISlider keeps a value 0..1 and runs its onChange delegates when it changes; EventDelegate calls them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,6 +39,22 @@ public class UIButton : MonoBehaviour
 		current = this;
 		EventDelegate.Execute(onClick);
 		current = null;
+	}
+}
+
+public class UISlider : MonoBehaviour
+{
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	[SerializeField] float mValue = 1f;
+
+	public float value {
+		get { return mValue; }
+		set {
+			value = Mathf.Clamp01(value);
+			if (mValue == value) return;
+			mValue = value;
+			EventDelegate.Execute(onChange);
+		}
 	}
 }
 
