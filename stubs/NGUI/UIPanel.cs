@@ -25,4 +25,5 @@ public class UIRoot : MonoBehaviour
 
 public class UICamera : MonoBehaviour
 {
+	public static Camera mainCamera { get { UICamera c = FindObjectOfType<UICamera>(); return c != null ? c.GetComponent<Camera>() : null; } }
 }

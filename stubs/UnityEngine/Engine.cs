@@ -120,7 +120,7 @@ namespace UnityEngine
 		public static bool Tap(string path)
 		{
 			GameObject go = FindPath(path);
-			if (go == null) return false;
+			if (go == null || !IsTappable(go)) return false;
 			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -160,8 +160,11 @@ namespace UnityEngine
 			foreach (Transform c in go.transform.m_Children.ToArray()) ShowTree(c.gameObject, path + "/" + PathName(c.gameObject), sb);
 		}
 
+		// As NGUI's raycast: a disabled collider takes no tap.
 		static bool IsTappable(GameObject go)
 		{
+			Collider collider = go.GetComponent<Collider>();
+			if (collider != null && !collider.enabled) return false;
 			foreach (Component c in go.m_Components)
 				if (c is MonoBehaviour && ((MonoBehaviour)c).enabled && FindMethod(c.GetType(), "OnClick") != null) return true;
 			return false;
