@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using TTModelClassLibrary;
 
 /// <summary>
 /// Screen part for blending a base coat with a premium breed texture and tinting it; the lock panel

@@ -1,6 +1,4 @@
 using UnityEngine;
-using TTModelClassLibrary;
-using Extensions;
 
 /// <summary>
 /// One store offer button; stays non-clickable until Initialize supplies its store item.

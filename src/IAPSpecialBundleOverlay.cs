@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TTModelClassLibrary;
 
 public class IAPSpecialBundleOverlay : MonoBehaviour 
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Immutable;
-using TTModelClassLibrary;
 
 public class JockeySilkUnlockStatus : MonoBehaviour 
 {

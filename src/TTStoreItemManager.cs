@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using TT;
 
 /// <summary>
 /// Holds the store items keyed by item id. Each dynamic data download that carries a non-empty

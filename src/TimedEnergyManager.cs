@@ -21,7 +21,7 @@ public class TimedEnergyManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        minutesBetweenFills = TT.TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
+        minutesBetweenFills = TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
         StartCoroutine(TimedCheck());
     }
 
@@ -31,7 +31,7 @@ public class TimedEnergyManager : MonoBehaviour
         {
             curSessionTimeSinceEnergyFill = TTDateTime.Now - UserDataManager.Instance.userData.lastEnergyFill;
             // Re-read each tick so a changed interval applies without a restart.
-            minutesBetweenFills = TT.TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
+            minutesBetweenFills = TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
             if (curSessionTimeSinceEnergyFill > TimeSpan.FromMinutes(minutesBetweenFills))
             {
                 // Example: a 10-minute interval and 35 minutes elapsed give 3 energy.
@@ -95,7 +95,7 @@ public class TimedEnergyManager : MonoBehaviour
     /// </summary>
     private TimeSpan GetSpanUntilNextRecharge()
     {
-        minutesBetweenFills = (int)TT.TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
+        minutesBetweenFills = (int)TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
         TimeSpan setSpan = TimeSpan.FromMinutes(minutesBetweenFills);
 
         TimeSpan newspan = setSpan.Subtract(curSessionTimeSinceEnergyFill);
@@ -116,7 +116,7 @@ public class TimedEnergyManager : MonoBehaviour
     /// </summary>
     public string GetTimeStringUntilNextRecharge()
     {
-        minutesBetweenFills = (int)TT.TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
+        minutesBetweenFills = (int)TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
         TimeSpan span = GetSpanUntilNextRecharge();
 
         string timeStr = string.Empty;

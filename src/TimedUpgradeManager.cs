@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using TT;
 
 /// <summary>
 /// Watches timed upgrades, applies their stat boosts when they finish, and applies server time

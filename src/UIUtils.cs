@@ -1,6 +1,8 @@
+using System;
+using DG.Tweening;
 using UnityEngine;
 
-public static class UIUtils
+public static partial class UIUtils
 {
 	public static bool IsStringArabic(string text)
 	{
@@ -12,5 +14,80 @@ public static class UIUtils
 			}
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// A colour from 0-255 channel values.
+	/// </summary>
+	public static Color GetSpriteColorFromRGB(float r, float g, float b)
+	{
+		return new Color(r / 255f, g / 255f, b / 255f);
+	}
+
+	/// <summary>
+	/// "m:ss.ff", e.g. 83.456 seconds gives "1:23.45".
+	/// </summary>
+	public static string GetRaceTimeString(float seconds)
+	{
+		int minutes = (int)(seconds / 60f);
+		return minutes + ":" + (seconds - minutes * 60).ToString("00.00");
+	}
+
+	/// <summary>
+	/// "h:mm:ss" from an hour up, "m:ss" below.
+	/// </summary>
+	public static string GetTimeStringFromSecs(double seconds)
+	{
+		TimeSpan t = TimeSpan.FromSeconds(Math.Max(0, seconds));
+		if (t.TotalHours >= 1)
+			return (int)t.TotalHours + ":" + t.Minutes.ToString("00") + ":" + t.Seconds.ToString("00");
+		return t.Minutes + ":" + t.Seconds.ToString("00");
+	}
+
+	/// <summary>
+	/// The two largest units, e.g. "2d 5h", "5h 3m" or "3m 12s".
+	/// </summary>
+	public static string GetLongerTimeStringFromSecs(double seconds)
+	{
+		TimeSpan t = TimeSpan.FromSeconds(Math.Max(0, seconds));
+		if (t.Days > 0)
+			return t.Days + iLoc.T("timeD") + " " + t.Hours + iLoc.T("timeH");
+		if (t.Hours > 0)
+			return t.Hours + iLoc.T("timeH") + " " + t.Minutes + iLoc.T("timeM");
+		return t.Minutes + iLoc.T("timeM") + " " + t.Seconds + iLoc.T("timeS");
+	}
+
+	public static string GenerateGuestUsername()
+	{
+		return "Guest" + UnityEngine.Random.Range(10000, 100000);
+	}
+
+	/// <summary>
+	/// A name is valid when it holds more than white space.
+	/// </summary>
+	public static bool IsValidString(string text)
+	{
+		return !string.IsNullOrEmpty(text) && text.Trim().Length > 0;
+	}
+
+	/// <summary>
+	/// Punches the object's scale and lets it settle back; a zero punch takes the default size.
+	/// </summary>
+	public static void PunchScale(this GameObject obj, Vector3 punch = default(Vector3), float duration = 0.3f, TweenCallback onComplete = null)
+	{
+		if (punch == Vector3.zero)
+			punch = new Vector3(0.1f, 0.1f, 0.1f);
+		obj.transform.DOPunchScale(punch, duration).OnComplete(onComplete);
+	}
+
+	/// <summary>
+	/// Slides the object down by a screen height, then calls onComplete.
+	/// </summary>
+	public static void SlideDown(GameObject obj, float duration, Action onComplete)
+	{
+		obj.transform.DOLocalMoveY(obj.transform.localPosition.y - Screen.height, duration).OnComplete(() => {
+			if (onComplete != null)
+				onComplete();
+		});
 	}
 }

@@ -1,0 +1,6 @@
+public enum AwardItem
+{
+	GOLDEN_WHIP,
+	GOLDEN_SADDLE,
+	GOLDEN_REINS
+}

@@ -1,0 +1,8 @@
+public enum CollectibleClass
+{
+	Basic,
+	Silver,
+	Gold,
+	Platinum,
+	Legendary
+}

@@ -1,0 +1,5 @@
+public class CollectibleReward
+{
+	public Collectible Item;
+	public int Amount;
+}

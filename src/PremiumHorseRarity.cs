@@ -1,0 +1,10 @@
+public enum PremiumHorseRarity
+{
+	VERY_COMMON,
+	COMMON,
+	UNCOMMON,
+	SPECIAL,
+	RARE,
+	VERY_RARE,
+	EPIC
+}

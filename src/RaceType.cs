@@ -1,0 +1,31 @@
+/// <summary>
+/// The kinds a race comes in, the bonus parts of its winnings, and the mission types of the data.
+/// </summary>
+public class RaceType
+{
+	public enum RaceLength { SPRINT, FULL }
+	public enum RaceWeather { CLEAR, SUNSET, RAINY }
+	public enum Surface { DIRT, GRASS }
+	public enum Direction { NORMAL, REVERSE }
+
+	public class RaceBonus
+	{
+		public int Fame;
+		public int Start;
+		public int Odds;
+		public int Finish;
+		public uint Wager;
+
+		public int GetTotal()
+		{
+			return Fame + Start + Odds + Finish + (int)Wager;
+		}
+	}
+
+	static readonly string[] Types = { "ftue", "circuit", "major", "onlinestakes", "championship", "training", "seasonal" };
+
+	public static bool IsStringRaceType(string type)
+	{
+		return System.Array.IndexOf(Types, type) >= 0;
+	}
+}

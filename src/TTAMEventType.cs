@@ -1,0 +1,6 @@
+public enum TTAMEventType
+{
+	Info,
+	Error,
+	FoalTraining
+}

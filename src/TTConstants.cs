@@ -1,0 +1,4 @@
+public static class TTConstants
+{
+	public const int SECONDS_PER_DAY = 86400;
+}

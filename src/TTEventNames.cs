@@ -1,0 +1,10 @@
+public static class TTEventNames
+{
+	public enum RaceAction
+	{
+		Win,
+		Lose,
+		Restart,
+		Quit
+	}
+}
