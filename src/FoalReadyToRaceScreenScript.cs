@@ -101,7 +101,7 @@ public class FoalReadyToRaceScreenScript : MonoBehaviour {
         }
 
         // The continue button appears even when there is no foal, so the screen can still be left.
-        StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(ContinueButton));
+        StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(ContinueButton, 0f));
 	}
 
     void OnFoalToAdult(Horse adultHorse)

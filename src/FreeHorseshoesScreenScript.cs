@@ -71,7 +71,7 @@ public class FreeHorseshoesScreenScript : TTPopupBase {
         if (success) {
             ResourceManager.Instance.AddPremium(1, ResourceManager.Category.ADS, "FreeHorseshoesScreen");
             HUDScript.Instance.DoHUDUpdate();
-            ScreenManager.Instance.CreateRewardPopup(premium: 1);
+            ScreenManager.Instance.CreateRewardPopup(0, 1, "");
         }
     }
 }

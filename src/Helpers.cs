@@ -9,7 +9,7 @@ using Random = UnityEngine.Random;
 /// Scene singleton holding what one screen or scene leaves for the next (a screen to force, the
 /// scene to load, queued popups, the race start result, deep links), and small shared helpers.
 /// </summary>
-public partial class Helpers : MonoBehaviour
+public class Helpers : MonoBehaviour
 {
 	public static Helpers instance;
 
@@ -158,5 +158,18 @@ public partial class Helpers : MonoBehaviour
 	public bool GetIsPremiumSpecialHorseTexture(string horseColor)
 	{
 		return horseColor.Contains("Special_Premium_");
+	}
+
+	/// <summary>
+	/// Unlocks every locked tier whose horse has grown up.
+	/// </summary>
+	public static void CheckForRegionUnlock()
+	{
+		for (int tier = 1; tier <= RegionDataManager.Instance.MAX_REGIONS; tier++)
+		{
+			Horse horse = UserHorseManager.GetHorseByTier(tier);
+			if (RegionDataManager.Instance.GetIsRegionLocked(tier) && horse != null && horse.lifeStage == Horse.LifeStage.ADULT)
+				RegionDataManager.Instance.SetRegionLockStatus(tier, false);
+		}
 	}
 }

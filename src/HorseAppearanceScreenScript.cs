@@ -3,8 +3,6 @@ using UnityEngine;
 
 using System.Collections.Generic;
 using DG.Tweening;
-using TurfTools;
-using Server;
 
 /// <summary>
 /// Lets the player name the horse, jockey and themselves and pick shirt, country or coat,

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using RenmeTec;
 using UnityEngine;
-using Tackle;
 
 public class HorseBreedingScreenScript : TTScreenBase
 {

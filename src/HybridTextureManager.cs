@@ -47,7 +47,7 @@ public class HybridTextureManager : MonoBehaviour
 		{
 			Horse horse = UserHorseManager.GetHorseByTier(i);
 			
-			if(horse != null && horse.lifeStage != Horse.LifeStage.EGG) //ignore unowned horses and eggs
+			if(horse != null && horse.lifeStage != Horse.LifeStage.UNBORN) //ignore unowned horses and eggs
 			{
 				if(horse.breed == "hybrid")
 				{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Immutable;
 
 public class JockeySilkUnlockStatus : MonoBehaviour 
 {

@@ -5,7 +5,7 @@ public class PopupButton
 {
 	
 	//uses the key to acquire the string in loaded language
-	public PopupButton(LocalizationKey label, GameObject callbackObject, string callbackFunction, Color color = default(Color))
+	public PopupButton(LocalizationKey label, GameObject callbackObject = null, string callbackFunction = null, Color color = default(Color))
 	{
 		// The label is resolved once here, so a language change afterwards does not update it.
 		ButtonLabel = iLoc.T(label);

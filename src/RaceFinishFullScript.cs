@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Metrics;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -134,7 +133,7 @@ public class RaceFinishFullScript : MonoBehaviour
 		HUDScript.Instance.ShowHUD();
 		HUDScript.Instance.SetAddButtonVisibility(isVisible: false);
 		HUDScript.Instance.DisableBackButton();
-		PhotoFinish.Storage.PersistentData.SetIsGameplayActive(isGameplayActive: false);
+		PhotoFinish.Storage.PersistentData.SetIsGameplayActive(false);
 	}
 
 	private void PopulateRaceData()
@@ -605,7 +604,7 @@ public class RaceFinishFullScript : MonoBehaviour
 			// ReportEarningsToLeaderboard or DelayedContinue breaks them silently.
 			PopupButton btn2 = new PopupButton((LocalizationKey)"TRY AGAIN", base.gameObject, "ReportEarningsToLeaderboard");
 			PopupButton btn3 = new PopupButton((LocalizationKey)"EXIT RACE", base.gameObject, "DelayedContinue");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"RACE RESULTS"), iLoc.T((LocalizationKey)"lblScoreSubmitFail"), centerText: false, btn2, btn3);
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"RACE RESULTS"), iLoc.T((LocalizationKey)"lblScoreSubmitFail"), false, btn2, btn3);
 		}
 		else
 		{
@@ -617,7 +616,7 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// Routing checks run in order, so a completed major, seasonal major or championship always
 		// goes to the win screen before the stakes, horse offer and retry branches.
-		PhotoFinish.Storage.PersistentData.SetDirty(isDirty: true);
+		PhotoFinish.Storage.PersistentData.SetDirty();
 		Mission activeMission = UserDataManager.Instance._activeMission;
 		bool isCompleted = activeMission.isCompleted;
 		ScreenManager.Instance.SetEngineXScale(1f);
@@ -631,17 +630,17 @@ public class RaceFinishFullScript : MonoBehaviour
 			{
 				InGameCameraManager.Instance.SwitchToUserCamera();
 			}
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE", isAdditive: true);
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE");
 		}
 		else if (activeMission.type == "seasonal" && isCompleted && TimedSeasonManager.IsRaceAMajor(activeMission))
 		{
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE", isAdditive: true);
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE");
 			InGameFlowManager.Instance.LoadWinnersCircle();
 		}
 		else if (activeMission.type == "championship" && isCompleted)
 		{
 			InGameCameraManager.Instance.SwitchToUserCamera();
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE", isAdditive: true);
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE");
 		}
 		else if (activeMission.type == "onlinestakes")
 		{
@@ -660,13 +659,13 @@ public class RaceFinishFullScript : MonoBehaviour
 		}
 		else if ((UnityEngine.Object)PremiumHorseManager.Instance.LastHorseControllerSeen != (UnityEngine.Object)null)
 		{
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONE_TIME_HORSE_OFFER, "TWEEN_NONE", isAdditive: true);
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONE_TIME_HORSE_OFFER, "TWEEN_NONE");
 		}
 		else if (!UserDataManager.Instance._activeMission.isCompleted && UserDataManager.Instance._activeMission.type != "onlinestakes")
 		{
 			PopupButton btn = new PopupButton((LocalizationKey)"YES!", base.gameObject, "BeginAdFlow");
 			PopupButton btn2 = new PopupButton((LocalizationKey)"NO THANKS", base.gameObject, "ExitScreen");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"TRY AGAIN?"), iLoc.T((LocalizationKey)"popupWatchAdAfterLoss"), centerText: false, btn, btn2);
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"TRY AGAIN?"), iLoc.T((LocalizationKey)"popupWatchAdAfterLoss"), false, btn, btn2);
 		}
 		else
 		{
@@ -695,13 +694,13 @@ public class RaceFinishFullScript : MonoBehaviour
 		if (success)
 		{
 			PopupButton btn = new PopupButton((LocalizationKey)"READY", base.gameObject, "RestartRace");
-			ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"TIME TO RACE", iLoc.T((LocalizationKey)"popupWatchAdComplete"), btn, centerText: false, showTimer: false);
+			ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"TIME TO RACE", iLoc.T((LocalizationKey)"popupWatchAdComplete"), btn, false, false);
 		}
 		else
 		{
 			PopupButton btn2 = new PopupButton((LocalizationKey)"TRY AGAIN?", base.gameObject, "BeginAdFlow");
 			PopupButton btn3 = new PopupButton((LocalizationKey)"NO THANKS", base.gameObject, "ExitScreen");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"VIDEO INCOMPLETE"), iLoc.T((LocalizationKey)"popupWatchAdIncomplete"), centerText: false, btn2, btn3);
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"VIDEO INCOMPLETE"), iLoc.T((LocalizationKey)"popupWatchAdIncomplete"), false, btn2, btn3);
 		}
 	}
 
@@ -710,7 +709,7 @@ public class RaceFinishFullScript : MonoBehaviour
 		// The restart is logged with didWin true and no bonus or wager.
 		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Restart, null, null, didWin: true);
 		Helpers.instance.SCENE_TO_LOAD = "Gameplay";
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE, isAdditive: false);
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE);
 	}
 
 	private void ExitToLeaderboard()

@@ -1,7 +1,5 @@
 using System;
 using PhotoFinish.Storage;
-using FenroVio.Common;
-using FenroVio.Common.Analytics;
 using UnityEngine;
 
 public class ResourceManager : TTMonoBehaviour
@@ -478,7 +476,7 @@ public class ResourceManager : TTMonoBehaviour
         PopupButton okBtn = new PopupButton("GO TO SHOP", gameObject, "ResourceManagerGoToPremiumShop");
 
         PopupButton videoBtn = new PopupButton("lblWatchToEarn", gameObject, "WatchToEarn");
-        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, videoBtn, helpBtnFunc:null, cancelOnBackKey:false);
+        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, videoBtn);
     }
 
     public void WatchToEarn()
@@ -501,7 +499,7 @@ public class ResourceManager : TTMonoBehaviour
     public void CreateInsufficientCashPopup(LocalizationKey titleKey, LocalizationKey bodyKey)
     {
         PopupButton okBtn = new PopupButton("GO TO SHOP", gameObject, "ResourceManagerGoToCashShop");
-        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, videoBtn: null, helpBtnFunc: null, cancelOnBackKey: false);
+        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, null);
     }
 
     public void CreateInsufficientPopup(string type, System.Action onFailure = null)
@@ -519,7 +517,7 @@ public class ResourceManager : TTMonoBehaviour
         }
 
         PopupButton okBtn = new PopupButton("GO TO SHOP", gameObject, produceToGoToFunction);
-        ScreenManager.Instance.CreatePopup(iLoc.T(popupTitleLocalizeKey), iLoc.T(popupMessageLocalizeKey), true, okBtn, videoBtn: null, helpBtnFunc: null, cancelOnBackKey: false);
+        ScreenManager.Instance.CreatePopup(iLoc.T(popupTitleLocalizeKey), iLoc.T(popupMessageLocalizeKey), true, okBtn, null);
 
         // onFailure runs at once, right after the popup is created, not when it closes.
         if (onFailure != null)

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using TTApi;
-using TTSocial;
 using TTWebServices;
 using TTWebServices.Awards;
 
@@ -457,7 +455,7 @@ public class ScreenManager : MonoBehaviour {
   /// <summary>
   /// isImmediate places the popup under ScreenParentImmediate instead of the popup parent.
   /// </summary>
-  public void CreatePopup(LocalizedString title, LocalizedString body, bool allowClose, PopupButton button1, PopupButton button2, Action onPopupOpen=null, bool isImmediate=false) {
+  public void CreatePopup(LocalizedString title, LocalizedString body, bool allowClose, PopupButton button1, PopupButton button2=null, Action onPopupOpen=null, bool isImmediate=false) {
     GameObject popupObj = (GameObject)Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/Popup"));
 
     Transform parentTransform = isImmediate ? ScreenParentImmediate : ScreenParentPopup;

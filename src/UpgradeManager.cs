@@ -268,7 +268,7 @@ public class UpgradeManager : RecordWriter {
         p.completionDate = completionTime;
         Instance._inProgressUpgrades.Add(p);
         Logger.Info($"Upgrade [{p.tier}, {p.category}] will complete on {completionTime}","cyan");
-        PhotoFinish.Storage.PersistentData.SetDirty(save: false);
+        PhotoFinish.Storage.PersistentData.SetDirty();
     }
 
     /// <summary>
@@ -291,7 +291,7 @@ public class UpgradeManager : RecordWriter {
 
         // Removes only one entry for the pair.
         Instance._inProgressUpgrades.Remove(inProgressUpgrade);
-        PhotoFinish.Storage.PersistentData.SetDirty(save: false);
+        PhotoFinish.Storage.PersistentData.SetDirty();
     }
 
     public static TTDateTime GetCompletionTime(int tier, string category) {

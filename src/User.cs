@@ -1,10 +1,11 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
 /// The player's profile, balances and progress flags; saved as MainRecord.user. Dates default to
 /// now, except the season finish date, which stays at 2100 until the season is earned.
 /// </summary>
-public partial class User
+public class User
 {
 	public string deviceId = string.Empty;
 	public string facebookId = string.Empty;
@@ -203,5 +204,21 @@ public partial class User
 		awardItemUseCounts = RecordUtils.GetValueOrDefault(r.awardItemUseCounts, awardItemUseCounts);
 		timedSeasonOneFinishDate = RecordUtils.GetValueOrDefault(r.timedSeasonOneFinishDate, timedSeasonOneFinishDate);
 		hasSeenRaceSeasonCompletePopup = RecordUtils.GetValueOrDefault(r.hasSeenRaceSeasonCompletePopup, hasSeenRaceSeasonCompletePopup);
+	}
+
+	/// <summary>
+	/// Seconds left in the runtime race deal, or 0 outside its start and end dates.
+	/// </summary>
+	public int specialRaceOfferSecondsRemaining
+	{
+		get
+		{
+			TTRuntimeVars vars = TTRuntime.Instance.Variables;
+			TTDateTime now = TTDateTime.Now;
+			if (now < TTRuntime.Instance.GetRuntimeDateTime(vars.raceDealStartDate, TTDateTime.MaxValue))
+				return 0;
+			TimeSpan left = TTRuntime.Instance.GetRuntimeDateTime(vars.raceDealEndDate, TTDateTime.MinValue) - now;
+			return left.TotalSeconds > 0 ? (int)left.TotalSeconds : 0;
+		}
 	}
 }

@@ -7,7 +7,6 @@ using Amazon;
 using Amazon.CognitoIdentity;
 using Amazon.CognitoSync.SyncManager;
 using Amazon.Runtime;
-using Amazon.Util;
 using Newtonsoft.Json;
 
 namespace PhotoFinish.Storage
@@ -114,8 +113,7 @@ namespace PhotoFinish.Storage
         {
             Logger.Info("Deleting data", "cyan");
 
-            // Only deletes when this flag is true; it is never set to true in this class, so as
-            // shown the delete is skipped.
+            // Only deletes when a sync has found the user's data.
             if (_userDataSetExistsOnRemote)
             {
                 _dataSet.Delete();
@@ -163,6 +161,7 @@ namespace PhotoFinish.Storage
         private void HandleSyncSuccess(object sender, SyncSuccessEventArgs e)
         {
             Logger.Info("Sync was success!", "cyan");        
+            _userDataSetExistsOnRemote = _dataSet.Get("json") != null;
 
             if (_identityChanged)
             {

@@ -4,7 +4,6 @@ using Amazon;
 using Amazon.CognitoIdentity;
 using Amazon.CognitoSync.SyncManager;
 using Amazon.Runtime;
-using Amazon.Util;
 using Newtonsoft.Json;
 using UnityEngine;
 

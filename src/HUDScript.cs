@@ -1,0 +1,89 @@
+using UnityEngine;
+
+/// <summary>
+/// The HUD over every screen: the player's cash, horseshoes and energy, the buttons that open the
+/// shop, and the back button (Escape goes back too while no popup is open).
+/// </summary>
+public class HUDScript : MonoBehaviour
+{
+	public static HUDScript Instance;
+
+	public GameObject HUDContainer;
+	public GameObject BackButton;
+	public GameObject AddCashButton;
+	public GameObject AddPremiumButton;
+	public UILabel CashLabel;
+	public UILabel PremiumLabel;
+	public UILabel EnergyLabel;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	void Start()
+	{
+		DoHUDUpdate();
+	}
+
+	void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape) && BackButton.activeInHierarchy && !ScreenManager.Instance.IsPopupActive)
+		{
+			ScreenManager.Instance.GoBack(true);
+		}
+	}
+
+	public void DoHUDUpdate()
+	{
+		User user = UserDataManager.Instance.userData;
+		CashLabel.text = user.cash.ToString("N0");
+		PremiumLabel.text = user.premium.ToString("N0");
+		EnergyLabel.text = user.energy.ToString();
+	}
+
+	public void ShowHUD()
+	{
+		HUDContainer.SetActive(true);
+		DoHUDUpdate();
+	}
+
+	public void HideHUD()
+	{
+		HUDContainer.SetActive(false);
+	}
+
+	public void EnableBackButton()
+	{
+		BackButton.SetActive(true);
+	}
+
+	public void DisableBackButton()
+	{
+		BackButton.SetActive(false);
+	}
+
+	public void SetAddButtonVisibility(bool isVisible)
+	{
+		AddCashButton.SetActive(isVisible);
+		AddPremiumButton.SetActive(isVisible);
+	}
+
+	void OnBackClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		ScreenManager.Instance.GoBack();
+	}
+
+	void OnAddCashClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		ScreenManager.Instance.ShowBuyCashScreen();
+	}
+
+	void OnAddPremiumClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		ScreenManager.Instance.ShowBuyPremiumScreen();
+	}
+}
