@@ -46,8 +46,10 @@ public static class Program
 					if (!Engine.Tap(arg)) Console.WriteLine("no active object at " + arg);
 					break;
 				case "type":
-					string[] pt = arg.Split(new[] { ' ' }, 2);
-					if (!Engine.Type(pt[0], pt.Length > 1 ? pt[1] : "")) Console.WriteLine("no label at " + pt[0]);
+					// The path may hold spaces: it is the longest start of the line that names an object.
+					int split = arg.Length;
+					while (split > 0 && Engine.FindPath(arg.Substring(0, split)) == null) split = arg.LastIndexOf(' ', split - 1);
+					if (split <= 0 || !Engine.Type(arg.Substring(0, split), arg.Substring(Math.Min(arg.Length, split + 1)))) Console.WriteLine("no label at " + arg);
 					break;
 				case "key":
 					KeyCode key;

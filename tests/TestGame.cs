@@ -1,11 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts the engine for a test on a fresh data folder.</summary>
+/// <summary>Starts the engine or the whole game for a test, and taps and reads the screen as a player.</summary>
 static class TestGame
 {
 	public static string NewDataDir()
@@ -16,6 +17,7 @@ static class TestGame
 	/// <summary>The engine on the game's own Assets, with nothing loaded.</summary>
 	public static void StartEngine()
 	{
+		ResetGameStatics();
 		Engine.Start(Path.Combine(Program.Root(), "Assets"), NewDataDir());
 	}
 
@@ -23,5 +25,46 @@ static class TestGame
 	public static void StartEngineOnTestAssets()
 	{
 		Engine.Start(Path.Combine(Program.Root(), "tests", "Assets"), NewDataDir());
+	}
+
+	/// <summary>Starts the game as the host does, on the data folder (a fresh one by default), with the game's
+	/// static state as a new process has it.</summary>
+	public static string Boot(string dataDir = null)
+	{
+		dataDir = dataDir ?? NewDataDir();
+		ResetGameStatics();
+		Program.Boot(dataDir);
+		return dataDir;
+	}
+
+	/// <summary>Taps as the host's tap command does, then lets the game run a second.</summary>
+	public static void Tap(string path)
+	{
+		Assert.True(Engine.Tap(path), "no tappable object at " + path + "\n" + Engine.Show());
+		Engine.Advance(1f);
+	}
+
+	public static void Type(string path, string text)
+	{
+		Assert.True(Engine.Type(path, text), "no label at " + path);
+		Engine.Advance(1f);
+	}
+
+	/// <summary>The label text at a path, or null when no active object is there.</summary>
+	public static string Label(string path)
+	{
+		GameObject go = Engine.FindPath(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>Every static field of the game's classes back to its initial value, as a new process has it.</summary>
+	static void ResetGameStatics()
+	{
+		foreach (Type t in typeof(ScreenManager).Assembly.GetTypes()) {
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
 	}
 }

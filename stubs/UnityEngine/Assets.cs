@@ -64,7 +64,7 @@ namespace UnityEngine
 			Type t;
 			if (s_Types.TryGetValue(name, out t)) return t;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-				t = a.GetType(name);
+				t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
 				if (t != null) break;
 			}
 			if (t == null) throw new Exception("No type " + name);
