@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,7 @@ static class TestGame
 	/// <summary>The engine on the tests' own Assets folder.</summary>
 	public static void StartEngineOnTestAssets()
 	{
+		ResetGameStatics();
 		Engine.Start(Path.Combine(Program.Root(), "tests", "Assets"), NewDataDir());
 	}
 
@@ -60,11 +62,17 @@ static class TestGame
 	/// <summary>Every static field of the game's classes back to its initial value, as a new process has it.</summary>
 	static void ResetGameStatics()
 	{
-		foreach (Type t in typeof(ScreenManager).Assembly.GetTypes()) {
+		foreach (System.Type t in typeof(ScreenManager).Assembly.GetTypes()) {
 			if (t.ContainsGenericParameters) continue;
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+			if (t.TypeInitializer == null) continue;
+			// Reflection will not run a type initializer twice; a call in IL does.
+			DynamicMethod rerun = new DynamicMethod("rerun", null, System.Type.EmptyTypes, t.Module, true);
+			ILGenerator il = rerun.GetILGenerator();
+			il.Emit(OpCodes.Call, t.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			((Action)rerun.CreateDelegate(typeof(Action)))();
 		}
 	}
 }
