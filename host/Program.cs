@@ -1,5 +1,6 @@
 // The start: does Unity's part. It starts the stand-in engine with a data folder, loads the boot
 // scene from host/Scenes, and reads commands: show, tap PATH, type PATH TEXT, key CODE, wait SECONDS, quit.
+// The game server is the stand-in, started here, unless --server URL names another.
 using System;
 using System.IO;
 using UnityEngine;
@@ -19,9 +20,11 @@ public static class Program
 		throw new DirectoryNotFoundException("No host/Scenes folder above " + Directory.GetCurrentDirectory());
 	}
 
-	/// <summary>Starts the engine on the data folder and loads the boot scene, as a player build starts.</summary>
-	public static void Boot(string dataDir)
+	/// <summary>Starts the engine on the data folder and loads the boot scene, as a player build starts, with the
+	/// game server at serverUrl.</summary>
+	public static void Boot(string dataDir, string serverUrl)
 	{
+		TTWebServices.GameServer.Url = serverUrl;
 		string root = Root();
 		Engine.SceneLoader = name => Engine.BuildScene(File.ReadAllText(Path.Combine(root, "host", "Scenes", name + ".json")));
 		Engine.Start(Path.Combine(root, "Assets"), Path.GetFullPath(dataDir));
@@ -31,9 +34,12 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		string data = "save";
-		for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1];
-		Boot(data);
+		string data = "save", server = null;
+		for (int i = 0; i < args.Length - 1; i++) {
+			if (args[i] == "--data") data = args[i + 1];
+			if (args[i] == "--server") server = args[i + 1];
+		}
+		Boot(data, server ?? new GameServerStandIn().Url);
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			string[] words = line.Trim().Split(new[] { ' ' }, 2);

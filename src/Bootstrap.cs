@@ -43,6 +43,7 @@ public class Bootstrap : MonoBehaviour
 		PersistentData.RegisterRecordWriter(FoalTrainingManager.Instance);
 		PersistentData.OnSynchronize += OnFirstSync;
 		PersistentData.Synchronize();
+		TTDynamicData.LoadDynamicDataFromWeb();
 	}
 
 	void OnDestroy()

@@ -29,13 +29,19 @@ static class TestGame
 		Engine.Start(Path.Combine(Program.Root(), "tests", "Assets"), NewDataDir());
 	}
 
-	/// <summary>Starts the game as the host does, on the data folder (a fresh one by default), with the game's
-	/// static state as a new process has it.</summary>
-	public static string Boot(string dataDir = null)
+	/// <summary>The game server stand-in the game was last booted on.</summary>
+	public static GameServerStandIn Server;
+
+	/// <summary>Starts the game as the host does, on the data folder (a fresh one by default) and the given game
+	/// server stand-in (a fresh one by default; a stopped one is a server that is down), with the game's static
+	/// state as a new process has it.</summary>
+	public static string Boot(string dataDir = null, GameServerStandIn server = null)
 	{
 		dataDir = dataDir ?? NewDataDir();
+		if (Server != null && Server != server) Server.Stop();
+		Server = server ?? new GameServerStandIn();
 		ResetGameStatics();
-		Program.Boot(dataDir);
+		Program.Boot(dataDir, Server.Url);
 		return dataDir;
 	}
 

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 
 namespace TTWebServices.Tapjoy
 {
     /// <summary>
     /// The game server's record of offer-wall rewards for the signed-in player (the Cognito id). The
-    /// server's address is the "server_url" PlayerPrefs setting. Both calls POST JSON:
+    /// server's address is GameServer.Url. Both calls POST JSON:
     /// /tapjoy/pending {userId} answers {pendingRewards: [...]}; /tapjoy/claim {userId, rewardIds}
     /// answers {}.
     /// </summary>
@@ -25,7 +24,7 @@ namespace TTWebServices.Tapjoy
 
         private static string Url(string path)
         {
-            return PlayerPrefs.GetString("server_url") + path;
+            return GameServer.Url + path;
         }
     }
 }
