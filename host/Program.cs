@@ -30,6 +30,16 @@ public static class Program
 		Engine.Start(Path.Combine(root, "Assets"), Path.GetFullPath(dataDir));
 		Engine.LoadScene(BootScene);
 		Engine.Advance(Settle);
+		AwaitWeb();
+	}
+
+	/// <summary>Runs frames until every web call sent is answered (at most about two seconds).</summary>
+	public static void AwaitWeb()
+	{
+		for (int i = 0; BestHTTP.HTTPRequest.Outstanding > 0 && i < 2000; i++) {
+			System.Threading.Thread.Sleep(1);
+			Engine.Frame();
+		}
 	}
 
 	public static int Main(string[] args)
@@ -71,6 +81,7 @@ public static class Program
 					continue;
 			}
 			Engine.Advance(Settle);
+			AwaitWeb();
 		}
 		return 0;
 	}

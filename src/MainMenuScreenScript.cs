@@ -1,13 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// The hub: opens the map, the stable and the free horseshoes screen.
+/// The hub: opens the map, the stable and the free horseshoes screen, and shows the leaderboard awards
+/// won since the last visit.
 /// </summary>
 public class MainMenuScreenScript : MonoBehaviour
 {
 	void Start()
 	{
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
+		TTWebServices.Awards.Service.ShowPendingAwards();
 	}
 
 	void OnMapClicked()

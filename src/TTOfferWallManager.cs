@@ -154,6 +154,7 @@ public class TTOfferWallManager : MonoBehaviour
 
 				if (rewardsToClaim.Count > 0)
 				{
+					PhotoFinish.Storage.PersistentData.SetDirty(true);
 					TTWebServices.Tapjoy.Service.MarkRewardsClaimed(rewardsToClaim,
 						(claimResponse) =>
 						{

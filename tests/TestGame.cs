@@ -50,6 +50,7 @@ static class TestGame
 	{
 		Assert.True(Engine.Tap(path), "no tappable object at " + path + "\n" + Engine.Show());
 		Engine.Advance(1f);
+		Program.AwaitWeb();
 	}
 
 	public static void Type(string path, string text)

@@ -38,9 +38,14 @@ namespace BestHTTP
 
 		public void AddHeader(string name, string value) { m_Headers[name] = value; }
 
+		/// <summary>How many requests are sent and not yet called back (for the driver, which waits for them).</summary>
+		public static int Outstanding { get; private set; }
+		static HTTPRequest() { Engine.OnStart += () => Outstanding = 0; }
+
 		/// <summary>Starts the request; sending it again after its callback repeats it.</summary>
 		public void Send()
 		{
+			Outstanding++;
 			Deliver(Fetch());
 		}
 
@@ -48,7 +53,7 @@ namespace BestHTTP
 		void Deliver(Task<HTTPResponse> task)
 		{
 			Engine.Post(() => {
-				if (task.IsCompleted) m_Callback(this, task.Result);
+				if (task.IsCompleted) { Outstanding--; m_Callback(this, task.Result); }
 				else Deliver(task);
 			});
 		}

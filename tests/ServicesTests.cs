@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ServicesTests
+{
+	[Fact]
+	public void ServedDynamicDataReachesTheGameAndIsCachedAndWithTheServerDownTheCacheOrTheBaseDataServes()
+	{
+		JObject data = JObject.Parse(File.ReadAllText(Path.Combine(Program.Root(), "Assets/Resources/Data/BaseDynamicData.json")));
+		data["iap_data"]["cash_small"]["costUsd"] = 199;
+		data["runtime_vars"]["oneUpgradeAtATime"] = true;
+		GameServerStandIn server = new GameServerStandIn();
+		server.DynamicData["iap_data"] = data["iap_data"];
+		server.DynamicData["runtime_vars"] = data["runtime_vars"];
+		string dir = TestGame.Boot(null, server);
+		Assert.Empty(Engine.Errors);
+		Assert.Equal(199, TTStoreItemManager.Instance.GetTTStoreItemByItemId("cash_small").costUsd);
+		Assert.True(TTRuntime.Instance.Variables.oneUpgradeAtATime);
+
+		server.Stop();
+		TestGame.Boot(dir, server);
+		Assert.Equal(199, TTStoreItemManager.Instance.GetTTStoreItemByItemId("cash_small").costUsd);
+		Assert.True(TTRuntime.Instance.Variables.oneUpgradeAtATime);
+		TestGame.Boot(null, server);
+		Assert.Equal(499, TTStoreItemManager.Instance.GetTTStoreItemByItemId("cash_small").costUsd);
+		Assert.False(TTRuntime.Instance.Variables.oneUpgradeAtATime);
+	}
+
+	static GameServerStandIn ServerFor(string dir, string userId)
+	{
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "cognito-identity"), userId);
+		return new GameServerStandIn();
+	}
+
+	static JObject Award(string id, string currency, int amount, string board, int place)
+	{
+		return new JObject { ["id"] = id, ["type"] = "leaderboard", ["awards"] = new JObject { [currency] = amount },
+			["metadata"] = new JObject { ["type"] = board, ["place"] = place }.ToString() };
+	}
+
+	[Fact]
+	public void PendingAwardsShowInTheResultsRewardPopupAndAreClaimedOnce()
+	{
+		string dir = TestGame.NewDataDir();
+		GameServerStandIn server = ServerFor(dir, "local:p1");
+		server.PendingAwards["local:p1"] = new List<JObject> {
+			Award("a1", "cash", 5000, "shard", 2),
+			Award("a2", "premium", 20, "cohort", 1) };
+		TestGame.Boot(dir, server);
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAINMENU);
+		Engine.Advance(1f);
+		Program.AwaitWeb();
+		Engine.Advance(1f);
+		const string rows = "UI Root/Popups/RewardPopup(Clone)/Container/Leaderboards/";
+		Assert.Equal("2ND PLACE", TestGame.Label(rows + "Global/Place"));
+		Assert.Equal("5,000", TestGame.Label(rows + "Global/Reward"));
+		Assert.Equal("1ST PLACE", TestGame.Label(rows + "League/Place"));
+		Assert.Equal("20", TestGame.Label(rows + "League/Reward"));
+		TestGame.Tap("UI Root/Popups/RewardPopup(Clone)/Container/ButtonOne");
+		Engine.Advance(1f);
+		Program.AwaitWeb();
+		Assert.Equal(new[] { "a1", "a2" }, server.ClaimedAwardIds);
+		Assert.Equal(5000u, UserDataManager.Instance.userData.cash);
+		Assert.Equal(20, UserDataManager.Instance.userData.premium);
+		Assert.Empty(server.PendingAwards["local:p1"]);
+	}
+
+	[Fact]
+	public void OfferWallRewardsAreGrantedOnceAndMarkedClaimed()
+	{
+		string dir = TestGame.NewDataDir();
+		GameServerStandIn server = ServerFor(dir, "local:p2");
+		server.PendingRewards["local:p2"] = new List<JObject> { JObject.Parse("{ id: 'r1', currency: 'horseshoes', amount: 15 }"), JObject.Parse("{ id: 'r2', currency: 'bucks', amount: 700 }") };
+		TestGame.Boot(dir, server);
+		Assert.Equal(15, UserDataManager.Instance.userData.premium);
+		Assert.Equal(700u, UserDataManager.Instance.userData.cash);
+		Assert.Equal(new[] { "r1", "r2" }, server.ClaimedRewardIds);
+		TestGame.Boot(dir, server);
+		Assert.Equal(15, UserDataManager.Instance.userData.premium);
+	}
+
+	[Fact]
+	public void TheEventsOfARaceAndAPurchaseReachSwrveWithTheirAttributes()
+	{
+		TestGame.Boot();
+		List<KeyValuePair<string, Dictionary<string, string>>> events = SwrveComponent.Instance.SDK.Events;
+		int from = events.Count;
+		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Win, new RaceType.RaceBonus { Fame = 100, Finish = 50 }, new Wager(200, 500, 0), true);
+		ResourceManager.Instance.AddCash(1000);
+		ResourceManager.Instance.DeductCash(300, ResourceManager.Category.Upgrade, "Speed2");
+		Dictionary<string, string> race = events.Find(e => e.Key == "race.win").Value;
+		Assert.Equal(("150", "200", "500", "true"), (race["bonus"], race["bet"], race["win"], race["did_win"]));
+		Dictionary<string, string> item = events.Find(e => e.Key == "item.purchase").Value;
+		Assert.Equal(("Speed2", "Upgrade", "300"), (item["item_id"], item["item_type"], item["cash"]));
+		Dictionary<string, string> spend = events.Find(e => e.Key == "purchase").Value;
+		Assert.Equal(("Speed2", "cash", "300"), (spend["item"], spend["currency"], spend["cost"]));
+	}
+}
