@@ -99,4 +99,29 @@ public class ServicesTests
 		Dictionary<string, string> spend = events.Find(e => e.Key == "purchase").Value;
 		Assert.Equal(("Speed2", "cash", "300"), (spend["item"], spend["currency"], spend["cost"]));
 	}
+
+	[Fact]
+	public void TheDailyBonusNotificationIsScheduledAndTheSettingsSwitchCancelsAndRestoresNotifications()
+	{
+		TestGame.Boot();
+		RegionData tier1 = RegionDataManager.Instance.GetRegionDataForTier(1);
+		tier1.curIdxFTUE = tier1.FTUERaces.Count + 1;
+		UserDataManager.Instance.userData.lastBonusDate = new TTDateTime(System.DateTime.Now.AddDays(-2));
+		PhotoFinish.Storage.PersistentData.Save();
+		PhotoFinish.Storage.PersistentData.Synchronize();
+		Engine.Advance(1f);
+		var pending = TTNativeUtils.Instance.ScheduledNotifications;
+		Assert.Equal(("Your daily bonus is ready!", 86400), (pending[UserDataManager.Instance.userData.dailyBonusNotifIndex].message, pending[UserDataManager.Instance.userData.dailyBonusNotifIndex].delaySeconds));
+
+		GameObject settingSwitch = new GameObject("NotificationsSwitch");
+		GameObject on = new GameObject("On"), off = new GameObject("Off");
+		on.transform.parent = off.transform.parent = settingSwitch.transform;
+		OnOffSwitch onOff = settingSwitch.AddComponent<OnOffSwitch>();
+		(onOff.SettingKey, onOff.OnObject, onOff.OffObject) = ("setting.notifications", on, off);
+		TestGame.Tap("NotificationsSwitch");
+		Assert.Empty(pending);
+		Assert.True(off.activeSelf);
+		TestGame.Tap("NotificationsSwitch");
+		Assert.Equal(7, pending.Count);
+	}
 }
