@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using TTWebServices;
 
 /// <summary>
-/// Reports the player's score to the game server's leaderboards. The server answers with the live
-/// boards the score went to and the boards of the period before, each by kind.
+/// Reports the player's score and name to the game server's leaderboards. The server answers with the
+/// live boards the score went to and the boards of the period before, each by kind; the live ones are
+/// kept for the leaderboard screen.
 /// </summary>
 public static class LeaderboardInterface
 {
@@ -17,7 +18,18 @@ public static class LeaderboardInterface
 
 	public class Leaderboard
 	{
+		public List<Entry> entries;
 	}
+
+	public class Entry
+	{
+		public int rank;
+		public string userId;
+		public string nickName;
+		public long score;
+	}
+
+	public static Dictionary<LeaderboardType, Leaderboard> LiveLeaderboards;
 
 	private class ReportScoreResponse
 	{
@@ -30,8 +42,12 @@ public static class LeaderboardInterface
 	/// </summary>
 	public static void ReportScore(long score, Action<Dictionary<LeaderboardType, Leaderboard>, Dictionary<LeaderboardType, Leaderboard>> onSuccess, Action<long> onFail)
 	{
-		TTWebApi.Call(GameServer.Url + "/leaderboard/score", new { userId = AWSManager.Instance.GetCognitoId(), score = score },
-			(ReportScoreResponse response) => onSuccess(response.live, response.previous),
+		TTWebApi.Call(GameServer.Url + "/leaderboard/score", new { userId = AWSManager.Instance.GetCognitoId(), nickName = UserDataManager.Instance.userData.nickName, score = score },
+			(ReportScoreResponse response) =>
+			{
+				LiveLeaderboards = response.live;
+				onSuccess(response.live, response.previous);
+			},
 			() => onFail(score));
 	}
 }

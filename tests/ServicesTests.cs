@@ -124,4 +124,37 @@ public class ServicesTests
 		TestGame.Tap("NotificationsSwitch");
 		Assert.Equal(7, pending.Count);
 	}
+
+	[Fact]
+	public void TheReportedScoresLeaderboardShowsTheServersNamesAndRanksAndAPlayersNameCanBeHiddenAndShown()
+	{
+		string dir = TestGame.NewDataDir();
+		GameServerStandIn server = ServerFor(dir, "local:me");
+		server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 9000 };
+		server.Scores["local:b"] = new JObject { ["userId"] = "local:b", ["nickName"] = "Bob", ["score"] = 100 };
+		TestGame.Boot(dir, server);
+		UserDataManager.Instance.userData.nickName = "Me";
+		LeaderboardInterface.ReportScore(2500, (live, previous) => { }, (score) => { });
+		Program.AwaitWeb();
+		Assert.Equal(2500L, (long)server.Scores["local:me"]["score"]);
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONLINE_STAKES_LEADERBOARD);
+		Engine.Advance(1f);
+		const string rows = "UI Root/Screens/OnlineStakesLeaderboardScreen/Rows/";
+		Assert.Equal(("1", "Ann"), (TestGame.Label(rows + "Row1/Rank"), TestGame.Label(rows + "Row1/Info/Name")));
+		Assert.Equal(("2", "Me (YOU)"), (TestGame.Label(rows + "Row2/Rank"), TestGame.Label(rows + "Row2/Info/Name")));
+		Assert.Equal(("3", "Bob"), (TestGame.Label(rows + "Row3/Rank"), TestGame.Label(rows + "Row3/Info/Name")));
+		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
+		Assert.Null(Engine.FindPath(rows + "Row3/YouArrow"));
+
+		const string popup = "UI Root/Popups/UserPopup(Clone)/Container/";
+		TestGame.Tap(rows + "Row3");
+		Assert.Equal(("Bob", "BLOCK NAME"), (TestGame.Label(popup + "PlayerName"), TestGame.Label(popup + "ButtonOne/Label")));
+		TestGame.Tap(popup + "ButtonOne");
+		Assert.Equal("B**", TestGame.Label(rows + "Row3/Info/Name"));
+		Engine.Advance(1f);
+		TestGame.Tap(rows + "Row3");
+		Assert.Equal("SHOW NAME", TestGame.Label(popup + "ButtonOne/Label"));
+		TestGame.Tap(popup + "ButtonOne");
+		Assert.Equal("Bob", TestGame.Label(rows + "Row3/Info/Name"));
+	}
 }
