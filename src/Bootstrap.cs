@@ -26,6 +26,7 @@ public class Bootstrap : MonoBehaviour
 		TextAssetCache.Initialize();
 		PepperShaker.Initialize();
 		FontManager.Initialize(FontConfig);
+		FontManager.Instance.CheckForLocalizedTextFieldSwap();
 		UpgradeManager.Initialize(GameData.GetUpgradeData());
 		RegionDataManager.Initialize(GameData.GetMissionData());
 		HorseTypeManager.Initialize();

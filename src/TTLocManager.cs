@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The current language and its strings, read from Resources/Localization/&lt;LANGUAGE&gt;.txt, one
 /// KEY=value a line. A key the language lacks takes the English text; a key no table holds shows
-/// itself. The language is kept in PlayerPrefs.
+/// itself. The language is kept in PlayerPrefs; setting it swaps the fonts for it.
 /// </summary>
 public class TTLocManager
 {
@@ -33,6 +33,7 @@ public class TTLocManager
 	{
 		PlayerPrefs.SetInt(PlayerPrefKeys.LanguagePref, (int)language);
 		LoadStrings(language);
+		FontManager.Instance.CheckForLocalizedTextFieldSwap();
 	}
 
 	public string GetString(string key)

@@ -157,4 +157,34 @@ public class ServicesTests
 		TestGame.Tap(popup + "ButtonOne");
 		Assert.Equal("Bob", TestGame.Label(rows + "Row3/Info/Name"));
 	}
+
+	[Fact]
+	public void TheLanguageSelectorSwitchesTheLanguageAndFontsAndTheLiveEventOverviewPagesThroughItsTips()
+	{
+		TestGame.Boot();
+		GameObject selectorObj = new GameObject("LanguageSelector");
+		LanguageSelector selector = selectorObj.AddComponent<LanguageSelector>();
+		selector.CurLangLabel = new GameObject("Label").AddComponent<UILabel>();
+		Engine.Advance(0.1f);
+		Assert.Equal("ENGLISH", selector.CurLangLabel.text);
+		selector.OnArrowRight();
+		Assert.Equal(("FRANÇAIS", TTLocManager.Language.FRENCH), (selector.CurLangLabel.text, iLoc.Instance.CurLanguage));
+		FontManagerConfig fonts = Resources.Load<FontManagerConfig>("FontManagerConfig");
+		Assert.Equal("DynamicFont", fonts.FontPrefab.replacement.name);
+
+		ScreenManager.Instance.ShowLiveEventOverviewPopup();
+		Engine.Advance(1f);
+		const string overview = "UI Root/Immediate/LiveEventOverviewScreen/";
+		Assert.Equal(("Participez aux courses de la saison pour gagner des jetons.", "SUIVANT"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
+		Assert.False(Engine.Tap(overview + "PrevArrow"));
+		TestGame.Tap(overview + "NextArrow");
+		TestGame.Tap(overview + "NextButton");
+		Assert.Equal(("Gagnez la grande course de la saison pour remporter le grand prix !", "C'EST PARTI !"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
+		Assert.NotNull(Engine.FindPath(overview + "Pages/Page3"));
+		Assert.Null(Engine.FindPath(overview + "Pages/Page1"));
+		selector.OnArrowLeft();
+		Assert.Equal("BitmapFont", fonts.FontPrefab.replacement.name);
+		TestGame.Tap(overview + "NextButton");
+		Assert.Null(Engine.FindPath("UI Root/Immediate/LiveEventOverviewScreen"));
+	}
 }
