@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The loading screen: loads Helpers.SCENE_TO_LOAD behind it and raises OnLoadComplete once the
-/// scene is in.
+/// scene is in; the race scene's flow starts then, once its objects have started.
 /// </summary>
 public class LoadingScreenScript : MonoBehaviour
 {
@@ -14,6 +14,10 @@ public class LoadingScreenScript : MonoBehaviour
 	IEnumerator Start()
 	{
 		yield return SceneManager.LoadSceneAsync(Helpers.instance.SCENE_TO_LOAD);
+		if (InGameFlowManager.Instance != null)
+		{
+			InGameFlowManager.Instance.Initialize();
+		}
 		if (OnLoadComplete != null)
 		{
 			OnLoadComplete();

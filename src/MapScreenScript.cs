@@ -1,0 +1,72 @@
+using UnityEngine;
+
+/// <summary>
+/// The map of the current tier: a button for each race type with a race left (the first races while
+/// the tutorial runs). A pick pays the race's energy, makes it the active mission and loads the race.
+/// </summary>
+public class MapScreenScript : MonoBehaviour
+{
+	public UILabel RegionLabel;
+	public GameObject FTUEButton;
+	public GameObject CircuitButton;
+	public GameObject MajorButton;
+	public GameObject ChampionshipButton;
+	public MapMajorCity MajorCity;
+
+	void Start()
+	{
+		RegionDataManager regions = RegionDataManager.Instance;
+		bool inFtue = !FTUEManager.Instance.IsFtueDone();
+		RegionLabel.text = iLoc.T((LocalizationKey)"TIER") + " " + regions.CUR_REGION;
+		SetButton(FTUEButton, "ftue", inFtue);
+		SetButton(CircuitButton, "circuit", !inFtue && !regions.IsEventTypeComplete("circuit"));
+		SetButton(MajorButton, "major", !inFtue);
+		SetButton(ChampionshipButton, "championship", !inFtue && regions.IsChampionshipUnlockedInRegion() && !regions.IsEventTypeComplete("championship"));
+		MajorCity.SetIcon(regions.IsEventTypeComplete("major") ? MapMajorCity.CityIconTypes.COMPLETE : MapMajorCity.CityIconTypes.CURRENT);
+	}
+
+	void SetButton(GameObject button, string type, bool show)
+	{
+		button.SetActive(show);
+		button.transform.FindChild("Label").GetComponent<UILabel>().text = Helpers.instance.GetRaceNameFromType(type);
+		button.transform.FindChild("Progress").GetComponent<UILabel>().text = RegionDataManager.Instance.GetFriendlyCountStringForMissionProgress(type);
+	}
+
+	void OnFTUEClicked()
+	{
+		StartMission(RegionDataManager.Instance.GetCurFTUEMission());
+	}
+
+	void OnCircuitClicked()
+	{
+		StartMission(RegionDataManager.Instance.GetCurAmateurMission());
+	}
+
+	void OnMajorClicked()
+	{
+		if (!RegionDataManager.Instance.IsEventTypeComplete("major"))
+		{
+			StartMission(RegionDataManager.Instance.GetCurMajorMission());
+		}
+	}
+
+	void OnChampionshipClicked()
+	{
+		StartMission(RegionDataManager.Instance.GetCurChampionshipMission());
+	}
+
+	void StartMission(Mission mission)
+	{
+		AudioManager.instance.PlayButtonSound();
+		if (UserDataManager.Instance.userData.energy < mission.energycost)
+		{
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"NOT ENOUGH ENERGY"), iLoc.T((LocalizationKey)"popupNotEnoughEnergy"), false, new PopupButton(LocalizationKey.OKAY));
+			return;
+		}
+		UserDataManager.Instance._activeMission = mission;
+		ResourceManager.Instance.DeductEnergy(mission.energycost, "race", UserDataManager.Instance.GetAnalyticsCodeForActiveMission());
+		PhotoFinish.Storage.PersistentData.SetDirty();
+		Helpers.instance.SCENE_TO_LOAD = "Gameplay";
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING);
+	}
+}

@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests
+{
+	const string Screens = "UI Root/Screens/";
+	const string Hud = Screens + "GameplayHudScreen/";
+	const string Results = Screens + "RaceFinishFullScreen/";
+
+	/// <summary>A player past the first races, on the map of tier 1.</summary>
+	static void OpenMap()
+	{
+		TestGame.Boot();
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		UserDataManager.Instance.userData.lastCrownBoxClaimDate = TTDateTime.MinValue;
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAP);
+		Engine.Advance(1f);
+	}
+
+	/// <summary>Picks the race on the map and starts it from its intro; returns once the gates open.</summary>
+	static void StartRace(string button, string intro = "RaceIntroScreen")
+	{
+		TestGame.Tap(Screens + "MapScreen/" + button);
+		Engine.Advance(2f);
+		TestGame.Tap(Screens + intro + "/Container/StartButton");
+		Engine.Advance(3f);
+		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
+	}
+
+	static HorseController User { get { return HorseManager.Instance.GetUserHorseController(); } }
+
+	[Fact]
+	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownToTheRace()
+	{
+		OpenMap();
+		Assert.Equal("CIRCUIT RACE", TestGame.Label(Screens + "MapScreen/CircuitButton/Label"));
+		TestGame.Tap(Screens + "MapScreen/CircuitButton");
+		Engine.Advance(2f);
+		Assert.Equal(9, UserDataManager.Instance.userData.energy);
+		Assert.Equal("CIRCUIT RACE", TestGame.Label(Screens + "RaceIntroScreen/Container/Title"));
+		Assert.Equal("REWARD:  200", TestGame.Label(Screens + "RaceIntroScreen/Container/Reward"));
+		Assert.Equal(User.laneNumber.ToString(), TestGame.Label(Screens + "RaceIntroScreen/Container/StartPos/Lane"));
+
+		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
+		Assert.Equal("3", TestGame.Label(Screens + "CountdownScreen/Count"));
+		Engine.Advance(3f);
+		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
+		Assert.NotNull(Engine.FindPath(Hud + "WhipButton"));
+	}
+
+	[Fact]
+	public void WithTooLittleEnergyThePlayerIsToldAndTheRaceDoesNotStart()
+	{
+		OpenMap();
+		UserDataManager.Instance.userData.energy = 1;
+		TestGame.Tap(Screens + "MapScreen/PremierButton");
+		Assert.Equal("NOT ENOUGH ENERGY", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
+		Assert.Equal(1, UserDataManager.Instance.userData.energy);
+		Assert.Null(UserDataManager.Instance._activeMission);
+		Assert.NotNull(Engine.FindPath(Screens + "MapScreen"));
+	}
+
+	[Fact]
+	public void TheSixHorsesRunTheirLanesTheHudShowsThemAndTheWhipIsRatedAndBoostsTheUsersHorse()
+	{
+		OpenMap();
+		StartRace("CircuitButton");
+		Engine.Advance(3f);
+		HashSet<float> lanes = new HashSet<float>();
+		foreach (HorseController hc in HorseManager.Instance.HorseControllers) {
+			Assert.True(hc.HorseTransform.position.z < 345f);
+			lanes.Add(hc.HorseTransform.position.x);
+		}
+		Assert.Equal(6, lanes.Count);
+		Assert.Equal(User._physics_cur_speed / User._physics_top_speed, SpeedBar.Instance.Fill.fillAmount, 3);
+		Assert.Equal(1f, StaminaBar.Instance.Fill.fillAmount);
+
+		TestGame.Tap(Hud + "PauseButton");
+		Vector3 pos = User.HorseTransform.position;
+		Engine.Advance(1f);
+		Assert.Equal(pos, User.HorseTransform.position);
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonOne");
+		Assert.True(User.HorseTransform.position.z < pos.z);
+
+		Engine.Tap(Hud + "WhipButton");
+		Transform cursor = GameplayHudScript.Instance.BoostCursor.transform;
+		while (cursor.localPosition.y < 31f) Engine.Frame();
+		float stamina = User._physics_cur_finish, speed = User._physics_cur_speed;
+		Engine.Tap(Hud + "WhipButton");
+		Assert.Equal("EARLY", TestGame.Label(Hud + "BoostStatus"));
+		Engine.Advance(1f);
+		Assert.Equal(stamina - 2.5f, User._physics_cur_finish, 3);
+		Assert.True(User._physics_cur_speed > speed);
+
+		Engine.Tap(Hud + "WhipButton");
+		Engine.Advance(1.5f);
+		Assert.Equal("VERY LATE", TestGame.Label(Hud + "BoostStatus"));
+		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
+	}
+
+	[Fact]
+	public void TheFirstAcrossWinsPlacesFollowDistanceAndTheWinningsAreCreditedOnceThenTheMajorWinLeadsToTheMap()
+	{
+		OpenMap();
+		StartRace("PremierButton", "MajorRaceIntroScreen");
+		User._physics_acceleration = 1f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Assert.Equal(InGameFlowManager.FlowState.PhotoFinish, InGameFlowManager.Instance.GetState());
+		Assert.Same(User.GetHorse(), HorseManager.Instance.GetWinningHorse());
+		foreach (LaneData lane in LaneManager.Instance.LaneDataList) {
+			Horse horse = lane.CurHorseInLane.GetComponentInParent<HorseController>().GetHorse();
+			Assert.True(horse.finishPos == 1 || lane.GetDistanceToFinishFromCurHorse() > 0);
+		}
+		List<Horse> field = new List<Horse>();
+		foreach (HorseController hc in HorseManager.Instance.HorseControllers) field.Add(hc.GetHorse());
+		field.Sort((a, b) => a.finishPos.CompareTo(b.finishPos));
+		for (int i = 1; i < 6; i++) {
+			Assert.Equal(i + 1, field[i].finishPos);
+			Assert.True(field[i].finishDist >= field[i - 1].finishDist);
+		}
+		Assert.Equal(600u, UserDataManager.Instance.userData.cash);
+		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("major", 1));
+
+		Engine.Advance(5f);
+		Assert.Equal("You finished in place 1!", TestGame.Label(Screens + "RaceFinishBriefScreen/Place"));
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		Assert.Equal("YOU", TestGame.Label(Results + "Results/Row1/You"));
+		Assert.Equal("600", TestGame.Label(Results + "CashWinnings/Winnings"));
+		uint total = uint.Parse(TestGame.Label(Results + "CashWinnings/Total").Replace(",", ""));
+		Assert.Equal(total, UserDataManager.Instance.userData.cash);
+		Assert.Equal(3, UserDataManager.Instance.userData.raceCrowns);
+
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Assert.NotNull(Engine.FindPath(Screens + "MajorWinScreen"));
+		TestGame.Tap(Screens + "MajorWinScreen/ContinueButton");
+		Engine.Advance(2f);
+		Assert.Equal("2/5", TestGame.Label(Screens + "MapScreen/PremierButton/Progress"));
+		Assert.Equal(total, UserDataManager.Instance.userData.cash);
+	}
+
+	[Fact]
+	public void ALostRacePaysNoRewardKeepsItsMissionAndOffersItsRetry()
+	{
+		OpenMap();
+		StartRace("CircuitButton");
+		User._physics_acceleration = 0.01f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.5f);
+		Engine.Advance(5f);
+		Assert.Equal("You finished in place 6!", TestGame.Label(Screens + "RaceFinishBriefScreen/Place"));
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		Assert.Equal("0", TestGame.Label(Results + "CashWinnings/Winnings"));
+		Assert.Equal(1, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("circuit", 1));
+		Assert.Equal(0, UserDataManager.Instance.userData.raceCrowns);
+
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Assert.Equal("TRY AGAIN?", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
+		Engine.Advance(2f);
+		Assert.Equal("1/3", TestGame.Label(Screens + "MapScreen/CircuitButton/Progress"));
+	}
+}
