@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// A CPU horse's plan for full-length races: it saves its stamina, then whips a few times once it is
-/// far enough round the lap.
+/// A CPU horse's plan for full-length races: it saves its stamina, then whips a few times once it has
+/// run far enough of the race.
 /// </summary>
 public class SlingshotAI : MonoBehaviour
 {
@@ -12,9 +12,10 @@ public class SlingshotAI : MonoBehaviour
 		StartCoroutine(DoSlingshot(GetComponent<HorseController>(), Random.Range(0.6f, 0.9f)));
 	}
 
-	IEnumerator DoSlingshot(HorseController controller, float startAtProgress)
+	IEnumerator DoSlingshot(HorseController controller, float startAtPart)
 	{
-		while (controller.GetRaceProgress() < startAtProgress)
+		LaneData lane = LaneManager.Instance.LaneDataList[controller.laneNumber - 1];
+		while (lane.GetCurHorseDistance() < startAtPart * FinishLine.Instance.GetFinishDistance(lane))
 		{
 			yield return null;
 		}

@@ -8,14 +8,15 @@ public class RaceTests
 	const string Hud = Screens + "GameplayHudScreen/";
 	const string Results = Screens + "RaceFinishFullScreen/";
 
-	/// <summary>A player past the first races, on the map of tier 1.</summary>
+	/// <summary>A player past the first races goes from the main menu to the map of tier 1.</summary>
 	static void OpenMap()
 	{
 		TestGame.Boot();
 		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
 		UserDataManager.Instance.userData.lastCrownBoxClaimDate = TTDateTime.MinValue;
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAP);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
 		Engine.Advance(1f);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 	}
 
 	/// <summary>Picks the race on the map and starts it from its intro; returns once the gates open.</summary>
