@@ -33,12 +33,13 @@ public static class Program
 		AwaitWeb();
 	}
 
-	/// <summary>Runs frames until every web call sent is answered (at most about two seconds).</summary>
+	/// <summary>Waits for every web call sent to be answered, running one frame each time answers are in to
+	/// deliver them (at most about two seconds), so game time moves the same however fast the server is.</summary>
 	public static void AwaitWeb()
 	{
 		for (int i = 0; BestHTTP.HTTPRequest.Outstanding > 0 && i < 2000; i++) {
-			System.Threading.Thread.Sleep(1);
-			Engine.Frame();
+			if (BestHTTP.HTTPRequest.InFlight > 0) System.Threading.Thread.Sleep(1);
+			else Engine.Frame();
 		}
 	}
 

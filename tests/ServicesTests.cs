@@ -88,15 +88,14 @@ public class ServicesTests
 	{
 		TestGame.Boot();
 		List<KeyValuePair<string, Dictionary<string, string>>> events = SwrveComponent.Instance.SDK.Events;
-		int from = events.Count;
 		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Win, new RaceType.RaceBonus { Fame = 100, Finish = 50 }, new Wager(200, 500, 0), true);
 		ResourceManager.Instance.AddCash(1000);
 		ResourceManager.Instance.DeductCash(300, ResourceManager.Category.Upgrade, "Speed2");
-		Dictionary<string, string> race = events.Find(e => e.Key == "race.win").Value;
+		Dictionary<string, string> race = events.FindLast(e => e.Key == "race.win").Value;
 		Assert.Equal(("150", "200", "500", "true"), (race["bonus"], race["bet"], race["win"], race["did_win"]));
-		Dictionary<string, string> item = events.Find(e => e.Key == "item.purchase").Value;
+		Dictionary<string, string> item = events.FindLast(e => e.Key == "item.purchase").Value;
 		Assert.Equal(("Speed2", "Upgrade", "300"), (item["item_id"], item["item_type"], item["cash"]));
-		Dictionary<string, string> spend = events.Find(e => e.Key == "purchase").Value;
+		Dictionary<string, string> spend = events.FindLast(e => e.Key == "purchase").Value;
 		Assert.Equal(("Speed2", "cash", "300"), (spend["item"], spend["currency"], spend["cost"]));
 	}
 

@@ -40,12 +40,16 @@ namespace BestHTTP
 
 		/// <summary>How many requests are sent and not yet called back (for the driver, which waits for them).</summary>
 		public static int Outstanding { get; private set; }
+		static int s_InFlight;
+		/// <summary>How many requests are still waiting for their answer.</summary>
+		public static int InFlight { get { return s_InFlight; } }
 		static HTTPRequest() { Engine.OnStart += () => Outstanding = 0; }
 
 		/// <summary>Starts the request; sending it again after its callback repeats it.</summary>
 		public void Send()
 		{
 			Outstanding++;
+			System.Threading.Interlocked.Increment(ref s_InFlight);
 			Deliver(Fetch());
 		}
 
@@ -73,6 +77,7 @@ namespace BestHTTP
 			}
 			catch (TaskCanceledException) { State = HTTPRequestStates.TimedOut; }
 			catch (Exception e) { Exception = e; State = HTTPRequestStates.Error; }
+			finally { System.Threading.Interlocked.Decrement(ref s_InFlight); }
 			return null;
 		}
 	}
