@@ -366,6 +366,7 @@ public class HorseAppearanceScreenScript : TTScreenBase
 		if(UserHorseManager.GetActiveHorse().adultDate == null){
 			UserHorseManager.GetActiveHorse().adultDate = TTDateTime.Now;
 		}
+		UserDataManager.Instance.userData.ftuePhaseIndex = Mathf.Max(UserDataManager.Instance.userData.ftuePhaseIndex, 1);
 		
 		return true;
 		       
