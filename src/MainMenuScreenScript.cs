@@ -1,13 +1,24 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The hub: opens the map, the stable and the free horseshoes screen.
+/// The hub: opens the map, the stable, horse select and the free horseshoes screen.
 /// </summary>
 public class MainMenuScreenScript : MonoBehaviour
 {
-	void Start()
+	IEnumerator Start()
 	{
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
+		// A foal in the barn shows its poppit, the way into its training, once the barn has started.
+		yield return null;
+		if (FoalManager.Instance != null)
+			FoalManager.Instance.ShowFoalPoppitIfExists();
+	}
+
+	void OnDestroy()
+	{
+		if (FoalManager.Instance != null)
+			FoalManager.Instance.HideFoalPoppit();
 	}
 
 	void OnMapClicked()
@@ -20,6 +31,12 @@ public class MainMenuScreenScript : MonoBehaviour
 	{
 		AudioManager.instance.PlayButtonSound();
 		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MYSTABLE, ScreenTweens.TWEEN_LEFT);
+	}
+
+	void OnHorsesClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_HORSESELECT, ScreenTweens.TWEEN_LEFT);
 	}
 
 	void OnFreeHorseshoesClicked()

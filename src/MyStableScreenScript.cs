@@ -380,9 +380,9 @@ public class MyStableScreenScript : MonoBehaviour
 
 				UIUtils.PunchScale(btn);
 
-				// Breeding is only offered while the next tier's horse is still a foal and the
+				// Breeding is only offered while the next tier's horse is not yet born and the
 				// current tier's horse is an adult.
-				if(nextRunHorse != null && nextRunHorse.lifeStage == Horse.LifeStage.FOAL)
+				if(nextRunHorse != null && nextRunHorse.lifeStage == Horse.LifeStage.UNBORN)
 				{
 					if(curHorse!=null && curHorse.lifeStage == Horse.LifeStage.ADULT)
 					{

@@ -11,6 +11,7 @@ public static class Screens
 	public const string SCREEN_MAINMENU = "MainMenuScreen";
 	public const string SCREEN_MAP = "MapScreen";
 	public const string SCREEN_MYSTABLE = "MyStableScreen";
+	public const string SCREEN_HORSESELECT = "HorseSelectScreen";
 	public const string SCREEN_UPGRADES = "UpgradesScreen";
 	public const string SCREEN_HORSEAPPEARANCE = "HorseAppearanceScreen";
 	public const string SCREEN_HORSEBREEDING = "HorseBreedingScreen";

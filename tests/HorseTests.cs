@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,16 @@ public class HorseTests
 		TestGame.Type(Screens + "AgeSelectScreen/AgeInput", "30");
 		TestGame.Tap(Screens + "AgeSelectScreen/ContinueButton");
 		return dir;
+	}
+
+	/// <summary>A new player through appearance and the share screen to the stable.</summary>
+	static User ToStable()
+	{
+		ToAppearance();
+		TestGame.Tap(Appearance + "Right/ContinueButton");
+		TestGame.Tap(Screens + "ShareScreen/ExitButton");
+		TestGame.Tap(Screens + "MainMenuScreen/StableButton");
+		return UserDataManager.Instance.userData;
 	}
 
 	static void Close(string popup)
@@ -47,5 +58,162 @@ public class HorseTests
 		TestGame.Boot(dir);
 		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 		Assert.Equal("Dobbin", UserHorseManager.GetActiveHorse().name);
+	}
+
+	[Fact]
+	public void APremiumCoatIsUnlockedWithHorseshoesWhileTheBoughtCoatStaysLockedWhenTheStoreIsUnpaid()
+	{
+		ToAppearance();
+		User user = UserDataManager.Instance.userData;
+		TestGame.Tap(Appearance + "Right/HorseColorButton");
+		TestGame.Tap(Appearance + "HorseColors/HorseColor_Zebra");
+		TestGame.Tap("UI Root/Popups/PopupFTUE(Clone)/Container/ButtonOne");
+		Close(Popup);
+		Assert.Equal("Purchase failed. The payment was not made.", TestGame.Label(Popup + "Body"));
+		Close(Popup);
+		Assert.Empty(user.purchasedHorseTextures);
+		Assert.True(Engine.FindPath(Appearance + "HorseColors/HorseColor_Zebra/Lock").activeSelf);
+
+		user.premium = 30;
+		TestGame.Tap(Appearance + "Right/BreedingUnlocksButton");
+		TestGame.Tap(Appearance + "HorseSwatchPanel/Patterns/Swatch(Clone)#2");
+		Assert.Equal("UNLOCK APPALOOSA?", TestGame.Label(Appearance + "HorseSwatchPanel/ConfirmButton/Header"));
+		TestGame.Tap(Appearance + "HorseSwatchPanel/ConfirmButton");
+		Close(Popup);
+		Assert.Equal(5, user.premium);
+		Assert.Contains("Horse_Appaloosa", user.unlockedHorseTextures);
+		Assert.Null(Engine.FindPath(Appearance + "HorseSwatchPanel/Patterns/Swatch(Clone)#2/Locked"));
+	}
+
+	[Fact]
+	public void TheStableStepsThroughTheTiersAndHorseSelectShowsTheTappedOrCentredHorse()
+	{
+		ToStable();
+		const string Stable = Screens + "MyStableScreen/Panel/";
+		Assert.Equal((UserHorseManager.GetActiveHorse().name, "TIER 1", false), (TestGame.Label(Stable + "Horse"), TestGame.Label(Stable + "Tier"), Engine.FindPath(Stable + "Lock") != null));
+		Assert.Equal("Races: 0", TestGame.Label(Stable + "Stats/Races"));
+		TestGame.Tap(Stable + "RightButton");
+		Assert.Equal(("TBD", "TIER 2", true), (TestGame.Label(Stable + "Horse"), TestGame.Label(Stable + "Tier"), Engine.FindPath(Stable + "Lock") != null));
+		TestGame.Tap(Stable + "LeftButton");
+		TestGame.Tap(Stable + "LeftButton");
+		Assert.Equal("SPECIAL", TestGame.Label(Stable + "Tier"));
+
+		UserHorseManager.GetActiveHorse().stats.starts = 3;
+		UserHorseManager.GetHorseByTier(2).stats.starts = 1;
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		TestGame.Tap(Screens + "MainMenuScreen/HorsesButton");
+		const string Select = Screens + "HorseSelectScreen/";
+		Assert.Equal(("TIER 1", "Starts: 3"), (TestGame.Label(Select + "Scroll/Grid/Horse1/Tier"), TestGame.Label(Select + "Starts")));
+		TestGame.Tap(Select + "Scroll/Grid/Horse2");
+		Assert.Equal("Starts: 1", TestGame.Label(Select + "Starts"));
+		Engine.FindPath(Select + "Scroll/Grid").GetComponent<UICenterOnChild>().CenterOn(Engine.FindPath(Select + "Scroll/Grid/Horse1").transform);
+		Assert.Equal("Starts: 3", TestGame.Label(Select + "Starts"));
+	}
+
+	/// <summary>From the stable, breeds a standard foal of tier 2 and names it Sunny.</summary>
+	static void BreedAFoal(User user)
+	{
+		const string Breeding = Screens + "HorseBreedingScreen/";
+		TestGame.Tap(Screens + "MyStableScreen/Panel/BreedingButton");
+		Engine.Advance(5f);
+		Assert.Equal(new[] { "3,000", "20", "35" }, new[] { "Standard", "Premium", "Hybrid" }.Select(o => TestGame.Label(Breeding + "Select/" + o + "/Cost")));
+		TestGame.Tap(Breeding + "Select/RegenerateButton");
+		Close(Popup);
+		Engine.Advance(5f);
+		Assert.Equal(0, user.premium);
+		TestGame.Tap(Breeding + "Select/Standard");
+		Close(Popup);
+		Assert.Equal("You need more horse bucks to buy this horse.", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Body"));
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/CloseButton");
+		user.cash = 3000;
+		TestGame.Tap(Breeding + "Select/Standard");
+		Close(Popup);
+		Engine.Advance(30f);
+		Assert.Equal("TIER 2 STANDARD FOAL", TestGame.Label(Breeding + "Final/Level"));
+		TestGame.Type(Breeding + "Final/Name", "Sunny");
+		TestGame.Tap(Breeding + "Final/FinalizeButton");
+	}
+
+	[Fact]
+	public void BreedingOffersThreeFoalsOfTheNextTierRegeneratesThemAndSellsOneOnlyForItsPrice()
+	{
+		User user = ToStable();
+		user.premium = 2;
+		BreedAFoal(user);
+		Horse foal = UserHorseManager.GetHorseByTier(2);
+		Assert.Equal(("Sunny", Horse.LifeStage.FOAL, 0u), (foal.name, foal.lifeStage, user.cash));
+		Assert.NotNull(Engine.FindPath(Screens + "FoalHomeScreen"));
+	}
+
+	[Fact]
+	public void AFoalTrainsSpeedsUpClaimsItsPointsAndGrowsUpToRace()
+	{
+		string dir = ToAppearance();
+		Horse offer = HorseTypeManager.Instance.GetHorseFromKey("2Standard");
+		offer.minAttr1 = offer.minAttr2 = offer.minAttr3 = offer.minAttr4 = 200;
+		offer.tier = 2;
+		Horse foal = HorseTypeManager.Instance.GetNewBredHorse(offer, UserHorseManager.GetActiveHorse());
+		UserHorseManager.SetNextTierHorse(foal);
+		TestGame.Tap(Appearance + "Right/ContinueButton");
+		TestGame.Boot(dir);
+		TestGame.Tap("UI Root/Popups/FoalPoppit/Container");
+		const string Foal = Screens + "FoalHomeScreen/";
+		User user = UserDataManager.Instance.userData;
+		foal = UserHorseManager.GetFoalIfExists();
+		float speed = foal.attr1;
+		TestGame.Tap(Foal + "Trainings/Training01");
+		Assert.Equal("5:00", TestGame.Label(Foal + "Poppit/Box/StartButton/Time"));
+		TestGame.Tap(Foal + "Poppit/Box/StartButton");
+		TestGame.Tap(Foal + "Trainings/Training01");
+		Assert.Equal("1", TestGame.Label(Foal + "Poppit/Box/SpeedUpButton/Cost"));
+		user.premium = 1;
+		TestGame.Tap(Foal + "Poppit/Box/SpeedUpButton");
+		Close(Popup);
+		TestGame.Tap(Foal + "Trainings/Training01");
+		Assert.Equal((0, speed + 2), (user.premium, foal.attr1));
+		Assert.Null(FoalTrainingManager.GetInProgressTrainingActivity());
+
+		FoalTrainingManager.Instance.ReduceAdultTime(foal, 48 * 3600);
+		Engine.Advance(3f);
+		TestGame.Tap(Foal + "FinalizeButton");
+		Engine.Advance(10f);
+		Assert.Equal(Horse.LifeStage.ADULT, foal.lifeStage);
+		TestGame.Tap(Screens + "FoalReadyToRaceScreen/ContinueButton");
+		TestGame.Tap("UI Root/Popups/PopupFTUE(Clone)/Container/ButtonOne");
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+	}
+
+	[Fact]
+	public void TheShareScreenHandsItsScreenshotToTheShareStandIn()
+	{
+		ToAppearance();
+		TestGame.Tap(Appearance + "Right/ContinueButton");
+		TestGame.Tap(Screens + "ShareScreen/ShareButton");
+		var shared = Assert.Single(TTNativeUtils.Instance.SharedMedia);
+		Assert.Equal(("Meet my new racehorse!", Screen.width), (shared.text, shared.image.width));
+		Assert.NotNull(Engine.FindPath(Screens + "ShareScreen/ShareButton"));
+	}
+
+	[Fact]
+	public void TheOneTimeOfferTradesTheCoatOfThePremiumRivalForThreeQuartersOfItsPrice()
+	{
+		ToAppearance();
+		User user = UserDataManager.Instance.userData;
+		// What a race leaves: the last premium rival seen.
+		GameObject go = new GameObject("Rival");
+		go.SetActive(false);
+		HorseController rival = go.AddComponent<HorseController>();
+		rival.MyPremiumHorse = PremiumHorseManager.Instance.GetPremiumHorseFromId("Horse_Pinto");
+		typeof(HorseController).GetField("_horse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rival, new Horse(1) { horsecolor = "Horse_Pinto" });
+		PremiumHorseManager.Instance.LastHorseControllerSeen = rival;
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_ONE_TIME_HORSE_OFFER, ScreenTweens.NONE);
+		Engine.Advance(1f);
+		Assert.Equal("23", TestGame.Label(Screens + "OneTimeHorseOfferScreen/TradeButton/Cost"));
+		user.premium = 30;
+		TestGame.Tap(Screens + "OneTimeHorseOfferScreen/TradeButton");
+		Close(Popup);
+		Engine.Advance(6f);
+		Assert.Equal((7, "Horse_Pinto"), (user.premium, UserHorseManager.GetActiveHorse().horsecolor));
+		Assert.NotNull(Engine.FindPath(Screens + "HorseTradeCompleteScreen/FinalText"));
 	}
 }

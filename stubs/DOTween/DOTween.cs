@@ -159,7 +159,7 @@ namespace DG.Tweening
 		}
 
 		/// <summary>Kills the tween; with complete, a finite tween first jumps to its end and completes.</summary>
-		public void Kill(bool complete = false)
+		internal void KillTween(bool complete)
 		{
 			if (m_Killed) return;
 			if (complete && m_Loops >= 0) {
@@ -249,6 +249,15 @@ namespace DG.Tweening
 	public sealed class Tweener : Tween
 	{
 		internal Tweener(object target, float duration) : base(target, duration) { }
+	}
+
+	public static class TweenExtensions
+	{
+		/// <summary>As DOTween's: a null tween is ignored.</summary>
+		public static void Kill(this Tween t, bool complete = false)
+		{
+			if (t != null) t.KillTween(complete);
+		}
 	}
 
 	public static class TweenSettingsExtensions
