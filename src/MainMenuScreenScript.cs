@@ -1,15 +1,26 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The hub: opens the map, the stable and the free horseshoes screen, and shows the leaderboard awards
-/// won since the last visit.
+/// The hub: opens the map, the stable, horse select and the free horseshoes screen, and shows the
+/// leaderboard awards won since the last visit.
 /// </summary>
 public class MainMenuScreenScript : MonoBehaviour
 {
-	void Start()
+	IEnumerator Start()
 	{
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
 		TTWebServices.Awards.Service.ShowPendingAwards();
+		// A foal in the barn shows its poppit, the way into its training, once the barn has started.
+		yield return null;
+		if (FoalManager.Instance != null)
+			FoalManager.Instance.ShowFoalPoppitIfExists();
+	}
+
+	void OnDestroy()
+	{
+		if (FoalManager.Instance != null)
+			FoalManager.Instance.HideFoalPoppit();
 	}
 
 	void OnMapClicked()
@@ -22,6 +33,12 @@ public class MainMenuScreenScript : MonoBehaviour
 	{
 		AudioManager.instance.PlayButtonSound();
 		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MYSTABLE, ScreenTweens.TWEEN_LEFT);
+	}
+
+	void OnHorsesClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_HORSESELECT, ScreenTweens.TWEEN_LEFT);
 	}
 
 	void OnFreeHorseshoesClicked()
