@@ -57,7 +57,8 @@ public class WheelSpinPopupScript : MonoBehaviour
 		{
 			_prizeWheelManager = _wheelPrefab.GetComponent<PrizeWheelManager>();
 			_spinItem = TTStoreItemManager.Instance.GetFirstStoreItemByTag(TTStoreItemTag.spin);
-			BarnHelpers.Instance.Disable3dCameras();
+			// The wheel can be the first screen, opened before the barn scene has loaded.
+			if (BarnHelpers.Instance != null) BarnHelpers.Instance.Disable3dCameras();
 
 		}else{
 			Logger.Error("Error instantiating prize wheel");

@@ -1,5 +1,6 @@
 // Stand-in for Unity's animation components (UnityEngine): Animation plays its clips by name over
-// engine time (nothing moves); Animator takes its calls.
+// engine time (nothing moves); Animator plays its states over engine time at its speed and sends a state's
+// animation event when the state reaches its end.
 using System;
 using System.Collections.Generic;
 
@@ -78,6 +79,38 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
+		/// <summary>Set in a prefab: "State:seconds:Method" sends Method to the object once State has played that long.</summary>
+		public string[] events = new string[0];
+		[NonSerialized] string m_State;
+		[NonSerialized] float m_Elapsed;
+		[NonSerialized] bool m_Sent;
+		static readonly List<Animator> s_Playing = new List<Animator>();
+
+		static Animator()
+		{
+			Engine.OnFrame += dt => {
+				foreach (Animator a in s_Playing.ToArray()) {
+					if (a.m_Destroyed) { s_Playing.Remove(a); continue; }
+					if (!a.enabled || !a.gameObject.activeInHierarchy || a.m_Sent) continue;
+					a.m_Elapsed += dt * a.speed;
+					foreach (string e in a.events) {
+						string[] p = e.Split(':');
+						if (p[0] != a.m_State || a.m_Elapsed < float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture)) continue;
+						a.m_Sent = true;
+						a.gameObject.SendMessage(p[2], SendMessageOptions.DontRequireReceiver);
+					}
+				}
+			};
+			Engine.OnStart += () => s_Playing.Clear();
+		}
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			if (stateName == m_State && float.IsNegativeInfinity(normalizedTime)) return;
+			m_State = stateName;
+			m_Elapsed = 0f;
+			m_Sent = false;
+			if (!s_Playing.Contains(this)) s_Playing.Add(this);
+		}
 	}
 }

@@ -79,6 +79,7 @@ namespace UnityEngine
 			while (s_FixedAccumulator >= Time.fixedDeltaTime) {
 				s_FixedAccumulator -= Time.fixedDeltaTime;
 				foreach (MonoBehaviour b in Behaviours()) if (b.m_Started && Runs(b)) CallLifecycle(b, "FixedUpdate");
+				Physics.Step();
 				ResumeCoroutines(2);
 			}
 
