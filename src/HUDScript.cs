@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The HUD over every screen: the player's cash, horseshoes and energy, the buttons that open the
-/// shop, and the back button (Escape goes back too while no popup is open).
+/// shop, the mystery box crown bar, the sale button, and the back button (Escape goes back too while no popup is open).
 /// </summary>
 public class HUDScript : MonoBehaviour
 {
@@ -15,6 +15,8 @@ public class HUDScript : MonoBehaviour
 	public UILabel CashLabel;
 	public UILabel PremiumLabel;
 	public UILabel EnergyLabel;
+	public MysteryBoxHudComponent CrownBar;
+	public HudSaleButtonComponent SaleButton;
 
 	void Awake()
 	{
@@ -40,6 +42,10 @@ public class HUDScript : MonoBehaviour
 		CashLabel.text = user.cash.ToString("N0");
 		PremiumLabel.text = user.premium.ToString("N0");
 		EnergyLabel.text = user.energy.ToString();
+		CrownBar.BoxRefresh();
+		// The sale button hides itself while no sale is on.
+		SaleButton.gameObject.SetActive(true);
+		SaleButton.Refresh();
 	}
 
 	public void ShowHUD()

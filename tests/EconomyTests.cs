@@ -64,4 +64,74 @@ public class EconomyTests : IDisposable
 		TestGame.Tap(wheel + "Prize/CollectButton");
 		Assert.Equal(309u, user.cash);
 	}
+
+	[Fact]
+	public void AnOfferCodeGrantsTenHorseshoesOnceAndUnknownUsedOrEmptyCodesGrantNothing()
+	{
+		User user = ReturningPlayer();
+		TestGame.Tap(Screens + "MainMenuScreen/FreeHorseshoesButton");
+		TestGame.Tap(Immediate + "FreeHorseshoesScreen/PromoCodeButton");
+		string popup = "UI Root/Popups/PopupOfferCode(Clone)/Container/";
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal(0, user.premium);
+		TestGame.Type(popup + "CodeInput", "NOSUCHCODE");
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal("That code is not valid.", TestGame.Label(popup + "Status"));
+		TestGame.Type(popup + "CodeInput", "freeshoes10");
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal(10, user.premium);
+		Assert.Null(Engine.FindPath(popup));
+
+		ScreenManager.Instance.ShowOfferCodePopup();
+		Engine.Advance(1f);
+		TestGame.Type(popup + "CodeInput", "FREESHOES10");
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal("That code has already been used.", TestGame.Label(popup + "Status"));
+		Assert.Equal(10, user.premium);
+	}
+
+	[Fact]
+	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCap()
+	{
+		ReturningPlayer(u => { u.energy = 5; u.lastEnergyFill = TTDateTime.Now; });
+		UnbiasedTime.Offset = TimeSpan.FromMinutes(25);
+		Engine.Advance(1.5f);
+		Assert.Equal("7", TestGame.Label(Screens + "HUD/Container/Energy"));
+		UnbiasedTime.Offset = TimeSpan.FromHours(2);
+		Engine.Advance(1.5f);
+		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+	}
+
+	[Fact]
+	public void TenCrownsAndAnEndedCooldownOpenAMysteryBoxWhoseRewardsAreShownAndCredited()
+	{
+		User user = ReturningPlayer(u => { u.raceCrowns = 10; u.lastCrownBoxClaimDate = TTDateTime.Now.AddHours(-23); });
+		string bar = Screens + "HUD/Container/CrownBar/";
+		TestGame.Tap(Screens + "HUD/Container/CrownBar");
+		string speedup = "UI Root/Popups/MysteryBoxSpeedupPopup(Clone)/";
+		Assert.StartsWith("Available in 59:5", TestGame.Label(speedup + "Countdown/Time"));
+		Assert.Null(Engine.FindPath(speedup + "ClaimButton"));
+		TestGame.Tap(speedup + "CloseButton");
+
+		UnbiasedTime.Offset = TimeSpan.FromHours(2);
+		Engine.Advance(1.5f);
+		Assert.NotNull(Engine.FindPath(bar + "Crowns/Crown10"));
+		TestGame.Tap(Screens + "HUD/Container/CrownBar");
+		string box = "UI Root/Popups/PopupMysteryBox(Clone)/";
+		Engine.Advance(1f);
+		TestGame.Tap(box + "TapArea");
+		int cash = 0, premium = 0;
+		while (Engine.FindPath(box) != null) {
+			Engine.Advance(1f);
+			int amount = int.Parse(TestGame.Label(box + "Box/Amount"), System.Globalization.NumberStyles.AllowThousands);
+			if (TestGame.Label(box + "Box/Title") == "FREE HORSESHOES") premium += amount; else cash += amount;
+			TestGame.Tap(box + "TapArea");
+		}
+		Assert.True(cash + premium > 0);
+		Assert.Equal((uint)cash, user.cash);
+		Assert.Equal(premium, user.premium);
+		Assert.Equal(0, user.raceCrowns);
+		Assert.NotNull(Engine.FindPath(bar + "Cooldown"));
+		Assert.Null(Engine.FindPath(bar + "Claim"));
+	}
 }
