@@ -134,4 +134,42 @@ public class EconomyTests : IDisposable
 		Assert.NotNull(Engine.FindPath(bar + "Cooldown"));
 		Assert.Null(Engine.FindPath(bar + "Claim"));
 	}
+
+	[Fact]
+	public void UpgradesApplyAtOnceOrAfterTheirDeliveryTimeOrAtOnceForHorseshoes()
+	{
+		User user = ReturningPlayer(u => { u.cash = 2000; u.premium = 5; });
+		Horse horse = UserHorseManager.GetHorseByTier(1);
+		float speed = horse.attr1;
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_UPGRADES);
+		Engine.Advance(1f);
+		string screen = Screens + "UpgradesScreen/";
+		Assert.Equal("Speed Training", TestGame.Label(screen + "Title"));
+		Assert.Equal("Level 1", TestGame.Label(screen + "Level"));
+		Assert.Equal("200", TestGame.Label(screen + "CashButton/Cost"));
+		TestGame.Tap(screen + "CashButton");
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.Equal(speed + 5, horse.attr1);
+		Assert.Equal(1800u, user.cash);
+		Assert.Equal("Level 2", TestGame.Label(screen + "Level"));
+
+		string popup = "UI Root/Popups/Popup(Clone)/Container/";
+		TestGame.Tap(screen + "CashButton");
+		TestGame.Tap(popup + "ButtonTwo");
+		Assert.Equal(1400u, user.cash);
+		Assert.Equal(speed + 5, horse.attr1);
+		Assert.Equal("1", TestGame.Label(screen + "SpeedupButton/Cost"));
+		TestGame.Tap(screen + "SpeedupButton");
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.Equal(speed + 15, horse.attr1);
+		Assert.Equal(4, user.premium);
+		TestGame.Tap(Mini + "ButtonOne");
+
+		TestGame.Tap(screen + "CashButton");
+		TestGame.Tap(popup + "ButtonTwo");
+		UnbiasedTime.Offset = TimeSpan.FromMinutes(16);
+		Engine.Advance(1.5f);
+		Assert.Equal(speed + 30, horse.attr1);
+		Assert.Equal("COMPLETED", TestGame.Label(popup + "Title"));
+	}
 }
