@@ -105,11 +105,11 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void TenCrownsAndAnEndedCooldownOpenAMysteryBoxWhoseRewardsAreShownAndCredited()
 	{
-		User user = ReturningPlayer(u => { u.raceCrowns = 10; u.lastCrownBoxClaimDate = TTDateTime.Now.AddHours(-23); });
+		User user = ReturningPlayer(u => { u.raceCrowns = 10; u.lastCrownBoxClaimDate = TTDateTime.Now.AddHours(-23).AddMinutes(-1); });
 		string bar = Screens + "HUD/Container/CrownBar/";
 		TestGame.Tap(Screens + "HUD/Container/CrownBar");
 		string speedup = "UI Root/Popups/MysteryBoxSpeedupPopup(Clone)/";
-		Assert.StartsWith("Available in 59:5", TestGame.Label(speedup + "Countdown/Time"));
+		Assert.Matches("^Available in (58:5.|59:00)$", TestGame.Label(speedup + "Countdown/Time"));
 		Assert.Null(Engine.FindPath(speedup + "ClaimButton"));
 		TestGame.Tap(speedup + "CloseButton");
 
@@ -171,5 +171,44 @@ public class EconomyTests : IDisposable
 		Engine.Advance(1.5f);
 		Assert.Equal(speed + 30, horse.attr1);
 		Assert.Equal("COMPLETED", TestGame.Label(popup + "Title"));
+	}
+
+	[Fact]
+	public void ABalanceCheckConfirmsAndDeductsOrShowsTheInsufficientPopupWhoseShopButtonOpensTheShop()
+	{
+		User user = ReturningPlayer(u => u.premium = 60);
+		Action spend = () => ResourceManager.Instance.DeductPremium(50);
+		ResourceManager.Instance.DoBalanceCheckWithCallbacks(ResourceManager.Currency.Premium, 50, "GOLDEN WHIP", spend);
+		Engine.Advance(1f);
+		Assert.Equal("Spend 50 horseshoes on GOLDEN WHIP?", TestGame.Label(Mini + "Body"));
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.Equal(10, user.premium);
+
+		ResourceManager.Instance.DoBalanceCheckWithCallbacks(ResourceManager.Currency.Premium, 50, "GOLDEN WHIP", spend);
+		Engine.Advance(1f);
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonOne");
+		Assert.NotNull(Engine.FindPath(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.premium.small"));
+		Assert.Equal(10, user.premium);
+	}
+
+	[Fact]
+	public void TheSaleButtonCountsDownTheFirstTimeOfferAndTheTargetedOfferCountsDownToItsExitConfirmation()
+	{
+		ReturningPlayer();
+		string sale = Screens + "HUD/Container/SaleButton/";
+		Assert.Equal("STARTING OUT CASH PACK", TestGame.Label(sale + "Title"));
+		Assert.StartsWith("Expires in 23:59:", TestGame.Label(sale + "Time"));
+		TestGame.Tap(Screens + "HUD/Container/SaleButton");
+		Assert.Equal("Starter Bundle", TestGame.Label(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.bundle.starter/Title"));
+		TestGame.Tap(Immediate + "IAPScreen/CloseButton");
+
+		ScreenManager.Instance.ShowTargetedOfferScreen();
+		string offer = Immediate + "TargetedOfferScreen/";
+		Engine.Advance(1f);
+		Assert.Equal("Handful of Horseshoes", TestGame.Label(offer + "Title"));
+		Assert.Matches("^Expires in 5[89] seconds$", TestGame.Label(offer + "Countdown/Time"));
+		Engine.Advance(60f);
+		TestGame.Tap(offer + "ConfirmExit/Container/LeaveButton");
+		Assert.Null(Engine.FindPath(offer));
 	}
 }
