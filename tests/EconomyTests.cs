@@ -1,0 +1,214 @@
+using System;
+using PhotoFinish.Storage;
+using UnityEngine;
+using Xunit;
+
+public class EconomyTests : IDisposable
+{
+	const string Screens = "UI Root/Screens/";
+	const string Immediate = "UI Root/Immediate/";
+	const string Mini = "UI Root/Popups/PopupMini(Clone)/Container/";
+
+	public void Dispose()
+	{
+		UnbiasedTime.Offset = TimeSpan.Zero;
+	}
+
+	/// <summary>A player past the tutorial set up by setup, saved, and the game started again as they come back.</summary>
+	static User ReturningPlayer(Action<User> setup = null)
+	{
+		string data = TestGame.Boot();
+		User user = UserDataManager.Instance.userData;
+		user.isNewUser = false;
+		user.age = 30;
+		user.ftuePhaseIndex = 1;
+		if (setup != null) setup(user);
+		PersistentData.SetDirty();
+		Engine.Advance(1f);
+		TestGame.Boot(data);
+		return UserDataManager.Instance.userData;
+	}
+
+	[Fact]
+	public void TheShopListsItsTagsItemsAndAnUnpaidPurchaseShowsTheFailureAndGrantsNothing()
+	{
+		User user = ReturningPlayer();
+		TestGame.Tap(Screens + "HUD/Container/AddCash");
+		string shop = Immediate + "IAPScreen/Scroll/Buttons/";
+		Assert.Equal("Bag of Bucks", TestGame.Label(shop + "Btn_iap.cash.medium/Title"));
+		Assert.Equal("$9.99", TestGame.Label(shop + "Btn_iap.cash.medium/Buy/Price"));
+		Assert.Null(Engine.FindPath(shop + "Btn_iap.premium.small"));
+
+		TestGame.Tap(shop + "Btn_iap.cash.medium/Buy");
+		Assert.Equal("Buy Bag of Bucks?", TestGame.Label(Mini + "Body"));
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.StartsWith("Purchase failed.", TestGame.Label(Mini + "Body"));
+		Assert.Equal(0u, user.cash);
+		Assert.NotNull(Engine.FindPath(Immediate + "IAPScreen"));
+	}
+
+	[Fact]
+	public void TheWheelOpensWhileAFreeSpinIsHeldAndCreditsTheSliceTimesTheLoyaltyMultiplier()
+	{
+		User user = ReturningPlayer(u => { u.freeSpins = 1; u.consecutiveDaysPlayed = 9; });
+		string wheel = Screens + "WheelSpinScreen/";
+		Assert.Equal("1", TestGame.Label(wheel + "TapToSpin/FreeSpins"));
+		UnityEngine.Random.InitState(2);
+		TestGame.Tap(wheel + "SpinArea");
+		Engine.Advance(7f);
+		Assert.Equal(0, user.freeSpins);
+		Assert.Equal("Day 8", TestGame.Label(wheel + "Prize/Days/Day/Label"));
+		Assert.Equal("1.03x", TestGame.Label(wheel + "Prize/Loyalty"));
+		Assert.Equal("300", TestGame.Label(wheel + "Prize/Won"));
+		Assert.Equal("309", TestGame.Label(wheel + "Prize/Reward"));
+		TestGame.Tap(wheel + "Prize/CollectButton");
+		Assert.Equal(309u, user.cash);
+	}
+
+	[Fact]
+	public void AnOfferCodeGrantsTenHorseshoesOnceAndUnknownUsedOrEmptyCodesGrantNothing()
+	{
+		User user = ReturningPlayer();
+		TestGame.Tap(Screens + "MainMenuScreen/FreeHorseshoesButton");
+		TestGame.Tap(Immediate + "FreeHorseshoesScreen/PromoCodeButton");
+		string popup = "UI Root/Popups/PopupOfferCode(Clone)/Container/";
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal(0, user.premium);
+		TestGame.Type(popup + "CodeInput", "NOSUCHCODE");
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal("That code is not valid.", TestGame.Label(popup + "Status"));
+		TestGame.Type(popup + "CodeInput", "freeshoes10");
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal(10, user.premium);
+		Assert.Null(Engine.FindPath(popup));
+
+		ScreenManager.Instance.ShowOfferCodePopup();
+		Engine.Advance(1f);
+		TestGame.Type(popup + "CodeInput", "FREESHOES10");
+		TestGame.Tap(popup + "ApplyButton");
+		Assert.Equal("That code has already been used.", TestGame.Label(popup + "Status"));
+		Assert.Equal(10, user.premium);
+	}
+
+	[Fact]
+	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCap()
+	{
+		ReturningPlayer(u => { u.energy = 5; u.lastEnergyFill = TTDateTime.Now; });
+		UnbiasedTime.Offset = TimeSpan.FromMinutes(25);
+		Engine.Advance(1.5f);
+		Assert.Equal("7", TestGame.Label(Screens + "HUD/Container/Energy"));
+		UnbiasedTime.Offset = TimeSpan.FromHours(2);
+		Engine.Advance(1.5f);
+		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+	}
+
+	[Fact]
+	public void TenCrownsAndAnEndedCooldownOpenAMysteryBoxWhoseRewardsAreShownAndCredited()
+	{
+		User user = ReturningPlayer(u => { u.raceCrowns = 10; u.lastCrownBoxClaimDate = TTDateTime.Now.AddHours(-23).AddMinutes(-1); });
+		string bar = Screens + "HUD/Container/CrownBar/";
+		TestGame.Tap(Screens + "HUD/Container/CrownBar");
+		string speedup = "UI Root/Popups/MysteryBoxSpeedupPopup(Clone)/";
+		Assert.Matches("^Available in (58:5.|59:00)$", TestGame.Label(speedup + "Countdown/Time"));
+		Assert.Null(Engine.FindPath(speedup + "ClaimButton"));
+		TestGame.Tap(speedup + "CloseButton");
+
+		UnbiasedTime.Offset = TimeSpan.FromHours(2);
+		Engine.Advance(1.5f);
+		Assert.NotNull(Engine.FindPath(bar + "Crowns/Crown10"));
+		TestGame.Tap(Screens + "HUD/Container/CrownBar");
+		string box = "UI Root/Popups/PopupMysteryBox(Clone)/";
+		Engine.Advance(1f);
+		TestGame.Tap(box + "TapArea");
+		int cash = 0, premium = 0;
+		while (Engine.FindPath(box) != null) {
+			Engine.Advance(1f);
+			int amount = int.Parse(TestGame.Label(box + "Box/Amount"), System.Globalization.NumberStyles.AllowThousands);
+			if (TestGame.Label(box + "Box/Title") == "FREE HORSESHOES") premium += amount; else cash += amount;
+			TestGame.Tap(box + "TapArea");
+		}
+		Assert.True(cash + premium > 0);
+		Assert.Equal((uint)cash, user.cash);
+		Assert.Equal(premium, user.premium);
+		Assert.Equal(0, user.raceCrowns);
+		Assert.NotNull(Engine.FindPath(bar + "Cooldown"));
+		Assert.Null(Engine.FindPath(bar + "Claim"));
+	}
+
+	[Fact]
+	public void UpgradesApplyAtOnceOrAfterTheirDeliveryTimeOrAtOnceForHorseshoes()
+	{
+		User user = ReturningPlayer(u => { u.cash = 2000; u.premium = 5; });
+		Horse horse = UserHorseManager.GetHorseByTier(1);
+		float speed = horse.attr1;
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_UPGRADES);
+		Engine.Advance(1f);
+		string screen = Screens + "UpgradesScreen/";
+		Assert.Equal("Speed Training", TestGame.Label(screen + "Title"));
+		Assert.Equal("Level 1", TestGame.Label(screen + "Level"));
+		Assert.Equal("200", TestGame.Label(screen + "CashButton/Cost"));
+		TestGame.Tap(screen + "CashButton");
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.Equal(speed + 5, horse.attr1);
+		Assert.Equal(1800u, user.cash);
+		Assert.Equal("Level 2", TestGame.Label(screen + "Level"));
+
+		string popup = "UI Root/Popups/Popup(Clone)/Container/";
+		TestGame.Tap(screen + "CashButton");
+		TestGame.Tap(popup + "ButtonTwo");
+		Assert.Equal(1400u, user.cash);
+		Assert.Equal(speed + 5, horse.attr1);
+		Assert.Equal("1", TestGame.Label(screen + "SpeedupButton/Cost"));
+		TestGame.Tap(screen + "SpeedupButton");
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.Equal(speed + 15, horse.attr1);
+		Assert.Equal(4, user.premium);
+		TestGame.Tap(Mini + "ButtonOne");
+
+		TestGame.Tap(screen + "CashButton");
+		TestGame.Tap(popup + "ButtonTwo");
+		UnbiasedTime.Offset = TimeSpan.FromMinutes(16);
+		Engine.Advance(1.5f);
+		Assert.Equal(speed + 30, horse.attr1);
+		Assert.Equal("COMPLETED", TestGame.Label(popup + "Title"));
+	}
+
+	[Fact]
+	public void ABalanceCheckConfirmsAndDeductsOrShowsTheInsufficientPopupWhoseShopButtonOpensTheShop()
+	{
+		User user = ReturningPlayer(u => u.premium = 60);
+		Action spend = () => ResourceManager.Instance.DeductPremium(50);
+		ResourceManager.Instance.DoBalanceCheckWithCallbacks(ResourceManager.Currency.Premium, 50, "GOLDEN WHIP", spend);
+		Engine.Advance(1f);
+		Assert.Equal("Buy GOLDEN WHIP for 50 horseshoes?", TestGame.Label(Mini + "Body"));
+		TestGame.Tap(Mini + "ButtonOne");
+		Assert.Equal(10, user.premium);
+
+		ResourceManager.Instance.DoBalanceCheckWithCallbacks(ResourceManager.Currency.Premium, 50, "GOLDEN WHIP", spend);
+		Engine.Advance(1f);
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonOne");
+		Assert.NotNull(Engine.FindPath(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.premium.small"));
+		Assert.Equal(10, user.premium);
+	}
+
+	[Fact]
+	public void TheSaleButtonCountsDownTheFirstTimeOfferAndTheTargetedOfferCountsDownToItsExitConfirmation()
+	{
+		ReturningPlayer();
+		string sale = Screens + "HUD/Container/SaleButton/";
+		Assert.Equal("STARTING OUT CASH PACK", TestGame.Label(sale + "Title"));
+		Assert.StartsWith("Expires in 23:59:", TestGame.Label(sale + "Time"));
+		TestGame.Tap(Screens + "HUD/Container/SaleButton");
+		Assert.Equal("Starter Bundle", TestGame.Label(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.bundle.starter/Title"));
+		TestGame.Tap(Immediate + "IAPScreen/CloseButton");
+
+		ScreenManager.Instance.ShowTargetedOfferScreen();
+		string offer = Immediate + "TargetedOfferScreen/";
+		Engine.Advance(1f);
+		Assert.Equal("Handful of Horseshoes", TestGame.Label(offer + "Title"));
+		Assert.Matches("^Expires in 5[89] seconds$", TestGame.Label(offer + "Countdown/Time"));
+		Engine.Advance(60f);
+		TestGame.Tap(offer + "ConfirmExit/Container/LeaveButton");
+		Assert.Null(Engine.FindPath(offer));
+	}
+}
