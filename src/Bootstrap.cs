@@ -1,11 +1,12 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using DG.Tweening;
 using PhotoFinish.Storage;
 
 /// <summary>
 /// The boot scene's start-up: reads the game data into the managers, starts the save on the
-/// player's Cognito dataset and, once the first sync has read it, shows the UI, which opens the
-/// first screen. The splash stays until the intro fades it out or the main scene replaces it.
+/// player's Cognito dataset and, once the first sync has read it, loads the main scene and shows
+/// the UI with it, so the first screen finds the barn. The splash goes with the boot scene.
 /// </summary>
 public class Bootstrap : MonoBehaviour
 {
@@ -56,6 +57,14 @@ public class Bootstrap : MonoBehaviour
 	{
 		PersistentData.OnSynchronize -= OnFirstSync;
 		_isReady = true;
+		DontDestroyOnLoad(UIRoot);
+		SceneManager.sceneLoaded += OnMainSceneLoaded;
+		TTSceneManager.instance.LoadMainScene();
+	}
+
+	private void OnMainSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		SceneManager.sceneLoaded -= OnMainSceneLoaded;
 		UIRoot.SetActive(true);
 	}
 
@@ -66,7 +75,7 @@ public class Bootstrap : MonoBehaviour
 
 	public static void FadeOutSplashScreen()
 	{
-		if (_instance != null)
+		if (_instance != null && _instance.SplashScreen != null)
 		{
 			UIWidget splash = _instance.SplashScreen;
 			DOTween.To(() => splash.alpha, x => splash.alpha = x, 0f, 0.5f).OnComplete(() => splash.gameObject.SetActive(false));

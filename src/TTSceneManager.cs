@@ -15,8 +15,14 @@ public class TTSceneManager : MonoBehaviour
 		instance = this;
 	}
 
+	/// <summary>
+	/// Does nothing while the main scene is the one loaded.
+	/// </summary>
 	public void LoadMainScene()
 	{
-		SceneManager.LoadScene(MAIN_SCENE);
+		if (SceneManager.GetActiveScene().name != MAIN_SCENE)
+		{
+			SceneManager.LoadScene(MAIN_SCENE);
+		}
 	}
 }

@@ -8,7 +8,7 @@ public class CoreTests
 	const string Screens = "UI Root/Screens/";
 
 	[Fact]
-	public void ANewPlayerGoesFromTheIntroToAgeSelectAndAReturningChildComesBackToIt()
+	public void ANewPlayerGoesFromTheIntroThroughAgeSelectToHorseAppearanceAndComesBackThereOnRestart()
 	{
 		string data = TestGame.Boot();
 		Assert.NotNull(Engine.FindPath(Screens + "IntroScreen"));
@@ -16,10 +16,14 @@ public class CoreTests
 		TestGame.Type(Screens + "AgeSelectScreen/AgeInput", "12");
 		TestGame.Tap(Screens + "AgeSelectScreen/ContinueButton");
 		Assert.NotNull(Engine.FindPath(Screens + "AgeSelectScreen"));
+		TestGame.Type(Screens + "AgeSelectScreen/AgeInput", "30");
+		TestGame.Tap(Screens + "AgeSelectScreen/ContinueButton");
+		Assert.NotNull(Engine.FindPath(Screens + "HorseAppearanceScreen"));
 
 		TestGame.Boot(data);
 		Assert.Null(Engine.FindPath(Screens + "IntroScreen"));
-		Assert.NotNull(Engine.FindPath(Screens + "AgeSelectScreen"));
+		Assert.NotNull(Engine.FindPath(Screens + "HorseAppearanceScreen"));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

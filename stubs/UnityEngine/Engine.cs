@@ -54,6 +54,7 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 			Resources.ClearCache();
 			SceneManagement.SceneManager.s_ActiveScene = new SceneManagement.Scene();
+			SceneManagement.SceneManager.ClearSceneLoaded();
 			OnStart?.Invoke();
 			try { Assembly.Load("Game"); } catch (Exception) { }
 		}
@@ -482,6 +483,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.s_ActiveScene = new SceneManagement.Scene(name);
 			if (SceneLoader != null) SceneLoader(name);
 			if (op != null) op.isDone = true;
+			SceneManagement.SceneManager.RaiseSceneLoaded();
 		}
 	}
 }

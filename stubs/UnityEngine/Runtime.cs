@@ -165,6 +165,10 @@ namespace UnityEngine
 		public static class SceneManager
 		{
 			internal static Scene s_ActiveScene;
+			/// <summary>Raised once a scene's objects are built and awake, before their Start.</summary>
+			public static event Action<Scene, LoadSceneMode> sceneLoaded;
+			internal static void ClearSceneLoaded() { sceneLoaded = null; }
+			internal static void RaiseSceneLoaded() { if (sceneLoaded != null) sceneLoaded(s_ActiveScene, LoadSceneMode.Single); }
 			public static Scene GetActiveScene() { return s_ActiveScene; }
 			public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, null); }
 			public static AsyncOperation LoadSceneAsync(string sceneName)
