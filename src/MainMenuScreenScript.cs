@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The hub: opens the map, the stable, horse select and the free horseshoes screen, and shows the
+/// The hub: opens the map, the stable, horse select, the free horseshoes screen and the settings, and shows the
 /// leaderboard awards won since the last visit.
 /// </summary>
 public class MainMenuScreenScript : MonoBehaviour
@@ -45,5 +45,11 @@ public class MainMenuScreenScript : MonoBehaviour
 	{
 		AudioManager.instance.PlayButtonSound();
 		ScreenManager.Instance.ShowFreeHorseshoesScreen();
+	}
+
+	void OnSettingsClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_SETTINGS, ScreenTweens.TWEEN_LEFT);
 	}
 }

@@ -35,4 +35,5 @@ public static class Screens
 	public const string SCREEN_LIVE_EVENT = "LiveEventScreen";
 	public const string SCREEN_LIVE_EVENT_OVERVIEW = "LiveEventOverviewScreen";
 	public const string SCREEN_ONLINE_STAKES_LEADERBOARD = "OnlineStakesLeaderboardScreen";
+	public const string SCREEN_SETTINGS = "SettingsScreen";
 }

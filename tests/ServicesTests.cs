@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -51,7 +52,7 @@ public class ServicesTests
 			Award("a1", "cash", 5000, "shard", 2),
 			Award("a2", "premium", 20, "cohort", 1) };
 		TestGame.Boot(dir, server);
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAINMENU);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
 		Engine.Advance(1f);
 		Program.AwaitWeb();
 		Engine.Advance(1f);
@@ -83,44 +84,91 @@ public class ServicesTests
 		Assert.Equal(15, UserDataManager.Instance.userData.premium);
 	}
 
-	[Fact]
-	public void TheEventsOfARaceAndAPurchaseReachSwrveWithTheirAttributes()
+	const string Screens = "UI Root/Screens/";
+	const string Mini = "UI Root/Popups/PopupMini(Clone)/Container/";
+	const string Back = Screens + "HUD/Container/BackButton";
+	const string Settings = Screens + "SettingsScreen/";
+
+	/// <summary>A player past the first races, on the main menu.</summary>
+	static User ToMainMenu(string dataDir = null)
 	{
-		TestGame.Boot();
-		List<KeyValuePair<string, Dictionary<string, string>>> events = SwrveComponent.Instance.SDK.Events;
-		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Win, new RaceType.RaceBonus { Fame = 100, Finish = 50 }, new Wager(200, 500, 0), true);
-		ResourceManager.Instance.AddCash(1000);
-		ResourceManager.Instance.DeductCash(300, ResourceManager.Category.Upgrade, "Speed2");
-		Dictionary<string, string> race = events.FindLast(e => e.Key == "race.win").Value;
-		Assert.Equal(("150", "200", "500", "true"), (race["bonus"], race["bet"], race["win"], race["did_win"]));
-		Dictionary<string, string> item = events.FindLast(e => e.Key == "item.purchase").Value;
-		Assert.Equal(("Speed2", "Upgrade", "300"), (item["item_id"], item["item_type"], item["cash"]));
-		Dictionary<string, string> spend = events.FindLast(e => e.Key == "purchase").Value;
-		Assert.Equal(("Speed2", "cash", "300"), (spend["item"], spend["currency"], spend["cost"]));
+		TestGame.Boot(dataDir);
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		User user = UserDataManager.Instance.userData;
+		(user.isNewUser, user.age, user.ftuePhaseIndex, user.lastCrownBoxClaimDate) = (false, 30, 1, TTDateTime.MinValue);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
+		Engine.Advance(1f);
+		return user;
+	}
+
+	/// <summary>From the main menu, buys the first speed upgrade of the horse in the stable.</summary>
+	static void BuyAnUpgrade()
+	{
+		TestGame.Tap(Screens + "MainMenuScreen/StableButton");
+		TestGame.Tap(Screens + "MyStableScreen/Panel/UpgradesButton");
+		TestGame.Tap(Screens + "UpgradesScreen/CashButton");
+		TestGame.Tap(Mini + "ButtonOne");
 	}
 
 	[Fact]
-	public void TheDailyBonusNotificationIsScheduledAndTheSettingsSwitchCancelsAndRestoresNotifications()
+	public void TheEventsOfAPurchaseAndARaceReachSwrveWithTheirAttributes()
 	{
-		TestGame.Boot();
+		User user = ToMainMenu();
+		user.cash = 200;
+		BuyAnUpgrade();
+		List<KeyValuePair<string, Dictionary<string, string>>> events = SwrveComponent.Instance.SDK.Events;
+		Dictionary<string, string> item = events.FindLast(e => e.Key == "item.purchase").Value;
+		Assert.Equal(("Speed Training1", "Upgrade", "200"), (item["item_id"], item["item_type"], item["cash"]));
+		Dictionary<string, string> spend = events.FindLast(e => e.Key == "purchase").Value;
+		Assert.Equal(("Speed Training1", "cash", "200"), (spend["item"], spend["currency"], spend["cost"]));
+
+		TestGame.Tap(Back);
+		TestGame.Tap(Back);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		TestGame.Tap(Screens + "MapScreen/CircuitButton");
+		Engine.Advance(2f);
+		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
+		Engine.Advance(3f);
+		HorseManager.Instance.GetUserHorseController()._physics_acceleration = 1f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		uint cash = user.cash;
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		Dictionary<string, string> race = events.FindLast(e => e.Key == "race.win").Value;
+		Assert.Equal(((user.cash - cash).ToString(), "true"), (race["bonus"], race["did_win"]));
+	}
+
+	[Fact]
+	public void TheDailyBonusAnUpgradeAndABredFoalScheduleTheirNotificationsAndTheSettingsSwitchCancelsAndRestoresThem()
+	{
+		User user = ToMainMenu();
+		(user.cash, user.lastBonusDate) = (5000, TTDateTime.Now.AddHours(-48));
 		RegionData tier1 = RegionDataManager.Instance.GetRegionDataForTier(1);
 		tier1.curIdxFTUE = tier1.FTUERaces.Count + 1;
-		UserDataManager.Instance.userData.lastBonusDate = new TTDateTime(System.DateTime.Now.AddDays(-2));
-		PhotoFinish.Storage.PersistentData.Save();
+		PhotoFinish.Storage.PersistentData.SetDirty();
+		Engine.Advance(0.1f);
 		PhotoFinish.Storage.PersistentData.Synchronize();
-		Engine.Advance(1f);
+		BuyAnUpgrade();
+		TestGame.Tap(Screens + "UpgradesScreen/CashButton");
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
+		TestGame.Tap(Back);
+		TestGame.Tap(Screens + "MyStableScreen/Panel/BreedingButton");
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "HorseBreedingScreen/Select/Standard");
+		TestGame.Tap(Mini + "ButtonOne");
+		Engine.Advance(30f);
 		var pending = TTNativeUtils.Instance.ScheduledNotifications;
-		Assert.Equal(("Your daily bonus is ready!", 86400), (pending[UserDataManager.Instance.userData.dailyBonusNotifIndex].message, pending[UserDataManager.Instance.userData.dailyBonusNotifIndex].delaySeconds));
+		Assert.Equal(new[] { ("Your daily bonus is ready!", 86400), ("Your Speed Training upgrade is done!", 300),
+			("Your foal is halfway through training!", 86400), ("Your foal is almost grown up!", 172180) }, pending.Values.Select(n => (n.message, n.delaySeconds)));
 
-		GameObject settingSwitch = new GameObject("NotificationsSwitch");
-		GameObject on = new GameObject("On"), off = new GameObject("Off");
-		on.transform.parent = off.transform.parent = settingSwitch.transform;
-		OnOffSwitch onOff = settingSwitch.AddComponent<OnOffSwitch>();
-		(onOff.SettingKey, onOff.OnObject, onOff.OffObject) = ("setting.notifications", on, off);
-		TestGame.Tap("NotificationsSwitch");
+		TestGame.Tap(Screens + "HorseBreedingScreen/Final/FinalizeButton");
+		TestGame.Tap(Back);
+		TestGame.Tap(Screens + "MainMenuScreen/SettingsButton");
+		TestGame.Tap(Settings + "NotificationsSwitch");
 		Assert.Empty(pending);
-		Assert.True(off.activeSelf);
-		TestGame.Tap("NotificationsSwitch");
+		Assert.Equal("OFF", TestGame.Label(Settings + "NotificationsSwitch/Off"));
+		TestGame.Tap(Settings + "NotificationsSwitch");
 		Assert.Equal(7, pending.Count);
 	}
 
@@ -136,7 +184,7 @@ public class ServicesTests
 		LeaderboardInterface.ReportScore(2500, (live, previous) => { }, (score) => { });
 		Program.AwaitWeb();
 		Assert.Equal(2500L, (long)server.Scores["local:me"]["score"]);
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONLINE_STAKES_LEADERBOARD);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_ONLINE_STAKES_LEADERBOARD);
 		Engine.Advance(1f);
 		const string rows = "UI Root/Screens/OnlineStakesLeaderboardScreen/Rows/";
 		Assert.Equal(("1", "Ann"), (TestGame.Label(rows + "Row1/Rank"), TestGame.Label(rows + "Row1/Info/Name")));
@@ -158,16 +206,15 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void TheLanguageSelectorSwitchesTheLanguageAndFontsAndTheLiveEventOverviewPagesThroughItsTips()
+	public void TheLanguageSelectorSwitchesTheLanguageFontsAndLabelsAndKeepsItAndTheLiveEventOverviewPagesThroughItsTips()
 	{
-		TestGame.Boot();
-		GameObject selectorObj = new GameObject("LanguageSelector");
-		LanguageSelector selector = selectorObj.AddComponent<LanguageSelector>();
-		selector.CurLangLabel = new GameObject("Label").AddComponent<UILabel>();
-		Engine.Advance(0.1f);
-		Assert.Equal("ENGLISH", selector.CurLangLabel.text);
-		selector.OnArrowRight();
-		Assert.Equal(("FRANÇAIS", TTLocManager.Language.FRENCH), (selector.CurLangLabel.text, iLoc.Instance.CurLanguage));
+		string dir = TestGame.NewDataDir();
+		ToMainMenu(dir);
+		TestGame.Tap(Screens + "MainMenuScreen/SettingsButton");
+		const string language = Settings + "LanguageSelector/";
+		Assert.Equal("ENGLISH", TestGame.Label(language + "Language"));
+		TestGame.Tap(language + "RightArrow");
+		Assert.Equal(("FRANÇAIS", TTLocManager.Language.FRENCH), (TestGame.Label(language + "Language"), iLoc.Instance.CurLanguage));
 		FontManagerConfig fonts = Resources.Load<FontManagerConfig>("FontManagerConfig");
 		Assert.Equal("DynamicFont", fonts.FontPrefab.replacement.name);
 
@@ -181,9 +228,17 @@ public class ServicesTests
 		Assert.Equal(("Gagnez la grande course de la saison pour remporter le grand prix !", "C'EST PARTI !"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
 		Assert.NotNull(Engine.FindPath(overview + "Pages/Page3"));
 		Assert.Null(Engine.FindPath(overview + "Pages/Page1"));
-		selector.OnArrowLeft();
-		Assert.Equal("BitmapFont", fonts.FontPrefab.replacement.name);
 		TestGame.Tap(overview + "NextButton");
 		Assert.Null(Engine.FindPath("UI Root/Immediate/LiveEventOverviewScreen"));
+
+		TestGame.Tap(Back);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Equal("NIVEAU 1", TestGame.Label(Screens + "MapScreen/Region"));
+		ToMainMenu(dir);
+		fonts = Resources.Load<FontManagerConfig>("FontManagerConfig");
+		Assert.Equal("DynamicFont", fonts.FontPrefab.replacement.name);
+		TestGame.Tap(Screens + "MainMenuScreen/SettingsButton");
+		TestGame.Tap(language + "LeftArrow");
+		Assert.Equal(("ENGLISH", "BitmapFont"), (TestGame.Label(language + "Language"), fonts.FontPrefab.replacement.name));
 	}
 }
