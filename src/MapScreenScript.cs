@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The map of the current tier: a button for each race type with a race left (the first races while
-/// the tutorial runs). A pick pays the race's energy, makes it the active mission and loads the race.
+/// the tutorial runs), and online stakes where the tier has them. A pick pays the race's energy, makes it the active mission and loads the race.
 /// </summary>
 public class MapScreenScript : MonoBehaviour
 {
@@ -11,6 +11,7 @@ public class MapScreenScript : MonoBehaviour
 	public GameObject CircuitButton;
 	public GameObject MajorButton;
 	public GameObject ChampionshipButton;
+	public GameObject OnlineStakesButton;
 	public MapMajorCity MajorCity;
 
 	void Start()
@@ -22,6 +23,7 @@ public class MapScreenScript : MonoBehaviour
 		SetButton(CircuitButton, "circuit", !inFtue && !regions.IsEventTypeComplete("circuit"));
 		SetButton(MajorButton, "major", !inFtue);
 		SetButton(ChampionshipButton, "championship", !inFtue && regions.IsChampionshipUnlockedInRegion() && !regions.IsEventTypeComplete("championship"));
+		SetButton(OnlineStakesButton, "onlinestakes", !inFtue && regions.GetRegionDataForTier(regions.CUR_REGION).OnlineStakesRaces.Count > 0);
 		MajorCity.SetIcon(regions.IsEventTypeComplete("major") ? MapMajorCity.CityIconTypes.COMPLETE : MapMajorCity.CityIconTypes.CURRENT);
 	}
 
@@ -53,6 +55,11 @@ public class MapScreenScript : MonoBehaviour
 	void OnChampionshipClicked()
 	{
 		StartMission(RegionDataManager.Instance.GetCurChampionshipMission());
+	}
+
+	void OnOnlineStakesClicked()
+	{
+		StartMission(RegionDataManager.Instance.GetCurTrainingMission());
 	}
 
 	void StartMission(Mission mission)

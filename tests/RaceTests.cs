@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -161,5 +162,37 @@ public class RaceTests
 		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
 		Engine.Advance(2f);
 		Assert.Equal("1/3", TestGame.Label(Screens + "MapScreen/CircuitButton/Progress"));
+	}
+
+	[Fact]
+	public void AnOnlineStakesBetIsPaidAtTheCountdownAndTheWinIsReportedToTheLeaderboardWhichMarksThePlayer()
+	{
+		OpenMap();
+		TestGame.Server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 90000 };
+		UserDataManager.Instance.userData.nickName = "Me";
+		ResourceManager.Instance.AddCash(1000);
+		Assert.Equal("ONLINE STAKES", TestGame.Label(Screens + "MapScreen/OnlineStakesButton/Label"));
+		TestGame.Tap(Screens + "MapScreen/OnlineStakesButton");
+		Engine.Advance(2f);
+		Assert.Equal("BET 300 TO WIN 600", TestGame.Label(Screens + "OnlineRaceIntroScreen/BetButton/Label"));
+		TestGame.Tap(Screens + "OnlineRaceIntroScreen/BetButton");
+		Assert.Equal(700u, UserDataManager.Instance.userData.cash);
+		Engine.Advance(3f);
+		Assert.Equal("600", TestGame.Label(Hud + "Wager/Amount"));
+		User._physics_acceleration = 1f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		long total = long.Parse(TestGame.Label(Results + "CashWinnings/Total").Replace(",", ""));
+		Assert.Equal(700 + total, UserDataManager.Instance.userData.cash);
+		Assert.Equal(total, (long)TestGame.Server.Scores[AWSManager.Instance.GetCognitoId()]["score"]);
+
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Engine.Advance(2f);
+		const string rows = Screens + "OnlineStakesLeaderboardScreen/Rows/";
+		Assert.Equal("Ann", TestGame.Label(rows + "Row1/Info/Name"));
+		Assert.Equal("Me (YOU)", TestGame.Label(rows + "Row2/Info/Name"));
+		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
 	}
 }
