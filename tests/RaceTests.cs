@@ -30,10 +30,44 @@ public class RaceTests
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
 	}
 
+	/// <summary>Runs the race to its results and returns their total.</summary>
+	static uint FinishRace()
+	{
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		return uint.Parse(TestGame.Label(Results + "CashWinnings/Total").Replace(",", ""));
+	}
+
 	static HorseController User { get { return HorseManager.Instance.GetUserHorseController(); } }
 
 	[Fact]
-	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownToTheRace()
+	public void ANewPlayersFirstRaceIsATutorialRaceForNoEnergyWithoutTheWhipThatPaysItsRewardAndAdvances()
+	{
+		TestGame.Boot();
+		TestGame.Tap(Screens + "IntroScreen/GuestButton");
+		TestGame.Type(Screens + "AgeSelectScreen/AgeInput", "30");
+		TestGame.Tap(Screens + "AgeSelectScreen/ContinueButton");
+		TestGame.Tap(Screens + "HorseAppearanceScreen/Right/ContinueButton");
+		TestGame.Tap(Screens + "ShareScreen/ExitButton");
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Null(Engine.FindPath(Screens + "MapScreen/CircuitButton"));
+		StartRace("FirstRaceButton");
+		Assert.Equal(10, UserDataManager.Instance.userData.energy);
+		Assert.Null(Engine.FindPath(Hud + "WhipButton"));
+		uint total = FinishRace();
+		Assert.Equal(1, User.GetHorse().finishPos);
+		Assert.Equal("250", TestGame.Label(Results + "CashWinnings/Winnings"));
+		Assert.Equal(total, UserDataManager.Instance.userData.cash);
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Engine.Advance(2f);
+		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/FirstRaceButton"));
+		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("ftue", 1));
+	}
+
+	[Fact]
+	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownWhereATapAtGoMakesAPerfectStart()
 	{
 		OpenMap();
 		Assert.Equal("CIRCUIT RACE", TestGame.Label(Screens + "MapScreen/CircuitButton/Label"));
@@ -46,8 +80,12 @@ public class RaceTests
 
 		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
 		Assert.Equal("3", TestGame.Label(Screens + "CountdownScreen/Count"));
-		Engine.Advance(3f);
+		while (TestGame.Label(Screens + "CountdownScreen/Count") != "1") Engine.Frame();
+		Engine.Advance(0.9f);
+		Engine.Tap(Screens + "CountdownScreen/StartButton");
+		Engine.Advance(1f);
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
+		Assert.Equal("PERFECT START!", TestGame.Label(Hud + "StartStatus/Label"));
 		Assert.NotNull(Engine.FindPath(Hud + "WhipButton"));
 	}
 
@@ -143,7 +181,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void ALostRacePaysNoRewardKeepsItsMissionAndOffersItsRetry()
+	public void ALostRacePaysNoRewardKeepsItsMissionAndItsRetryWithoutAVideoLeadsBackToTheMap()
 	{
 		OpenMap();
 		StartRace("CircuitButton");
@@ -159,6 +197,8 @@ public class RaceTests
 
 		TestGame.Tap(Results + "RightSide/ContinueButton");
 		Assert.Equal("TRY AGAIN?", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonOne");
+		Assert.Equal("VIDEO INCOMPLETE", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
 		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
 		Engine.Advance(2f);
 		Assert.Equal("1/3", TestGame.Label(Screens + "MapScreen/CircuitButton/Progress"));
@@ -180,11 +220,7 @@ public class RaceTests
 		Engine.Advance(3f);
 		Assert.Equal("600", TestGame.Label(Hud + "Wager/Amount"));
 		User._physics_acceleration = 1f;
-		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
-		Engine.Advance(5f);
-		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
-		Engine.Advance(6f);
-		long total = long.Parse(TestGame.Label(Results + "CashWinnings/Total").Replace(",", ""));
+		uint total = FinishRace();
 		Assert.Equal(700 + total, UserDataManager.Instance.userData.cash);
 		Assert.Equal(total, (long)TestGame.Server.Scores[AWSManager.Instance.GetCognitoId()]["score"]);
 
