@@ -64,6 +64,7 @@ public class RaceTests
 		Engine.Advance(2f);
 		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/FirstRaceButton"));
 		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("ftue", 1));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -230,5 +231,6 @@ public class RaceTests
 		Assert.Equal("Ann", TestGame.Label(rows + "Row1/Info/Name"));
 		Assert.Equal("Me (YOU)", TestGame.Label(rows + "Row2/Info/Name"));
 		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
+		Assert.Empty(Engine.Errors);
 	}
 }
