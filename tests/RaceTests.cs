@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,10 +30,45 @@ public class RaceTests
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
 	}
 
+	/// <summary>Runs the race to its results and returns their total.</summary>
+	static uint FinishRace()
+	{
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		return uint.Parse(TestGame.Label(Results + "CashWinnings/Total").Replace(",", ""));
+	}
+
 	static HorseController User { get { return HorseManager.Instance.GetUserHorseController(); } }
 
 	[Fact]
-	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownToTheRace()
+	public void ANewPlayersFirstRaceIsATutorialRaceForNoEnergyWithoutTheWhipThatPaysItsRewardAndAdvances()
+	{
+		TestGame.Boot();
+		TestGame.Tap(Screens + "IntroScreen/GuestButton");
+		TestGame.Type(Screens + "AgeSelectScreen/AgeInput", "30");
+		TestGame.Tap(Screens + "AgeSelectScreen/ContinueButton");
+		TestGame.Tap(Screens + "HorseAppearanceScreen/Right/ContinueButton");
+		TestGame.Tap(Screens + "ShareScreen/ExitButton");
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Null(Engine.FindPath(Screens + "MapScreen/CircuitButton"));
+		StartRace("FirstRaceButton");
+		Assert.Equal(10, UserDataManager.Instance.userData.energy);
+		Assert.Null(Engine.FindPath(Hud + "WhipButton"));
+		uint total = FinishRace();
+		Assert.Equal(1, User.GetHorse().finishPos);
+		Assert.Equal("250", TestGame.Label(Results + "CashWinnings/Winnings"));
+		Assert.Equal(total, UserDataManager.Instance.userData.cash);
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Engine.Advance(2f);
+		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/FirstRaceButton"));
+		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("ftue", 1));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownWhereATapAtGoMakesAPerfectStart()
 	{
 		OpenMap();
 		Assert.Equal("CIRCUIT RACE", TestGame.Label(Screens + "MapScreen/CircuitButton/Label"));
@@ -45,8 +81,12 @@ public class RaceTests
 
 		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
 		Assert.Equal("3", TestGame.Label(Screens + "CountdownScreen/Count"));
-		Engine.Advance(3f);
+		while (TestGame.Label(Screens + "CountdownScreen/Count") != "1") Engine.Frame();
+		Engine.Advance(0.9f);
+		Engine.Tap(Screens + "CountdownScreen/StartButton");
+		Engine.Advance(1f);
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
+		Assert.Equal("PERFECT START!", TestGame.Label(Hud + "StartStatus/Label"));
 		Assert.NotNull(Engine.FindPath(Hud + "WhipButton"));
 	}
 
@@ -142,7 +182,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void ALostRacePaysNoRewardKeepsItsMissionAndOffersItsRetry()
+	public void ALostRacePaysNoRewardKeepsItsMissionAndItsRetryWithoutAVideoLeadsBackToTheMap()
 	{
 		OpenMap();
 		StartRace("CircuitButton");
@@ -158,8 +198,39 @@ public class RaceTests
 
 		TestGame.Tap(Results + "RightSide/ContinueButton");
 		Assert.Equal("TRY AGAIN?", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonOne");
+		Assert.Equal("VIDEO INCOMPLETE", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
 		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
 		Engine.Advance(2f);
 		Assert.Equal("1/3", TestGame.Label(Screens + "MapScreen/CircuitButton/Progress"));
+	}
+
+	[Fact]
+	public void AnOnlineStakesBetIsPaidAtTheCountdownAndTheWinIsReportedToTheLeaderboardWhichMarksThePlayer()
+	{
+		OpenMap();
+		TestGame.Server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 90000 };
+		UserDataManager.Instance.userData.nickName = "Me";
+		ResourceManager.Instance.AddCash(1000);
+		Assert.Equal("ONLINE STAKES", TestGame.Label(Screens + "MapScreen/OnlineStakesButton/Label"));
+		TestGame.Tap(Screens + "MapScreen/OnlineStakesButton");
+		Engine.Advance(2f);
+		Assert.Equal("BET 300 TO WIN 600", TestGame.Label(Screens + "OnlineRaceIntroScreen/BetButton/Label"));
+		TestGame.Tap(Screens + "OnlineRaceIntroScreen/BetButton");
+		Assert.Equal(700u, UserDataManager.Instance.userData.cash);
+		Engine.Advance(3f);
+		Assert.Equal("600", TestGame.Label(Hud + "Wager/Amount"));
+		User._physics_acceleration = 1f;
+		uint total = FinishRace();
+		Assert.Equal(700 + total, UserDataManager.Instance.userData.cash);
+		Assert.Equal(total, (long)TestGame.Server.Scores[AWSManager.Instance.GetCognitoId()]["score"]);
+
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Engine.Advance(2f);
+		const string rows = Screens + "OnlineStakesLeaderboardScreen/Rows/";
+		Assert.Equal("Ann", TestGame.Label(rows + "Row1/Info/Name"));
+		Assert.Equal("Me (YOU)", TestGame.Label(rows + "Row2/Info/Name"));
+		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
+		Assert.Empty(Engine.Errors);
 	}
 }
