@@ -16,6 +16,8 @@ public class MapScreenScript : MonoBehaviour
 
 	void Start()
 	{
+		// Back from the map leads to the main menu, also when the map came after a race's loading screen.
+		ScreenManager.Instance.ResetLastScreen(Screens.SCREEN_MAINMENU);
 		RegionDataManager regions = RegionDataManager.Instance;
 		bool inFtue = !FTUEManager.Instance.IsFtueDone();
 		RegionLabel.text = iLoc.T((LocalizationKey)"TIER") + " " + regions.CUR_REGION;
