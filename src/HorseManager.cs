@@ -69,7 +69,7 @@ public class HorseManager : MonoBehaviour
 				forceBeat = true;
 			}
 			
-			horseController.SetupHorse(horse, locArray[i]);
+			horseController.SetupHorse(horse, locArray[i], false, forceBeat);
 			horse.horsecolor = horseController.TextureHelper.GetHorseTextureName();
 			Logger.Info("["+horse.number+"] " + horse.name + "\t" + horse.attr1.ToString("###.000") + "\t" + horse.attr2.ToString("###.000") + "\tfudge: " + FTUEManager.Instance.GetDynamicDifficultyFudge(), "lightblue");
         }

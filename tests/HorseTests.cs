@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -195,25 +194,34 @@ public class HorseTests
 	}
 
 	[Fact]
-	public void TheOneTimeOfferTradesTheCoatOfThePremiumRivalForThreeQuartersOfItsPrice()
+	public void APremiumRivalIsOfferedAfterTheRaceForThreeQuartersOfItsPriceAndTheTradeLeadsToTheMainMenu()
 	{
-		ToAppearance();
+		TestGame.Boot();
 		User user = UserDataManager.Instance.userData;
-		// What a race leaves: the last premium rival seen.
-		GameObject go = new GameObject("Rival");
-		go.SetActive(false);
-		HorseController rival = go.AddComponent<HorseController>();
-		rival.MyPremiumHorse = PremiumHorseManager.Instance.GetPremiumHorseFromId("Horse_Pinto");
-		typeof(HorseController).GetField("_horse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rival, new Horse(1) { horsecolor = "Horse_Pinto" });
-		PremiumHorseManager.Instance.LastHorseControllerSeen = rival;
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_ONE_TIME_HORSE_OFFER, ScreenTweens.NONE);
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
 		Engine.Advance(1f);
-		Assert.Equal("23", TestGame.Label(Screens + "OneTimeHorseOfferScreen/TradeButton/Cost"));
-		user.premium = 30;
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Random.InitState(1); // a roll that makes a rival premium
+		TestGame.Tap(Screens + "MapScreen/CircuitButton");
+		Engine.Advance(2f);
+		Assert.Equal("Zebra", TestGame.Label(Screens + "RaceIntroScreen/Premium/Name"));
+		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
+		Engine.Advance(3f);
+		HorseManager.Instance.GetUserHorseController()._physics_acceleration = 0.01f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.5f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		TestGame.Tap(Screens + "RaceFinishFullScreen/RightSide/ContinueButton");
+		Assert.Equal("3,750", TestGame.Label(Screens + "OneTimeHorseOfferScreen/TradeButton/Cost"));
+		user.cash = 4000;
 		TestGame.Tap(Screens + "OneTimeHorseOfferScreen/TradeButton");
 		Close(Popup);
 		Engine.Advance(6f);
-		Assert.Equal((7, "Horse_Pinto"), (user.premium, UserHorseManager.GetActiveHorse().horsecolor));
-		Assert.NotNull(Engine.FindPath(Screens + "HorseTradeCompleteScreen/FinalText"));
+		Assert.Equal((250u, "Horse_Zebra_White"), (user.cash, UserHorseManager.GetActiveHorse().horsecolor));
+		TestGame.Tap(Screens + "HorseTradeCompleteScreen");
+		Engine.Advance(2f);
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 	}
 }

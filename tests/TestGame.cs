@@ -41,6 +41,8 @@ static class TestGame
 		if (Server != null && Server != server) Server.Stop();
 		Server = server ?? new GameServerStandIn();
 		ResetGameStatics();
+		// The same rolls at each run: a rival is premium on one roll in three after the tutorial.
+		UnityEngine.Random.InitState(0);
 		Program.Boot(dataDir, Server.Url);
 		return dataDir;
 	}
