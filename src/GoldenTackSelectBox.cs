@@ -63,6 +63,7 @@ public class GoldenTackSelectBox : MonoBehaviour
 
 	public void OnRefillPurchase()
 	{
+		ResourceManager.Instance.DeductCurrency("premium", 50, "refill", MyAwardItem.ToString());
 		int currentUseCounts = UserDataManager.Instance.userData.GetUseCountsForAwardItem(MyAwardItem.ToString());
 		// The gap up to 25. For example, 7 left gives 18.
 		int amountToAdd = 25 - currentUseCounts;

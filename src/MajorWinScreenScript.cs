@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Celebrates a won premier or championship race; continue leaves the race for the map.
+/// Celebrates a won premier, championship or season milestone race; continue leaves the race for
+/// the map, after a season milestone through the golden tack it unlocked.
 /// </summary>
 public class MajorWinScreenScript : MonoBehaviour
 {
@@ -9,6 +10,10 @@ public class MajorWinScreenScript : MonoBehaviour
 	{
 		AudioManager.instance.PlayButtonSound();
 		ScreenManager.Instance.ResetLastScreen(Screens.SCREEN_MAINMENU);
-		InGameFlowManager.Instance.Finish(string.Empty);
+		// PopupItemUnlocked finishes the race when it closes.
+		if (UserDataManager.Instance._activeMission.type == "seasonal")
+			ScreenManager.Instance.ShowUnlockedItemPopup();
+		else
+			InGameFlowManager.Instance.Finish(string.Empty);
 	}
 }

@@ -163,6 +163,7 @@ public class HorseTests
 		TestGame.Tap(Foal + "Trainings/Training01");
 		Assert.Equal("5:00", TestGame.Label(Foal + "Poppit/Box/StartButton/Time"));
 		TestGame.Tap(Foal + "Poppit/Box/StartButton");
+		Assert.NotNull(Engine.FindPath("UI Root/Immediate/TargetedOfferScreen/BuyButton")); // finishing it now costs more than the player has
 		TestGame.Tap(Foal + "Trainings/Training01");
 		Assert.Equal("1", TestGame.Label(Foal + "Poppit/Box/SpeedUpButton/Cost"));
 		user.premium = 1;
@@ -223,5 +224,38 @@ public class HorseTests
 		TestGame.Tap(Screens + "HorseTradeCompleteScreen");
 		Engine.Advance(2f);
 		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+	}
+
+	[Fact]
+	public void AnEarnedGoldenTackItemIsRefilledForFiftyHorseshoesAndTogglesTheGoldOnTheHorse()
+	{
+		TestGame.Boot();
+		User user = UserDataManager.Instance.userData;
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		TimedSeasonManager.CheckCompletedRaceIndexForAwards(50); // the 50th season race earns the saddle
+		user.UpdateAwardItemUseCount("GOLDEN_SADDLE", -25);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
+		Engine.Advance(1f);
+		TestGame.Tap(Screens + "MainMenuScreen/StableButton");
+		TestGame.Tap(Screens + "MyStableScreen/Panel/AppearanceButton");
+		Assert.Equal(("0/3 EQUIPPED", true), (TestGame.Label(Appearance + "Right/SpecialItemsButton/Total"), Engine.FindPath(Appearance + "Right/SpecialItemsButton/Notif") != null));
+		TestGame.Tap(Appearance + "Right/SpecialItemsButton");
+		TestGame.Tap(Appearance + "SpecialItemsPanel/Whip");
+		Assert.Equal("Unlock Golden Tack by competing in Race Season!", TestGame.Label(Popup + "Body"));
+		Close(Popup);
+
+		const string Saddle = Appearance + "SpecialItemsPanel/Saddle/";
+		Assert.Equal(("0", false), (TestGame.Label(Saddle + "Uses"), Engine.FindPath(Saddle + "Check") != null));
+		user.premium = 60;
+		TestGame.Tap(Saddle + "RefillButton");
+		Close(Popup);
+		Assert.Equal((10, "25", true), (user.premium, TestGame.Label(Saddle + "Uses"), Engine.FindPath(Saddle + "Check") != null));
+		Renderer horseSaddle = Engine.FindPath("Barn/Horse0/Saddle").GetComponent<Renderer>();
+		TestGame.Tap(Appearance + "SpecialItemsPanel/Saddle");
+		Assert.Equal("Saddle", horseSaddle.materials[0].name);
+		TestGame.Tap(Appearance + "SpecialItemsPanel/Saddle");
+		Assert.Equal("GoldenSaddle", horseSaddle.materials[0].name);
+		TestGame.Tap(Appearance + "SpecialItemsPanel/CloseButton");
+		Assert.Equal("1/3 EQUIPPED", TestGame.Label(Appearance + "Right/SpecialItemsButton/Total"));
 	}
 }
