@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -164,6 +163,7 @@ public class HorseTests
 		TestGame.Tap(Foal + "Trainings/Training01");
 		Assert.Equal("5:00", TestGame.Label(Foal + "Poppit/Box/StartButton/Time"));
 		TestGame.Tap(Foal + "Poppit/Box/StartButton");
+		Assert.NotNull(Engine.FindPath("UI Root/Immediate/TargetedOfferScreen/BuyButton")); // finishing it now costs more than the player has
 		TestGame.Tap(Foal + "Trainings/Training01");
 		Assert.Equal("1", TestGame.Label(Foal + "Poppit/Box/SpeedUpButton/Cost"));
 		user.premium = 1;
@@ -195,25 +195,67 @@ public class HorseTests
 	}
 
 	[Fact]
-	public void TheOneTimeOfferTradesTheCoatOfThePremiumRivalForThreeQuartersOfItsPrice()
+	public void APremiumRivalIsOfferedAfterTheRaceForThreeQuartersOfItsPriceAndTheTradeLeadsToTheMainMenu()
 	{
-		ToAppearance();
+		TestGame.Boot();
 		User user = UserDataManager.Instance.userData;
-		// What a race leaves: the last premium rival seen.
-		GameObject go = new GameObject("Rival");
-		go.SetActive(false);
-		HorseController rival = go.AddComponent<HorseController>();
-		rival.MyPremiumHorse = PremiumHorseManager.Instance.GetPremiumHorseFromId("Horse_Pinto");
-		typeof(HorseController).GetField("_horse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rival, new Horse(1) { horsecolor = "Horse_Pinto" });
-		PremiumHorseManager.Instance.LastHorseControllerSeen = rival;
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_ONE_TIME_HORSE_OFFER, ScreenTweens.NONE);
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
 		Engine.Advance(1f);
-		Assert.Equal("23", TestGame.Label(Screens + "OneTimeHorseOfferScreen/TradeButton/Cost"));
-		user.premium = 30;
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Random.InitState(1); // a roll that makes a rival premium
+		TestGame.Tap(Screens + "MapScreen/CircuitButton");
+		Engine.Advance(2f);
+		Assert.Equal("Zebra", TestGame.Label(Screens + "RaceIntroScreen/Premium/Name"));
+		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
+		Engine.Advance(3f);
+		HorseManager.Instance.GetUserHorseController()._physics_acceleration = 0.01f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.5f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		TestGame.Tap(Screens + "RaceFinishFullScreen/RightSide/ContinueButton");
+		Assert.Equal("3,750", TestGame.Label(Screens + "OneTimeHorseOfferScreen/TradeButton/Cost"));
+		user.cash = 4000;
 		TestGame.Tap(Screens + "OneTimeHorseOfferScreen/TradeButton");
 		Close(Popup);
 		Engine.Advance(6f);
-		Assert.Equal((7, "Horse_Pinto"), (user.premium, UserHorseManager.GetActiveHorse().horsecolor));
-		Assert.NotNull(Engine.FindPath(Screens + "HorseTradeCompleteScreen/FinalText"));
+		Assert.Equal((250u, "Horse_Zebra_White"), (user.cash, UserHorseManager.GetActiveHorse().horsecolor));
+		TestGame.Tap(Screens + "HorseTradeCompleteScreen");
+		Engine.Advance(2f);
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+	}
+
+	[Fact]
+	public void AnEarnedGoldenTackItemIsRefilledForFiftyHorseshoesAndTogglesTheGoldOnTheHorse()
+	{
+		TestGame.Boot();
+		User user = UserDataManager.Instance.userData;
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		TimedSeasonManager.CheckCompletedRaceIndexForAwards(50); // the 50th season race earns the saddle
+		user.UpdateAwardItemUseCount("GOLDEN_SADDLE", -25);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
+		Engine.Advance(1f);
+		TestGame.Tap(Screens + "MainMenuScreen/StableButton");
+		TestGame.Tap(Screens + "MyStableScreen/Panel/AppearanceButton");
+		Assert.Equal(("0/3 EQUIPPED", true), (TestGame.Label(Appearance + "Right/SpecialItemsButton/Total"), Engine.FindPath(Appearance + "Right/SpecialItemsButton/Notif") != null));
+		TestGame.Tap(Appearance + "Right/SpecialItemsButton");
+		TestGame.Tap(Appearance + "SpecialItemsPanel/Whip");
+		Assert.Equal("Unlock Golden Tack by competing in Race Season!", TestGame.Label(Popup + "Body"));
+		Close(Popup);
+
+		const string Saddle = Appearance + "SpecialItemsPanel/Saddle/";
+		Assert.Equal(("0", false), (TestGame.Label(Saddle + "Uses"), Engine.FindPath(Saddle + "Check") != null));
+		user.premium = 60;
+		TestGame.Tap(Saddle + "RefillButton");
+		Close(Popup);
+		Assert.Equal((10, "25", true), (user.premium, TestGame.Label(Saddle + "Uses"), Engine.FindPath(Saddle + "Check") != null));
+		Renderer horseSaddle = Engine.FindPath("Barn/Horse0/Saddle").GetComponent<Renderer>();
+		TestGame.Tap(Appearance + "SpecialItemsPanel/Saddle");
+		Assert.Equal("Saddle", horseSaddle.materials[0].name);
+		TestGame.Tap(Appearance + "SpecialItemsPanel/Saddle");
+		Assert.Equal("GoldenSaddle", horseSaddle.materials[0].name);
+		TestGame.Tap(Appearance + "SpecialItemsPanel/CloseButton");
+		Assert.Equal("1/3 EQUIPPED", TestGame.Label(Appearance + "Right/SpecialItemsButton/Total"));
 	}
 }
