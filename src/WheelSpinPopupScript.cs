@@ -57,8 +57,7 @@ public class WheelSpinPopupScript : MonoBehaviour
 		{
 			_prizeWheelManager = _wheelPrefab.GetComponent<PrizeWheelManager>();
 			_spinItem = TTStoreItemManager.Instance.GetFirstStoreItemByTag(TTStoreItemTag.spin);
-			// The wheel can be the first screen, opened before the barn scene has loaded.
-			if (BarnHelpers.Instance != null) BarnHelpers.Instance.Disable3dCameras();
+			BarnHelpers.Instance.Disable3dCameras();
 
 		}else{
 			Logger.Error("Error instantiating prize wheel");
