@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's achievements ("ach_firstbreed", ...); a completed one is kept in PlayerPrefs.
+/// The player's achievements ("ach_firstbreed", ...). There is no achievements service here, so a
+/// completed one is only noted in PlayerPrefs.
 /// </summary>
 public class AchievementManager : MonoBehaviour
 {
