@@ -192,10 +192,21 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void TheSaleButtonCountsDownTheFirstTimeOfferAndTheTargetedOfferCountsDownToItsExitConfirmation()
+	public void TheSaleButtonTakesTurnsBetweenTheHudBundleWithItsInterstitialAndTheCountedDownFirstTimeOfferAndTheTargetedOfferCountsDownToItsExitConfirmation()
 	{
 		ReturningPlayer();
 		string sale = Screens + "HUD/Container/SaleButton/";
+		Assert.Equal("Champion Bundle", TestGame.Label(sale + "Title"));
+		TestGame.Tap(Screens + "HUD/Container/SaleButton");
+		string interstitial = "UI Root/Popups/PopupInterstitial(Clone)/Container/";
+		Assert.Equal("$7.99", TestGame.Label(interstitial + "BuyButton/Price"));
+		TestGame.Tap(interstitial + "BuyButton");
+		Assert.Equal("Buy Champion Bundle?", TestGame.Label(Mini + "Body"));
+		TestGame.Tap("UI Root/Popups/PopupMini(Clone)/Scrim");
+		TestGame.Tap(interstitial + "CloseButton");
+		Assert.Null(Engine.FindPath(interstitial));
+
+		Engine.Advance(14f);
 		Assert.Equal("STARTING OUT CASH PACK", TestGame.Label(sale + "Title"));
 		Assert.StartsWith("Expires in 23:59:", TestGame.Label(sale + "Time"));
 		TestGame.Tap(Screens + "HUD/Container/SaleButton");
