@@ -64,7 +64,7 @@ public class MapScreenScript : MonoBehaviour
 		StartMission(RegionDataManager.Instance.GetCurTrainingMission());
 	}
 
-	void StartMission(Mission mission)
+	public static void StartMission(Mission mission)
 	{
 		AudioManager.instance.PlayButtonSound();
 		if (UserDataManager.Instance.userData.energy < mission.energycost)

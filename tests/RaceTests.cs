@@ -233,4 +233,46 @@ public class RaceTests
 		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void TheLiveEventScreenStartsTheCurrentSeriesNextSeasonRaceWhoseEndLeadsBackToItAndItsInfoPagesThroughTheSeasonTips()
+	{
+		OpenMap();
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("seasonal", 101, 2);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_LIVE_EVENT);
+		Engine.Advance(1f);
+		const string Series = Screens + "LiveEventScreen/Categories/";
+		Assert.Equal(("ROSES SERIES", "2/25", true), (TestGame.Label(Series + "Series1/Title"), TestGame.Label(Series + "Series1/Progress"), Engine.FindPath(Series + "Series1/Sparkles") != null));
+		Assert.NotNull(Engine.FindPath(Series + "Series2/Lock"));
+		TestGame.Tap(Series + "Series2");
+		Assert.NotNull(Engine.FindPath(Screens + "LiveEventScreen"));
+		TestGame.Tap(Series + "Series1");
+		Engine.Advance(2f);
+		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
+		Engine.Advance(3f);
+		Assert.Equal("seasonal", UserDataManager.Instance._activeMission.type);
+		User._physics_acceleration = 1f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		Engine.Advance(2f);
+		Assert.Equal("3/25", TestGame.Label(Series + "Series1/Progress"));
+
+		TestGame.Tap(Screens + "LiveEventScreen/InfoButton");
+		const string overview = "UI Root/Immediate/LiveEventOverviewScreen/";
+		Assert.Equal(("Race in season events to earn season tokens.", "NEXT"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
+		Assert.False(Engine.Tap(overview + "PrevArrow"));
+		TestGame.Tap(overview + "NextArrow");
+		TestGame.Tap(overview + "NextButton");
+		Assert.Equal(("Win the season's big race to take home the grand prize!", "LET'S GO!"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
+		Assert.NotNull(Engine.FindPath(overview + "Pages/Page3"));
+		Assert.Null(Engine.FindPath(overview + "Pages/Page1"));
+		TestGame.Tap(overview + "NextButton");
+		Assert.Null(Engine.FindPath(overview));
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+		Assert.Empty(Engine.Errors);
+	}
 }

@@ -206,7 +206,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void TheLanguageSelectorSwitchesTheLanguageFontsAndLabelsAndKeepsItAndTheLiveEventOverviewPagesThroughItsTips()
+	public void TheLanguageSelectorSwitchesTheLanguageFontsAndLabelsAndKeepsIt()
 	{
 		string dir = TestGame.NewDataDir();
 		ToMainMenu(dir);
@@ -217,19 +217,6 @@ public class ServicesTests
 		Assert.Equal(("FRANÇAIS", TTLocManager.Language.FRENCH), (TestGame.Label(language + "Language"), iLoc.Instance.CurLanguage));
 		FontManagerConfig fonts = Resources.Load<FontManagerConfig>("FontManagerConfig");
 		Assert.Equal("DynamicFont", fonts.FontPrefab.replacement.name);
-
-		ScreenManager.Instance.ShowLiveEventOverviewPopup();
-		Engine.Advance(1f);
-		const string overview = "UI Root/Immediate/LiveEventOverviewScreen/";
-		Assert.Equal(("Participez aux courses de la saison pour gagner des jetons.", "SUIVANT"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
-		Assert.False(Engine.Tap(overview + "PrevArrow"));
-		TestGame.Tap(overview + "NextArrow");
-		TestGame.Tap(overview + "NextButton");
-		Assert.Equal(("Gagnez la grande course de la saison pour remporter le grand prix !", "C'EST PARTI !"), (TestGame.Label(overview + "Tip"), TestGame.Label(overview + "NextButton/Label")));
-		Assert.NotNull(Engine.FindPath(overview + "Pages/Page3"));
-		Assert.Null(Engine.FindPath(overview + "Pages/Page1"));
-		TestGame.Tap(overview + "NextButton");
-		Assert.Null(Engine.FindPath("UI Root/Immediate/LiveEventOverviewScreen"));
 
 		TestGame.Tap(Back);
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
