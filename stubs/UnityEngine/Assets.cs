@@ -27,7 +27,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 
 		static Object LoadUncached(string path, Type type)
 		{

@@ -72,7 +72,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return s_Down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButton(int button) { return s_Held.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return s_Up.Contains(KeyCode.Mouse0 + button); }
 	}
 
 	public static class Screen
@@ -114,7 +113,6 @@ namespace UnityEngine
 			Engine.Errors.Add(e.ToString());
 			Console.Error.WriteLine(e);
 		}
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 
 		static void Write(string kind, object message)
 		{
@@ -140,14 +138,11 @@ namespace UnityEngine
 
 		static void Set(string key, object value) { s_Values[key] = value; Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return s_Values.TryGetValue(key, out v) && !(v is string) ? Convert.ToInt32(v) : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return s_Values.TryGetValue(key, out v) && !(v is string) ? Convert.ToSingle(v) : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (s_Values.Remove(key)) Save(); }
-		public static void DeleteAll() { s_Values.Clear(); Save(); }
 	}
 
 	namespace SceneManagement
