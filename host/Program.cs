@@ -34,10 +34,11 @@ public static class Program
 	}
 
 	/// <summary>Waits for every web call sent to be answered, running one frame each time answers are in to
-	/// deliver them (at most about two seconds), so game time moves the same however fast the server is.</summary>
+	/// deliver them (at most ten seconds), so game time moves the same however fast the server is.</summary>
 	public static void AwaitWeb()
 	{
-		for (int i = 0; BestHTTP.HTTPRequest.Outstanding > 0 && i < 2000; i++) {
+		System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+		while (BestHTTP.HTTPRequest.Outstanding > 0 && waited.Elapsed.TotalSeconds < 10) {
 			if (BestHTTP.HTTPRequest.InFlight > 0) System.Threading.Thread.Sleep(1);
 			else Engine.Frame();
 		}
