@@ -197,11 +197,7 @@ public class HorseTests
 	[Fact]
 	public void APremiumRivalIsOfferedAfterTheRaceForThreeQuartersOfItsPriceAndTheTradeLeadsToTheMainMenu()
 	{
-		TestGame.Boot();
-		User user = UserDataManager.Instance.userData;
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
-		Engine.Advance(1f);
+		User user = TestGame.BootPastTutorial();
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 		Random.InitState(1); // a roll that makes a rival premium
 		TestGame.Tap(Screens + "MapScreen/CircuitButton");
@@ -229,13 +225,10 @@ public class HorseTests
 	[Fact]
 	public void AnEarnedGoldenTackItemIsRefilledForFiftyHorseshoesAndTogglesTheGoldOnTheHorse()
 	{
-		TestGame.Boot();
-		User user = UserDataManager.Instance.userData;
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
-		TimedSeasonManager.CheckCompletedRaceIndexForAwards(50); // the 50th season race earns the saddle
-		user.UpdateAwardItemUseCount("GOLDEN_SADDLE", -25);
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
-		Engine.Advance(1f);
+		User user = TestGame.BootPastTutorial(u => {
+			TimedSeasonManager.CheckCompletedRaceIndexForAwards(50); // the 50th season race earns the saddle
+			u.UpdateAwardItemUseCount("GOLDEN_SADDLE", -25);
+		});
 		TestGame.Tap(Screens + "MainMenuScreen/StableButton");
 		TestGame.Tap(Screens + "MyStableScreen/Panel/AppearanceButton");
 		Assert.Equal(("0/3 EQUIPPED", true), (TestGame.Label(Appearance + "Right/SpecialItemsButton/Total"), Engine.FindPath(Appearance + "Right/SpecialItemsButton/Notif") != null));

@@ -12,11 +12,7 @@ public class RaceTests
 	/// <summary>A player past the first races goes from the main menu to the map of tier 1.</summary>
 	static void OpenMap()
 	{
-		TestGame.Boot();
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
-		UserDataManager.Instance.userData.lastCrownBoxClaimDate = TTDateTime.MinValue;
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
-		Engine.Advance(1f);
+		TestGame.BootPastTutorial(u => u.lastCrownBoxClaimDate = TTDateTime.MinValue);
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 	}
 

@@ -92,13 +92,8 @@ public class ServicesTests
 	/// <summary>A player past the first races, on the main menu.</summary>
 	static User ToMainMenu(string dataDir = null)
 	{
-		TestGame.Boot(dataDir);
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
-		User user = UserDataManager.Instance.userData;
-		(user.isNewUser, user.age, user.ftuePhaseIndex, user.lastCrownBoxClaimDate) = (false, 30, 1, TTDateTime.MinValue);
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
-		Engine.Advance(1f);
-		return user;
+		return TestGame.BootPastTutorial(u =>
+			(u.isNewUser, u.age, u.ftuePhaseIndex, u.lastCrownBoxClaimDate) = (false, 30, 1, TTDateTime.MinValue), dataDir);
 	}
 
 	/// <summary>From the main menu, buys the first speed upgrade of the horse in the stable.</summary>

@@ -47,6 +47,18 @@ static class TestGame
 		return dataDir;
 	}
 
+	/// <summary>Boots a player past the first (tutorial) races, set up further by setup, onto the main menu.</summary>
+	public static User BootPastTutorial(Action<User> setup = null, string dataDir = null)
+	{
+		Boot(dataDir);
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("ftue", 1, 4);
+		User user = UserDataManager.Instance.userData;
+		if (setup != null) setup(user);
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_MAINMENU);
+		Engine.Advance(1f);
+		return user;
+	}
+
 	/// <summary>Taps as the host's tap command does, then lets the game run a second.</summary>
 	public static void Tap(string path)
 	{
