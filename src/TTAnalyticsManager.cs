@@ -15,6 +15,7 @@ public class TTAnalyticsManager : TTMonoBehaviour
 	{
 		Instance = this;
 		_tracker = new SwrveTracker();
+		_tracker.TrackAppStart(AWSManager.Instance.GetCognitoId(), null);
 	}
 
 	/// <summary>

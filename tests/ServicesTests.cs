@@ -106,12 +106,16 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void TheEventsOfAPurchaseAndARaceReachSwrveWithTheirAttributes()
+	public void TheAppStartAndTheEventsOfAPurchaseAndARaceReachSwrveWithTheirAttributes()
 	{
+		List<KeyValuePair<string, Dictionary<string, string>>> events = SwrveComponent.Instance.SDK.Events;
+		events.Clear();
 		User user = ToMainMenu();
+		string playerId = AWSManager.Instance.GetCognitoId();
+		Assert.Equal(playerId, Assert.Single(events, e => e.Key == "app.start").Value["player_id"]);
+		Assert.True(DravaRio.DravaRioSDK.SwrveInitiaized);
 		user.cash = 200;
 		BuyAnUpgrade();
-		List<KeyValuePair<string, Dictionary<string, string>>> events = SwrveComponent.Instance.SDK.Events;
 		Dictionary<string, string> item = events.FindLast(e => e.Key == "item.purchase").Value;
 		Assert.Equal(("Speed Training1", "Upgrade", "200"), (item["item_id"], item["item_type"], item["cash"]));
 		Dictionary<string, string> spend = events.FindLast(e => e.Key == "purchase").Value;
@@ -131,7 +135,7 @@ public class ServicesTests
 		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
 		Engine.Advance(6f);
 		Dictionary<string, string> race = events.FindLast(e => e.Key == "race.win").Value;
-		Assert.Equal(((user.cash - cash).ToString(), "true"), (race["bonus"], race["did_win"]));
+		Assert.Equal(((user.cash - cash).ToString(), "true", playerId), (race["bonus"], race["did_win"], race["player_id"]));
 	}
 
 	[Fact]

@@ -7,6 +7,7 @@ namespace DravaRio
     /// </summary>
     public interface IAnalyticsTracker
     {
+        void TrackAppStart(string playerId, Dictionary<string, string> commonData);
         void TrackGameCurrencyChange(List<EconomyWrapper> econChange, Dictionary<string, string> customData);
         void TrackCustomEvent(string eventName, Dictionary<string, string> customData);
     }
