@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Counts the horses in the gate down from three, then starts the race. The player's first tap makes
 /// the start: the nearer the gates' opening, the better, and a tap more than 0.6 s early is no start.
+/// The start multiplies the acceleration of the user's horse.
 /// </summary>
 public class CountdownScreenScript : MonoBehaviour
 {
@@ -22,6 +23,8 @@ public class CountdownScreenScript : MonoBehaviour
 			AudioManager.instance.PlayTickSound();
 			yield return new WaitForSeconds(1f);
 		}
+		// The start is handed to the user's horse before the race spends the equipped items' uses.
+		HorseManager.Instance.GetUserHorseController().SetAccelerationMod(Tunables.START_ACCELERATION_MODS[(int)Helpers.instance._raceStartResult]);
 		InGameFlowManager.Instance.SetState(InGameFlowManager.FlowState.Race);
 	}
 

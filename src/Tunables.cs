@@ -1,6 +1,6 @@
 /// <summary>
 /// Race tuning: the attribute ranges mapped onto the horse physics, and the game time the photo
-/// finish slow motion lasts.
+/// finish slow motion lasts, and the factor each start puts on the acceleration.
 /// </summary>
 public static class Tunables
 {
@@ -15,4 +15,9 @@ public static class Tunables
 	public const float HORSE_PHYSICS_MAX_ACCEL = 0.25f;
 
 	public const float PHOTO_FINISH_TIME = 0.5f;
+
+	/// <summary>
+	/// The acceleration factor of each start, by Helpers.RaceStartResult: none, good, great, perfect.
+	/// </summary>
+	public static readonly float[] START_ACCELERATION_MODS = { 1f, 1.05f, 1.1f, 1.15f };
 }

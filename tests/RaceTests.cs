@@ -64,9 +64,12 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownWhereATapAtGoMakesAPerfectStart()
+	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownWhereATapAtGoMakesAPerfectStartThatQuickensTheHorseAsTheGoldenReinsDo()
 	{
 		OpenMap();
+		User user = UserDataManager.Instance.userData;
+		user.equippedAwardItems.Add("GOLDEN_REINS");
+		user.UpdateAwardItemUseCount("GOLDEN_REINS", 1);
 		Assert.Equal("CIRCUIT RACE", TestGame.Label(Screens + "MapScreen/CircuitButton/Label"));
 		TestGame.Tap(Screens + "MapScreen/CircuitButton");
 		Engine.Advance(2f);
@@ -77,12 +80,14 @@ public class RaceTests
 
 		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
 		Assert.Equal("3", TestGame.Label(Screens + "CountdownScreen/Count"));
+		float acceleration = User._physics_acceleration;
 		while (TestGame.Label(Screens + "CountdownScreen/Count") != "1") Engine.Frame();
 		Engine.Advance(0.9f);
 		Engine.Tap(Screens + "CountdownScreen/StartButton");
 		Engine.Advance(1f);
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
 		Assert.Equal("PERFECT START!", TestGame.Label(Hud + "StartStatus/Label"));
+		Assert.Equal((acceleration * 1.15f * 1.1f, 0), (User._physics_acceleration, user.GetUseCountsForAwardItem("GOLDEN_REINS")));
 		Assert.NotNull(Engine.FindPath(Hud + "WhipButton"));
 	}
 
