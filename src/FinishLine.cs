@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The finish across the track. Each fixed step it asks every lane how far its horse still has to go;
-/// a running horse that gets there is done, and the first one ends the race: results, the mission
-/// when the user's horse won, then the photo finish and the race end.
+/// a running horse that gets there is done, and the first one ends the race (of those that get there in
+/// one step, the one furthest past the line): results, the mission when the user's horse won, then the
+/// photo finish and the race end.
 /// </summary>
 public class FinishLine : MonoBehaviour
 {
@@ -54,6 +55,8 @@ public class FinishLine : MonoBehaviour
 			return;
 		}
 
+		HorseController first = null;
+		float firstDistance = 0f;
 		foreach (LaneData lane in LaneManager.Instance.LaneDataList)
 		{
 			if (lane.CurHorseInLane == null)
@@ -61,16 +64,22 @@ public class FinishLine : MonoBehaviour
 				continue;
 			}
 			HorseController controller = lane.CurHorseInLane.GetComponentInParent<HorseController>();
+			float distance = lane.GetDistanceToFinishFromCurHorse();
 			// HorseDone turns the nose off, so each horse finishes once.
-			if (controller.nose.enabled && lane.GetDistanceToFinishFromCurHorse() <= 0)
+			if (controller.nose.enabled && distance <= 0)
 			{
 				controller.HorseDone();
-				if (!_hasWinner)
+				if (first == null || distance < firstDistance)
 				{
-					_hasWinner = true;
-					EndRace(controller.GetHorse());
+					first = controller;
+					firstDistance = distance;
 				}
 			}
+		}
+		if (first != null && !_hasWinner)
+		{
+			_hasWinner = true;
+			EndRace(first.GetHorse());
 		}
 	}
 

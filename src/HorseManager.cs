@@ -316,15 +316,19 @@ public class HorseManager : MonoBehaviour
 					
 					if (h != null)
 					{
+						h.finishDist = ld.GetDistanceToFinishFromCurHorse();
 						if (h != winner)
 						{
-							h.finishDist = ld.GetDistanceToFinishFromCurHorse();
 							list.Add(h);
 						}
 					}
 				}
 			}
 		}
+		// Distances count from the winner, who may be past the line in the step it crossed, so that no
+		// horse that crossed in the same step gets a time before the winner's.
+		foreach (Horse h in list) h.finishDist -= winner.finishDist;
+		winner.finishDist = 0;
 
 		// Sorted by remaining distance, ascending, so the horse nearest the finish takes 2nd.
 		list.Sort((x, y) => 

@@ -142,24 +142,26 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void TheFirstAcrossWinsPlacesFollowDistanceAndTheWinningsAreCreditedOnceThenTheMajorWinLeadsToTheMap()
+	public void TheHorseFurthestOverTheLineWinsPlacesAndTimesFollowDistanceAndTheWinningsAreCreditedOnceThenTheMajorWinLeadsToTheMap()
 	{
 		OpenMap();
 		StartRace("PremierButton", "MajorRaceIntroScreen");
 		User._physics_acceleration = 1f;
+		// The finish line looks away until the horse of the lane listed first is over it too: all cross in one step.
+		LaneData firstLane = LaneManager.Instance.LaneDataList[0];
+		Assert.NotSame(User, firstLane.CurHorseInLane.GetComponentInParent<HorseController>());
+		FinishLine.Instance.enabled = false;
+		while (firstLane.GetDistanceToFinishFromCurHorse() > 0) Engine.Advance(0.1f);
+		FinishLine.Instance.enabled = true;
 		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
 		Assert.Equal(InGameFlowManager.FlowState.PhotoFinish, InGameFlowManager.Instance.GetState());
 		Assert.Same(User.GetHorse(), HorseManager.Instance.GetWinningHorse());
-		foreach (LaneData lane in LaneManager.Instance.LaneDataList) {
-			Horse horse = lane.CurHorseInLane.GetComponentInParent<HorseController>().GetHorse();
-			Assert.True(horse.finishPos == 1 || lane.GetDistanceToFinishFromCurHorse() > 0);
-		}
 		List<Horse> field = new List<Horse>();
 		foreach (HorseController hc in HorseManager.Instance.HorseControllers) field.Add(hc.GetHorse());
 		field.Sort((a, b) => a.finishPos.CompareTo(b.finishPos));
 		for (int i = 1; i < 6; i++) {
 			Assert.Equal(i + 1, field[i].finishPos);
-			Assert.True(field[i].finishDist >= field[i - 1].finishDist);
+			Assert.True(field[i].finishDist >= field[i - 1].finishDist && field[i].finishTime >= field[i - 1].finishTime);
 		}
 		Assert.Equal(600u, UserDataManager.Instance.userData.cash);
 		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("major", 1));
