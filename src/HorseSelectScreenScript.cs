@@ -174,9 +174,7 @@ public class HorseSelectScreenScript : MonoBehaviour
 			SecondsLabel.text = "2nd: " + h.stats.seconds;
 			ThirdsLabel.text = "3rd: " + h.stats.thirds;
 			TotalEarningsLabel.text = "Total Winnings: " + h.stats.totalEarnings.ToString("C0");
-			// Value comes from the active horse, not from h, so it can differ from the horse being
-			// shown.
-			HorseValueLabel.text = "Overall Value: " + UserHorseManager.GetActiveHorse().GetHorseValue().ToString("C0");
+			HorseValueLabel.text = "Overall Value: " + h.GetHorseValue().ToString("C0");
 			
 			// Times of 900 or more are treated as not yet set and shown as TBD.
 			if(h.stats.fastestSprint < 900f)

@@ -19,11 +19,12 @@ public class UserHorseManager : RecordWriter {
     public UserHorseManager() {
         _activeHorseTier = 1;
         horsesByTier = new Dictionary<int, Horse>();
-        // RegionDataManager and HorseTypeManager must exist before this runs. Tier 1 starts adult,
-        // with born and adult dates set to now; tiers 2 to MAX_REGIONS start unborn.
+        // RegionDataManager and HorseTypeManager must exist before this runs. Tier 1 starts adult, as
+        // the data's tier-1 standard horse, with born and adult dates set to now; tiers 2 to MAX_REGIONS
+        // start unborn.
         for (int i = 1; i <= RegionDataManager.Instance.MAX_REGIONS; ++i)
         {
-            Horse horse = new Horse(i);
+            Horse horse = i == 1 ? HorseTypeManager.Instance.GetHorseFromKey("1Standard") : new Horse(i);
             if (i == 1)
             {
                 horse.lifeStage = Horse.LifeStage.ADULT;

@@ -85,7 +85,7 @@ public class HorseTests
 	}
 
 	[Fact]
-	public void TheStableStepsThroughTheTiersAndHorseSelectShowsTheTappedOrCentredHorse()
+	public void TheStableStepsThroughTheTiersAndHorseSelectShowsThePlayersOwnHorseAndTheTappedOrCentredHorsesValue()
 	{
 		ToStable();
 		const string Stable = Screens + "MyStableScreen/Panel/";
@@ -102,9 +102,9 @@ public class HorseTests
 		TestGame.Tap(Screens + "HUD/Container/BackButton");
 		TestGame.Tap(Screens + "MainMenuScreen/HorsesButton");
 		const string Select = Screens + "HorseSelectScreen/";
-		Assert.Equal(("TIER 1", "Starts: 3"), (TestGame.Label(Select + "Scroll/Grid/Horse1/Tier"), TestGame.Label(Select + "Starts")));
+		Assert.Equal((UserHorseManager.GetActiveHorse().name, "TIER 1", "Starts: 3"), (TestGame.Label(Select + "Scroll/Grid/Horse1/Name"), TestGame.Label(Select + "Scroll/Grid/Horse1/Tier"), TestGame.Label(Select + "Starts")));
 		TestGame.Tap(Select + "Scroll/Grid/Horse2");
-		Assert.Equal("Starts: 1", TestGame.Label(Select + "Starts"));
+		Assert.Equal(("Starts: 1", "Overall Value: " + UserHorseManager.GetHorseByTier(2).GetHorseValue().ToString("C0")), (TestGame.Label(Select + "Starts"), TestGame.Label(Select + "HorseValue")));
 		Engine.FindPath(Select + "Scroll/Grid").GetComponent<UICenterOnChild>().CenterOn(Engine.FindPath(Select + "Scroll/Grid/Horse1").transform);
 		Assert.Equal("Starts: 3", TestGame.Label(Select + "Starts"));
 	}
