@@ -130,10 +130,17 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>What an NGUI input does to its label: the label at the path takes the text.</summary>
+		/// <summary>What an NGUI input does to its label: the label at the path takes the text. A slider takes it
+		/// as its value (0-1) and raises its onChange, as a drag does.</summary>
 		public static bool Type(string path, string text)
 		{
 			GameObject go = FindPath(path);
+			UISlider slider = go == null ? null : go.GetComponent<UISlider>();
+			float value;
+			if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) {
+				slider.value = value;
+				return true;
+			}
 			UILabel label = go == null ? null : go.GetComponentInChildren<UILabel>();
 			if (label == null) return false;
 			label.text = text;
@@ -141,7 +148,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>The screen as text: every active object that shows a label text or takes a tap, by path.</summary>
+		/// <summary>The screen as text: every active object that shows a label text, takes a tap or is a slider (with its value), by path.</summary>
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -153,10 +160,12 @@ namespace UnityEngine
 		{
 			if (!go.activeInHierarchy) return;
 			UILabel label = go.GetComponent<UILabel>();
+			UISlider slider = go.GetComponent<UISlider>();
 			bool tappable = IsTappable(go);
-			if (tappable || (label != null && label.enabled && !string.IsNullOrEmpty(label.text))) {
-				sb.Append(tappable ? "[tap] " : "      ").Append(path);
+			if (tappable || slider != null || (label != null && label.enabled && !string.IsNullOrEmpty(label.text))) {
+				sb.Append(tappable ? "[tap] " : slider != null ? "[slider] " : "      ").Append(path);
 				if (label != null && !string.IsNullOrEmpty(label.text)) sb.Append("  \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+				if (slider != null) sb.Append("  ").Append(slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				sb.AppendLine();
 			}
 			foreach (Transform c in go.transform.m_Children.ToArray()) ShowTree(c.gameObject, path + "/" + PathName(c.gameObject), sb);
