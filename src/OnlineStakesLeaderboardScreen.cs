@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The online stakes leaderboard after a race: a row per player of the board the last score report
-/// returned, the player's own row marked; continue goes back to the main menu.
+/// returned, the player's own row marked; continue and back go to the main menu.
 /// </summary>
 public class OnlineStakesLeaderboardScreen : TTScreenBase
 {
@@ -11,6 +11,8 @@ public class OnlineStakesLeaderboardScreen : TTScreenBase
 
 	void Start()
 	{
+		// Back leads to the main menu, as continue does, not to the race's loading screen before this one.
+		ScreenManager.Instance.ResetLastScreen(Screens.SCREEN_MAINMENU);
 		LeaderboardInterface.Leaderboard board;
 		if (LeaderboardInterface.LiveLeaderboards == null || !LeaderboardInterface.LiveLeaderboards.TryGetValue(LeaderboardInterface.LeaderboardType.Shard, out board))
 		{

@@ -209,7 +209,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void AnOnlineStakesBetIsPaidAtTheCountdownAndTheWinIsReportedToTheLeaderboardWhichMarksThePlayer()
+	public void AnOnlineStakesBetIsPaidAtTheCountdownAndTheWinIsReportedToTheLeaderboardWhichMarksThePlayerAndWhoseBackLeadsToTheMainMenu()
 	{
 		OpenMap();
 		TestGame.Server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 90000 };
@@ -234,6 +234,8 @@ public class RaceTests
 		Assert.Equal("Ann", TestGame.Label(rows + "Row1/Info/Name"));
 		Assert.Equal("Me (YOU)", TestGame.Label(rows + "Row2/Info/Name"));
 		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 		Assert.Empty(Engine.Errors);
 	}
 
