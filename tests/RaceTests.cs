@@ -64,9 +64,12 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownWhereATapAtGoMakesAPerfectStart()
+	public void PickingARaceOnTheMapSpendsItsEnergyAndTheIntroLeadsThroughTheCountdownWhereATapAtGoMakesAPerfectStartThatQuickensTheHorseAsTheGoldenReinsDo()
 	{
 		OpenMap();
+		User user = UserDataManager.Instance.userData;
+		user.equippedAwardItems.Add("GOLDEN_REINS");
+		user.UpdateAwardItemUseCount("GOLDEN_REINS", 1);
 		Assert.Equal("CIRCUIT RACE", TestGame.Label(Screens + "MapScreen/CircuitButton/Label"));
 		TestGame.Tap(Screens + "MapScreen/CircuitButton");
 		Engine.Advance(2f);
@@ -77,12 +80,14 @@ public class RaceTests
 
 		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
 		Assert.Equal("3", TestGame.Label(Screens + "CountdownScreen/Count"));
+		float acceleration = User._physics_acceleration;
 		while (TestGame.Label(Screens + "CountdownScreen/Count") != "1") Engine.Frame();
 		Engine.Advance(0.9f);
 		Engine.Tap(Screens + "CountdownScreen/StartButton");
 		Engine.Advance(1f);
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
 		Assert.Equal("PERFECT START!", TestGame.Label(Hud + "StartStatus/Label"));
+		Assert.Equal((acceleration * 1.15f * 1.1f, 0), (User._physics_acceleration, user.GetUseCountsForAwardItem("GOLDEN_REINS")));
 		Assert.NotNull(Engine.FindPath(Hud + "WhipButton"));
 	}
 
@@ -137,24 +142,26 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void TheFirstAcrossWinsPlacesFollowDistanceAndTheWinningsAreCreditedOnceThenTheMajorWinLeadsToTheMap()
+	public void TheHorseFurthestOverTheLineWinsPlacesAndTimesFollowDistanceAndTheWinningsAreCreditedOnceThenTheMajorWinLeadsToTheMap()
 	{
 		OpenMap();
 		StartRace("PremierButton", "MajorRaceIntroScreen");
 		User._physics_acceleration = 1f;
+		// The finish line looks away until the horse of the lane listed first is over it too: all cross in one step.
+		LaneData firstLane = LaneManager.Instance.LaneDataList[0];
+		Assert.NotSame(User, firstLane.CurHorseInLane.GetComponentInParent<HorseController>());
+		FinishLine.Instance.enabled = false;
+		while (firstLane.GetDistanceToFinishFromCurHorse() > 0) Engine.Advance(0.1f);
+		FinishLine.Instance.enabled = true;
 		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
 		Assert.Equal(InGameFlowManager.FlowState.PhotoFinish, InGameFlowManager.Instance.GetState());
 		Assert.Same(User.GetHorse(), HorseManager.Instance.GetWinningHorse());
-		foreach (LaneData lane in LaneManager.Instance.LaneDataList) {
-			Horse horse = lane.CurHorseInLane.GetComponentInParent<HorseController>().GetHorse();
-			Assert.True(horse.finishPos == 1 || lane.GetDistanceToFinishFromCurHorse() > 0);
-		}
 		List<Horse> field = new List<Horse>();
 		foreach (HorseController hc in HorseManager.Instance.HorseControllers) field.Add(hc.GetHorse());
 		field.Sort((a, b) => a.finishPos.CompareTo(b.finishPos));
 		for (int i = 1; i < 6; i++) {
 			Assert.Equal(i + 1, field[i].finishPos);
-			Assert.True(field[i].finishDist >= field[i - 1].finishDist);
+			Assert.True(field[i].finishDist >= field[i - 1].finishDist && field[i].finishTime >= field[i - 1].finishTime);
 		}
 		Assert.Equal(600u, UserDataManager.Instance.userData.cash);
 		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("major", 1));
@@ -202,7 +209,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void AnOnlineStakesBetIsPaidAtTheCountdownAndTheWinIsReportedToTheLeaderboardWhichMarksThePlayer()
+	public void AnOnlineStakesBetIsPaidAtTheCountdownAndTheWinIsReportedToTheLeaderboardWhichMarksThePlayerAndWhoseBackLeadsToTheMainMenu()
 	{
 		OpenMap();
 		TestGame.Server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 90000 };
@@ -227,6 +234,8 @@ public class RaceTests
 		Assert.Equal("Ann", TestGame.Label(rows + "Row1/Info/Name"));
 		Assert.Equal("Me (YOU)", TestGame.Label(rows + "Row2/Info/Name"));
 		Assert.NotNull(Engine.FindPath(rows + "Row2/YouArrow"));
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 		Assert.Empty(Engine.Errors);
 	}
 
