@@ -2,11 +2,14 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The hub: opens the map, the stable, horse select, the free horseshoes screen and the settings, and shows the
-/// leaderboard awards won since the last visit.
+/// The hub: opens the map, the race season, the stable, horse select, the free horseshoes screen and the settings,
+/// and shows the leaderboard awards won since the last visit.
 /// </summary>
 public class MainMenuScreenScript : MonoBehaviour
 {
+	// The tier the player left for the race season, raced again once back on the main menu.
+	static int _tierBeforeSeason;
+
 	IEnumerator Start()
 	{
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
@@ -15,6 +18,9 @@ public class MainMenuScreenScript : MonoBehaviour
 		yield return null;
 		if (FoalManager.Instance != null)
 			FoalManager.Instance.ShowFoalPoppitIfExists();
+		if (_tierBeforeSeason > 0)
+			RegionDataManager.Instance.ChangeCurRegion(_tierBeforeSeason);
+		_tierBeforeSeason = 0;
 	}
 
 	void OnDestroy()
@@ -27,6 +33,19 @@ public class MainMenuScreenScript : MonoBehaviour
 	{
 		AudioManager.instance.PlayButtonSound();
 		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAP, ScreenTweens.TWEEN_LEFT);
+	}
+
+	void OnRaceSeasonClicked()
+	{
+		AudioManager.instance.PlayButtonSound();
+		// The season races its own region's horse: before the season begins, the race-season horse select
+		// offers that region's horses and stores the pick there.
+		_tierBeforeSeason = RegionDataManager.Instance.CUR_REGION;
+		RegionDataManager.Instance.ChangeCurRegion(RegionDataManager.Instance.SPECIAL_REGIONS[0]);
+		if (TimedSeasonManager.GetSeasonStatus() == TimedSeasonManager.Status.NOT_STARTED)
+			ScreenManager.Instance.ShowHorseBreedingScreen(true);
+		else
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LIVE_EVENT, ScreenTweens.TWEEN_LEFT);
 	}
 
 	void OnStableClicked()

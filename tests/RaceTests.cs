@@ -231,14 +231,21 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void TheLiveEventScreenStartsTheCurrentSeriesNextSeasonRaceWhoseEndLeadsBackToItAndItsInfoPagesThroughTheSeasonTips()
+	public void TheMainMenusRaceSeasonSellsTheSeasonHorseThenItsLiveEventScreenStartsTheCurrentSeriesNextRaceWhoseEndLeadsBackToItAndItsInfoPagesThroughTheSeasonTips()
 	{
-		OpenMap();
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("seasonal", 101, 2);
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_LIVE_EVENT);
-		Engine.Advance(1f);
+		User user = TestGame.BootPastTutorial(u => u.cash = 4500);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		Engine.Advance(5f);
+		Assert.Equal("4,500", TestGame.Label(Screens + "HorseBreedingScreen/Select/Standard/Cost"));
+		TestGame.Tap(Screens + "HorseBreedingScreen/Select/Standard");
+		TestGame.Tap("UI Root/Popups/PopupMini(Clone)/Container/ButtonOne");
+		Assert.Equal((TimedSeasonManager.Status.IN_PROGRESS, 0u), (TimedSeasonManager.GetSeasonStatus(), user.cash));
+		Horse seasonHorse = UserHorseManager.GetHorseByTier(101);
+		Assert.Equal(("standard", Horse.LifeStage.ADULT, 101), (seasonHorse.breed, seasonHorse.lifeStage, RegionDataManager.Instance.CUR_REGION));
+		Assert.Equal(Horse.LifeStage.ADULT, UserHorseManager.GetHorseByTier(1).lifeStage);
+		TestGame.Tap(Screens + "HorseAppearanceScreen/Right/ContinueButton");
 		const string Series = Screens + "LiveEventScreen/Categories/";
-		Assert.Equal(("ROSES SERIES", "2/25", true), (TestGame.Label(Series + "Series1/Title"), TestGame.Label(Series + "Series1/Progress"), Engine.FindPath(Series + "Series1/Sparkles") != null));
+		Assert.Equal(("ROSES SERIES", "1/25", true), (TestGame.Label(Series + "Series1/Title"), TestGame.Label(Series + "Series1/Progress"), Engine.FindPath(Series + "Series1/Sparkles") != null));
 		Assert.NotNull(Engine.FindPath(Series + "Series2/Lock"));
 		TestGame.Tap(Series + "Series2");
 		Assert.NotNull(Engine.FindPath(Screens + "LiveEventScreen"));
@@ -246,7 +253,7 @@ public class RaceTests
 		Engine.Advance(2f);
 		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
 		Engine.Advance(3f);
-		Assert.Equal("seasonal", UserDataManager.Instance._activeMission.type);
+		Assert.Equal(("seasonal", seasonHorse), (UserDataManager.Instance._activeMission.type, User.GetHorse()));
 		User._physics_acceleration = 1f;
 		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
 		Engine.Advance(5f);
@@ -254,7 +261,7 @@ public class RaceTests
 		Engine.Advance(6f);
 		TestGame.Tap(Results + "RightSide/ContinueButton");
 		Engine.Advance(2f);
-		Assert.Equal("3/25", TestGame.Label(Series + "Series1/Progress"));
+		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
 
 		TestGame.Tap(Screens + "LiveEventScreen/InfoButton");
 		const string overview = "UI Root/Immediate/LiveEventOverviewScreen/";
@@ -268,7 +275,9 @@ public class RaceTests
 		TestGame.Tap(overview + "NextButton");
 		Assert.Null(Engine.FindPath(overview));
 		TestGame.Tap(Screens + "HUD/Container/BackButton");
-		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+		Assert.Equal(1, RegionDataManager.Instance.CUR_REGION);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
 		Assert.Empty(Engine.Errors);
 	}
 }
