@@ -280,4 +280,43 @@ public class RaceTests
 		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void TheSeasonsTwentyFifthRaceIsAMajorForTheUpgradedSeasonHorseWhoseWinUnlocksTheGoldenWhipAndOpensTheNextSeries()
+	{
+		Horse seasonHorse = null;
+		TestGame.BootPastTutorial(u => {
+			TimedSeasonManager.BeginSeason();
+			seasonHorse = HorseTypeManager.Instance.GetHorseFromKey("101Standard");
+			seasonHorse.attr1 = seasonHorse.attr2 = seasonHorse.attr3 = seasonHorse.attr4 = 360; // with every season upgrade
+			seasonHorse.tier = 101;
+			seasonHorse.lifeStage = Horse.LifeStage.ADULT;
+			UserHorseManager.SetNextTierHorse(seasonHorse, 101);
+			RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("seasonal", 101, 25);
+		});
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		TestGame.Tap(Screens + "LiveEventScreen/Categories/Series1");
+		Engine.Advance(2f);
+		TestGame.Tap(Screens + "MajorRaceIntroScreen/Container/StartButton");
+		Engine.Advance(3f);
+		Mission major = UserDataManager.Instance._activeMission;
+		Assert.Equal((25, true), (major.idx, major.req_attr1 <= seasonHorse.attr1));
+		User._physics_acceleration = 1f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		TestGame.Tap(Screens + "MajorWinScreen/ContinueButton");
+		Assert.Equal("YOU WON THE GOLDEN WHIP!", TestGame.Label("UI Root/Popups/PopupItemUnlocked(Clone)/Container/Title"));
+		Assert.True(AwardItemManager.IsAwardItemUnlocked(AwardItem.GOLDEN_WHIP));
+		TestGame.Tap("UI Root/Popups/PopupItemUnlocked(Clone)/Container/CloseButton");
+		Engine.Advance(2f);
+		const string Series = Screens + "LiveEventScreen/Categories/";
+		Assert.Equal("1/25", TestGame.Label(Series + "Series2/Progress"));
+		TestGame.Tap(Series + "Series2");
+		Engine.Advance(2f);
+		Assert.Equal("BLACK-EYED SUSANS SERIES", TestGame.Label(Screens + "RaceIntroScreen/Container/Title"));
+		Assert.Empty(Engine.Errors);
+	}
 }
