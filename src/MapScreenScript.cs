@@ -23,10 +23,36 @@ public class MapScreenScript : MonoBehaviour
 		RegionLabel.text = iLoc.T((LocalizationKey)"TIER") + " " + regions.CUR_REGION;
 		SetButton(FTUEButton, "ftue", inFtue);
 		SetButton(CircuitButton, "circuit", !inFtue && !regions.IsEventTypeComplete("circuit"));
-		SetButton(MajorButton, "major", !inFtue);
+		SetButton(MajorButton, "major", !inFtue && !regions.IsEventTypeComplete("major"));
 		SetButton(ChampionshipButton, "championship", !inFtue && regions.IsChampionshipUnlockedInRegion() && !regions.IsEventTypeComplete("championship"));
 		SetButton(OnlineStakesButton, "onlinestakes", !inFtue && regions.GetRegionDataForTier(regions.CUR_REGION).OnlineStakesRaces.Count > 0);
 		MajorCity.SetIcon(regions.IsEventTypeComplete("major") ? MapMajorCity.CityIconTypes.COMPLETE : MapMajorCity.CityIconTypes.CURRENT);
+		ShowRegionProgressPopup(regions);
+	}
+
+	/// <summary>
+	/// Tells the player once what the tier's progress opened, one popup a visit: the tier defeated, its championship
+	/// unlocked, or, after a race, the next tier's horse to breed.
+	/// </summary>
+	void ShowRegionProgressPopup(RegionDataManager regions)
+	{
+		string message;
+		if (regions.IsRegionDefeated() && !regions.HasSeenRegionDefeatedPopup())
+		{
+			regions.IsPreviousRegionDefeated(regions.CUR_REGION + 1, out message);
+			regions.SetHasSeenRegionDefeatedPopup();
+			ScreenManager.Instance.CreatePopup(iLoc.T(iLocString.tutRegionDefeatedTitle), message, false, new PopupButton(LocalizationKey.OKAY));
+		}
+		else if (regions.IsChampionshipUnlockedInRegion() && !regions.HasSeenChampionshipUnlockedPopup())
+		{
+			regions.SetHasSeenChampionshipUnlockedPopup();
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"championship"), iLoc.T((LocalizationKey)"popupChampionshipUnlocked"), false, new PopupButton(LocalizationKey.OKAY));
+		}
+		else if (Helpers.instance.ALLOW_BREEDING_PROMPTS && UserHorseManager.IsBreedingAvailable() && !regions.HasSeenBreedingPopupInRegion())
+		{
+			regions.SetHasSeenRegionBreedingPopup();
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"lblBreeding"), iLoc.T((LocalizationKey)"popupBreedingAvailable"), false, new PopupButton(LocalizationKey.OKAY));
+		}
 	}
 
 	void SetButton(GameObject button, string type, bool show)

@@ -8,6 +8,7 @@ public class RaceTests
 	const string Screens = "UI Root/Screens/";
 	const string Hud = Screens + "GameplayHudScreen/";
 	const string Results = Screens + "RaceFinishFullScreen/";
+	const string MapPopup = "UI Root/Popups/Popup(Clone)/Container/";
 
 	/// <summary>A player past the first races goes from the main menu to the map of tier 1.</summary>
 	static void OpenMap()
@@ -49,6 +50,7 @@ public class RaceTests
 		TestGame.Tap(Screens + "ShareScreen/ExitButton");
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 		Assert.Null(Engine.FindPath(Screens + "MapScreen/CircuitButton"));
+		Assert.Null(Engine.FindPath(MapPopup));
 		StartRace("FirstRaceButton");
 		Assert.Equal(10, UserDataManager.Instance.userData.energy);
 		Assert.Null(Engine.FindPath(Hud + "WhipButton"));
@@ -60,6 +62,8 @@ public class RaceTests
 		Engine.Advance(2f);
 		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/FirstRaceButton"));
 		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("ftue", 1));
+		Assert.Equal(("BREEDING", "Breed a horse for the next tier in MY STABLE."), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
+		Assert.True(RegionDataManager.Instance.HasSeenBreedingPopupInRegion());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -175,6 +179,25 @@ public class RaceTests
 		Engine.Advance(2f);
 		Assert.Equal("2/5", TestGame.Label(Screens + "MapScreen/PremierButton/Progress"));
 		Assert.Equal(total, UserDataManager.Instance.userData.cash);
+	}
+
+	[Fact]
+	public void TheMapTellsOnceOfTheUnlockedChampionshipThenOfTheDefeatedTierWhosePremierButtonIsHidden()
+	{
+		TestGame.BootPastTutorial(u => RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("major", 1, 5));
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Equal(("CHAMPIONSHIP RACE", "The championship races of this tier are open!"), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
+		TestGame.Tap(MapPopup + "ButtonOne");
+		Assert.Null(Engine.FindPath(MapPopup));
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("major", 1, 6);
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Equal(("CONGRATULATIONS!", "Tier 1 premier races won: 5/5"), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
+		Assert.Equal((false, true), (Engine.FindPath(Screens + "MapScreen/PremierButton") != null, Engine.FindPath(Screens + "MapScreen/ChampionshipButton") != null));
+		TestGame.Tap(MapPopup + "ButtonOne");
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Null(Engine.FindPath(MapPopup));
 	}
 
 	[Fact]
