@@ -8,6 +8,7 @@ public class RaceTests
 	const string Screens = "UI Root/Screens/";
 	const string Hud = Screens + "GameplayHudScreen/";
 	const string Results = Screens + "RaceFinishFullScreen/";
+	const string MapPopup = "UI Root/Popups/Popup(Clone)/Container/";
 
 	/// <summary>A player past the first races goes from the main menu to the map of tier 1.</summary>
 	static void OpenMap()
@@ -49,6 +50,7 @@ public class RaceTests
 		TestGame.Tap(Screens + "ShareScreen/ExitButton");
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 		Assert.Null(Engine.FindPath(Screens + "MapScreen/CircuitButton"));
+		Assert.Null(Engine.FindPath(MapPopup));
 		StartRace("FirstRaceButton");
 		Assert.Equal(10, UserDataManager.Instance.userData.energy);
 		Assert.Null(Engine.FindPath(Hud + "WhipButton"));
@@ -60,6 +62,8 @@ public class RaceTests
 		Engine.Advance(2f);
 		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/FirstRaceButton"));
 		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("ftue", 1));
+		Assert.Equal(("BREEDING", "Breed a horse for the next tier in MY STABLE."), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
+		Assert.True(RegionDataManager.Instance.HasSeenBreedingPopupInRegion());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -185,6 +189,25 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheMapTellsOnceOfTheUnlockedChampionshipThenOfTheDefeatedTierWhosePremierButtonIsHidden()
+	{
+		TestGame.BootPastTutorial(u => RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("major", 1, 5));
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Equal(("CHAMPIONSHIP RACE", "The championship races of this tier are open!"), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
+		TestGame.Tap(MapPopup + "ButtonOne");
+		Assert.Null(Engine.FindPath(MapPopup));
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("major", 1, 6);
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Equal(("CONGRATULATIONS!", "Tier 1 premier races won: 5/5"), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
+		Assert.Equal((false, true), (Engine.FindPath(Screens + "MapScreen/PremierButton") != null, Engine.FindPath(Screens + "MapScreen/ChampionshipButton") != null));
+		TestGame.Tap(MapPopup + "ButtonOne");
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Null(Engine.FindPath(MapPopup));
+	}
+
+	[Fact]
 	public void ALostRacePaysNoRewardKeepsItsMissionAndItsRetryWithoutAVideoLeadsBackToTheMap()
 	{
 		OpenMap();
@@ -240,14 +263,21 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void TheLiveEventScreenStartsTheCurrentSeriesNextSeasonRaceWhoseEndLeadsBackToItAndItsInfoPagesThroughTheSeasonTips()
+	public void TheMainMenusRaceSeasonSellsTheSeasonHorseThenItsLiveEventScreenStartsTheCurrentSeriesNextRaceWhoseEndLeadsBackToItAndItsInfoPagesThroughTheSeasonTips()
 	{
-		OpenMap();
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("seasonal", 101, 2);
-		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_LIVE_EVENT);
-		Engine.Advance(1f);
+		User user = TestGame.BootPastTutorial(u => u.cash = 4500);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		Engine.Advance(5f);
+		Assert.Equal("4,500", TestGame.Label(Screens + "HorseBreedingScreen/Select/Standard/Cost"));
+		TestGame.Tap(Screens + "HorseBreedingScreen/Select/Standard");
+		TestGame.Tap("UI Root/Popups/PopupMini(Clone)/Container/ButtonOne");
+		Assert.Equal((TimedSeasonManager.Status.IN_PROGRESS, 0u), (TimedSeasonManager.GetSeasonStatus(), user.cash));
+		Horse seasonHorse = UserHorseManager.GetHorseByTier(101);
+		Assert.Equal(("standard", Horse.LifeStage.ADULT, 101), (seasonHorse.breed, seasonHorse.lifeStage, RegionDataManager.Instance.CUR_REGION));
+		Assert.Equal(Horse.LifeStage.ADULT, UserHorseManager.GetHorseByTier(1).lifeStage);
+		TestGame.Tap(Screens + "HorseAppearanceScreen/Right/ContinueButton");
 		const string Series = Screens + "LiveEventScreen/Categories/";
-		Assert.Equal(("ROSES SERIES", "2/25", true), (TestGame.Label(Series + "Series1/Title"), TestGame.Label(Series + "Series1/Progress"), Engine.FindPath(Series + "Series1/Sparkles") != null));
+		Assert.Equal(("ROSES SERIES", "1/25", true), (TestGame.Label(Series + "Series1/Title"), TestGame.Label(Series + "Series1/Progress"), Engine.FindPath(Series + "Series1/Sparkles") != null));
 		Assert.NotNull(Engine.FindPath(Series + "Series2/Lock"));
 		TestGame.Tap(Series + "Series2");
 		Assert.NotNull(Engine.FindPath(Screens + "LiveEventScreen"));
@@ -255,7 +285,7 @@ public class RaceTests
 		Engine.Advance(2f);
 		TestGame.Tap(Screens + "RaceIntroScreen/Container/StartButton");
 		Engine.Advance(3f);
-		Assert.Equal("seasonal", UserDataManager.Instance._activeMission.type);
+		Assert.Equal(("seasonal", seasonHorse), (UserDataManager.Instance._activeMission.type, User.GetHorse()));
 		User._physics_acceleration = 1f;
 		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
 		Engine.Advance(5f);
@@ -263,7 +293,7 @@ public class RaceTests
 		Engine.Advance(6f);
 		TestGame.Tap(Results + "RightSide/ContinueButton");
 		Engine.Advance(2f);
-		Assert.Equal("3/25", TestGame.Label(Series + "Series1/Progress"));
+		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
 
 		TestGame.Tap(Screens + "LiveEventScreen/InfoButton");
 		const string overview = "UI Root/Immediate/LiveEventOverviewScreen/";
@@ -277,7 +307,48 @@ public class RaceTests
 		TestGame.Tap(overview + "NextButton");
 		Assert.Null(Engine.FindPath(overview));
 		TestGame.Tap(Screens + "HUD/Container/BackButton");
-		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+		Assert.Equal(1, RegionDataManager.Instance.CUR_REGION);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheSeasonsTwentyFifthRaceIsAMajorForTheUpgradedSeasonHorseWhoseWinUnlocksTheGoldenWhipAndOpensTheNextSeries()
+	{
+		Horse seasonHorse = null;
+		TestGame.BootPastTutorial(u => {
+			TimedSeasonManager.BeginSeason();
+			seasonHorse = HorseTypeManager.Instance.GetHorseFromKey("101Standard");
+			seasonHorse.attr1 = seasonHorse.attr2 = seasonHorse.attr3 = seasonHorse.attr4 = 360; // with every season upgrade
+			seasonHorse.tier = 101;
+			seasonHorse.lifeStage = Horse.LifeStage.ADULT;
+			UserHorseManager.SetNextTierHorse(seasonHorse, 101);
+			RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("seasonal", 101, 25);
+		});
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		TestGame.Tap(Screens + "LiveEventScreen/Categories/Series1");
+		Engine.Advance(2f);
+		TestGame.Tap(Screens + "MajorRaceIntroScreen/Container/StartButton");
+		Engine.Advance(3f);
+		Mission major = UserDataManager.Instance._activeMission;
+		Assert.Equal((25, true), (major.idx, major.req_attr1 <= seasonHorse.attr1));
+		User._physics_acceleration = 1f;
+		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
+		Engine.Advance(5f);
+		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
+		Engine.Advance(6f);
+		TestGame.Tap(Results + "RightSide/ContinueButton");
+		TestGame.Tap(Screens + "MajorWinScreen/ContinueButton");
+		Assert.Equal("YOU WON THE GOLDEN WHIP!", TestGame.Label("UI Root/Popups/PopupItemUnlocked(Clone)/Container/Title"));
+		Assert.True(AwardItemManager.IsAwardItemUnlocked(AwardItem.GOLDEN_WHIP));
+		TestGame.Tap("UI Root/Popups/PopupItemUnlocked(Clone)/Container/CloseButton");
+		Engine.Advance(2f);
+		const string Series = Screens + "LiveEventScreen/Categories/";
+		Assert.Equal("1/25", TestGame.Label(Series + "Series2/Progress"));
+		TestGame.Tap(Series + "Series2");
+		Engine.Advance(2f);
+		Assert.Equal("BLACK-EYED SUSANS SERIES", TestGame.Label(Screens + "RaceIntroScreen/Container/Title"));
 		Assert.Empty(Engine.Errors);
 	}
 }
