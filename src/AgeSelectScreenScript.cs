@@ -8,6 +8,11 @@ public class AgeSelectScreenScript : MonoBehaviour
 {
 	public UILabel AgeLabel;
 
+	void Start()
+	{
+		HUDScript.Instance.DisableBackButton();
+	}
+
 	void OnContinueClicked()
 	{
 		AudioManager.instance.PlayButtonSound();

@@ -126,6 +126,7 @@ public class GameplayCameraManager : MonoBehaviour
 	public void SetShakeIntensity(float intensity = 0.005f)
 	{
 		SHAKE_INTENSITY = intensity;
+		SHAKE_INTENSITY = 0f;
     }
 	
     public void DoPhotoFinishZoom()

@@ -10,6 +10,7 @@ public class IntroScreenScript : MonoBehaviour
 	private void Start()
 	{
 		Bootstrap.FadeOutSplashScreen();
+		HUDScript.Instance.DisableBackButton();
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
 	}
 	

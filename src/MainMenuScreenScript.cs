@@ -10,6 +10,8 @@ public class MainMenuScreenScript : MonoBehaviour
 	IEnumerator Start()
 	{
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
+		// The hub has no way back.
+		HUDScript.Instance.DisableBackButton();
 		TTWebServices.Awards.Service.ShowPendingAwards();
 		// A foal in the barn shows its poppit, the way into its training, once the barn has started.
 		yield return null;

@@ -630,17 +630,17 @@ public class RaceFinishFullScript : MonoBehaviour
 			{
 				InGameCameraManager.Instance.SwitchToUserCamera();
 			}
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE");
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE", isAdditive: true);
 		}
 		else if (activeMission.type == "seasonal" && isCompleted && TimedSeasonManager.IsRaceAMajor(activeMission))
 		{
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE");
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE", isAdditive: true);
 			InGameFlowManager.Instance.LoadWinnersCircle();
 		}
 		else if (activeMission.type == "championship" && isCompleted)
 		{
 			InGameCameraManager.Instance.SwitchToUserCamera();
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE");
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORWIN, "TWEEN_NONE", isAdditive: true);
 		}
 		else if (activeMission.type == "onlinestakes")
 		{
@@ -659,7 +659,7 @@ public class RaceFinishFullScript : MonoBehaviour
 		}
 		else if ((UnityEngine.Object)PremiumHorseManager.Instance.LastHorseControllerSeen != (UnityEngine.Object)null)
 		{
-			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONE_TIME_HORSE_OFFER, "TWEEN_NONE");
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONE_TIME_HORSE_OFFER, "TWEEN_NONE", isAdditive: true);
 		}
 		else if (!UserDataManager.Instance._activeMission.isCompleted && UserDataManager.Instance._activeMission.type != "onlinestakes")
 		{
@@ -709,7 +709,7 @@ public class RaceFinishFullScript : MonoBehaviour
 		// The restart is logged with didWin true and no bonus or wager.
 		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Restart, null, null, didWin: true);
 		Helpers.instance.SCENE_TO_LOAD = "Gameplay";
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE);
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE, isAdditive: false);
 	}
 
 	private void ExitToLeaderboard()

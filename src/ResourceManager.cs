@@ -476,7 +476,7 @@ public class ResourceManager : TTMonoBehaviour
         PopupButton okBtn = new PopupButton("GO TO SHOP", gameObject, "ResourceManagerGoToPremiumShop");
 
         PopupButton videoBtn = new PopupButton("lblWatchToEarn", gameObject, "WatchToEarn");
-        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, videoBtn);
+        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, videoBtn, helpBtnFunc:null, cancelOnBackKey:false);
     }
 
     public void WatchToEarn()
@@ -499,7 +499,7 @@ public class ResourceManager : TTMonoBehaviour
     public void CreateInsufficientCashPopup(LocalizationKey titleKey, LocalizationKey bodyKey)
     {
         PopupButton okBtn = new PopupButton("GO TO SHOP", gameObject, "ResourceManagerGoToCashShop");
-        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, null);
+        ScreenManager.Instance.CreatePopup(iLoc.T(titleKey), iLoc.T(bodyKey), true, okBtn, videoBtn: null, helpBtnFunc: null, cancelOnBackKey: false);
     }
 
     public void CreateInsufficientPopup(string type, System.Action onFailure = null)
@@ -517,7 +517,7 @@ public class ResourceManager : TTMonoBehaviour
         }
 
         PopupButton okBtn = new PopupButton("GO TO SHOP", gameObject, produceToGoToFunction);
-        ScreenManager.Instance.CreatePopup(iLoc.T(popupTitleLocalizeKey), iLoc.T(popupMessageLocalizeKey), true, okBtn, null);
+        ScreenManager.Instance.CreatePopup(iLoc.T(popupTitleLocalizeKey), iLoc.T(popupMessageLocalizeKey), true, okBtn, videoBtn: null, helpBtnFunc: null, cancelOnBackKey: false);
 
         // onFailure runs at once, right after the popup is created, not when it closes.
         if (onFailure != null)

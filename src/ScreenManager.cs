@@ -46,6 +46,7 @@ public class ScreenManager : MonoBehaviour {
   private string _lastScreen = string.Empty;
   private bool _isRatingContainerShown = false;
   private bool _isTransitionActive = false;
+  private GameObject _screenUnderneath;
 
   [Header("Atlas Reference")]
   public UIAtlas Atlas01;
@@ -264,24 +265,25 @@ public class ScreenManager : MonoBehaviour {
 
   /// <summary>
   /// A request for the screen already showing is ignored, so the back button and the transition
-  /// only run on a real change.
+  /// only run on a real change. An additive screen opens over the current one, which stays
+  /// underneath with its back button until the additive screen is unloaded.
   /// </summary>
-  public void InitializeNewScreen(string screenName, string tweenType="TWEEN_NONE", bool useDefaultTransitionOut = true, Hashtable screenParams=null) {
+  public void InitializeNewScreen(string screenName, string tweenType="TWEEN_NONE", bool useDefaultTransitionOut = true, Hashtable screenParams=null, bool isAdditive=false) {
     if (screenName != _curScreen) {
-      if (HUDScript.Instance != null) {
+      if (HUDScript.Instance != null && !isAdditive) {
         HUDScript.Instance.EnableBackButton();
       }
-      StartCoroutine(UnloadThenLoad(screenName, tweenType, useDefaultTransitionOut, screenParams));
+      StartCoroutine(UnloadThenLoad(screenName, tweenType, useDefaultTransitionOut, screenParams, isAdditive));
     }
   }
 
 
   /// <summary>
   /// Ignored while a transition is running, so repeated back presses cannot start overlapping
-  /// unloads and loads.
+  /// unloads and loads, and when no screen came before.
   /// </summary>
   public void GoBack(bool wasHardware=false) {
-    if (!_isTransitionActive) {
+    if (!_isTransitionActive && _lastScreen != string.Empty) {
       FoalManager.Instance.HideFoalPoppit();
       InitializeNewScreen(_lastScreen);
 
@@ -292,13 +294,17 @@ public class ScreenManager : MonoBehaviour {
 
   /// <summary>
   /// The transition flag is raised here and lowered only when the new screen finishes tweening in.
-  /// The old screen is unloaded before the new one is instantiated.
+  /// The old screen is unloaded before the new one is instantiated; under an additive one it stays.
   /// </summary>
-  IEnumerator UnloadThenLoad(string screenToLoad, string tweenType = "", bool useDefaultTransitionOut = true, Hashtable screenParams = null) {
+  IEnumerator UnloadThenLoad(string screenToLoad, string tweenType = "", bool useDefaultTransitionOut = true, Hashtable screenParams = null, bool isAdditive = false) {
     _isTransitionActive = true;
 
     // load the previous screen off stage
-    yield return StartCoroutine(UnloadCurrentScreen(useDefaultTransitionOut));
+    if (isAdditive) {
+      _screenUnderneath = GameObject.Find(_curScreen);
+    } else {
+      yield return StartCoroutine(UnloadCurrentScreen(useDefaultTransitionOut));
+    }
 
     // load the new screen
     LoadScreen(screenToLoad, tweenType, screenParams);
@@ -327,6 +333,9 @@ public class ScreenManager : MonoBehaviour {
 
       // Screens are looked up by object name, which LoadScreen sets to the screen name.
       GameObject oldScreenObj = GameObject.Find(_lastScreen);
+      if (_screenUnderneath != null) {
+        Destroy(_screenUnderneath);
+      }
 
       // The widget is disabled first so its anchor does not pull the screen back while it tweens
       // off.
@@ -453,9 +462,10 @@ public class ScreenManager : MonoBehaviour {
   }
 
   /// <summary>
-  /// isImmediate places the popup under ScreenParentImmediate instead of the popup parent.
+  /// isImmediate places the popup under ScreenParentImmediate instead of the popup parent. Without
+  /// cancelOnBackKey, Escape leaves the popup open; its buttons still close it.
   /// </summary>
-  public void CreatePopup(LocalizedString title, LocalizedString body, bool allowClose, PopupButton button1, PopupButton button2=null, Action onPopupOpen=null, bool isImmediate=false) {
+  public void CreatePopup(LocalizedString title, LocalizedString body, bool allowClose, PopupButton button1, PopupButton videoBtn=null, Action onPopupOpen=null, bool isImmediate=false, Action helpBtnFunc=null, bool cancelOnBackKey=true) {
     GameObject popupObj = (GameObject)Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/Popup"));
 
     Transform parentTransform = isImmediate ? ScreenParentImmediate : ScreenParentPopup;
@@ -464,7 +474,8 @@ public class ScreenManager : MonoBehaviour {
     popupObj.transform.position = Vector3.zero;
     popupObj.SetActive(true);
     PopupScript popupScript = popupObj.GetComponent<PopupScript>() as PopupScript;
-    popupScript.InitializeNewPopup(title, body, allowClose, button1, button2, onPopupOpen);
+    popupScript.InitializeNewPopup(title, body, allowClose, button1, videoBtn, onPopupOpen);
+    popupScript.AllowClosing = allowClose && cancelOnBackKey;
 
     AudioManager.instance.PlayPopupOpen();
     FoalManager.Instance.HideFoalPoppit();

@@ -7,10 +7,12 @@ using UnityEngine;
 public class TTPopupBase : TTUIBase
 {
     private bool _wasBackButtonVisibleOnOpen = true;
+    private bool _isOpen = false;
     public bool AllowClosing = true;
 
     protected virtual void PopupInit( bool allowClose = true)
     {
+        _isOpen = true;
         if (HUDScript.Instance != null)
         {
             // Remembers the back button's state so closing only re-enables it if it was shown
@@ -42,13 +44,21 @@ public class TTPopupBase : TTUIBase
 
     public virtual void ClosePopup()
     {
-        if(ScreenManager.Instance != null)
+        // While another popup is open (one that this one's button opened), Escape stays with it:
+        // the popup flag and the back button are left for its close.
+        _isOpen = false;
+        TTPopupBase stillOpen = System.Array.Find(FindObjectsOfType<TTPopupBase>(), p => p._isOpen);
+        if (stillOpen != null)
+        {
+            stillOpen._wasBackButtonVisibleOnOpen |= _wasBackButtonVisibleOnOpen;
+        }
+        if(ScreenManager.Instance != null && stillOpen == null)
         {
             ScreenManager.Instance.IsPopupActive = false;
         }
         if (HUDScript.Instance != null)
         {
-            if (_wasBackButtonVisibleOnOpen)
+            if (_wasBackButtonVisibleOnOpen && stillOpen == null)
             {
                 HUDScript.Instance.EnableBackButton();
             }

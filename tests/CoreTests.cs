@@ -27,33 +27,45 @@ public class CoreTests
 	}
 
 	[Fact]
-	public void TheHudShowsBalancesAndItsBackButtonAndEscapeGoBackWhilePopupsCloseFirst()
+	public void TheHudShowsBalancesAndItsBackButtonAndEscapeGoBackWhilePopupsTakeEscapeFirst()
 	{
 		TestGame.Boot();
-		ResourceManager.Instance.AddCash(1500);
-		ResourceManager.Instance.AddPremium(7);
-		Assert.Equal("1,500", TestGame.Label(Screens + "HUD/Container/Cash"));
-		Assert.Equal("7", TestGame.Label(Screens + "HUD/Container/Horseshoes"));
-		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
-
-		TestGame.Tap(Screens + "IntroScreen/GuestButton");
-		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		Engine.Key(KeyCode.Escape);
 		Assert.NotNull(Engine.FindPath(Screens + "IntroScreen"));
+		TestGame.BootPastTutorial();
+		ResourceManager.Instance.AddCash(1500);
+		Assert.Equal("1,500", TestGame.Label(Screens + "HUD/Container/Cash"));
+		Assert.Equal("0", TestGame.Label(Screens + "HUD/Container/Horseshoes"));
+		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Null(Engine.FindPath(Screens + "HUD/Container/BackButton"));
+		Engine.Key(KeyCode.Escape);
+		Engine.Advance(1f);
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 
-		TestGame.Tap(Screens + "IntroScreen/GuestButton");
+		TestGame.Tap(Screens + "MainMenuScreen/StableButton");
+		TestGame.Tap(Screens + "HUD/Container/BackButton");
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+
+		// "Not enough horseshoes" opens from the confirmation's YES; Escape neither closes it nor goes back.
+		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_UPGRADES);
+		Engine.Advance(1f);
+		TestGame.Tap(Screens + "UpgradesScreen/PremiumButton");
+		TestGame.Tap("UI Root/Popups/PopupMini(Clone)/Container/ButtonOne");
+		Engine.Key(KeyCode.Escape);
+		Engine.Advance(1f);
+		Assert.Equal("WATCH TO EARN", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/ButtonTwo/Label"));
+		Assert.NotNull(Engine.FindPath(Screens + "UpgradesScreen"));
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/CloseButton");
+		Assert.NotNull(Engine.FindPath(Screens + "HUD/Container/BackButton"));
+
 		ScreenManager.Instance.CreatePopup("TITLE", "BODY", true, new PopupButton("OKAY"));
 		Engine.Key(KeyCode.Escape);
 		Engine.Advance(1f);
 		Assert.Null(Engine.FindPath("UI Root/Popups/Popup(Clone)"));
-		Assert.NotNull(Engine.FindPath(Screens + "AgeSelectScreen"));
+		Assert.NotNull(Engine.FindPath(Screens + "UpgradesScreen"));
 		Engine.Key(KeyCode.Escape);
 		Engine.Advance(1f);
-		Assert.NotNull(Engine.FindPath(Screens + "IntroScreen"));
-
-		ScreenManager.Instance.CreatePopup("TITLE", "BODY", false, new PopupButton("OKAY"));
-		Engine.Key(KeyCode.Escape);
-		Engine.Advance(1f);
-		Assert.NotNull(Engine.FindPath("UI Root/Popups/Popup(Clone)"));
+		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 	}
 
 	[Fact]
