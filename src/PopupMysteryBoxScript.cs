@@ -72,6 +72,7 @@ public class PopupMysteryBoxScript : TTPopupBase
 		{
 			ResourceManager.Instance.DeductCrowns(MysteryBoxManager.MAX_CROWNS);
 		}
+		PhotoFinish.Storage.PersistentData.SetDirty(true);
 		
 		if(HUDScript.Instance != null)
 		{

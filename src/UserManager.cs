@@ -61,6 +61,7 @@ public class UserDataManager : TTMonoBehaviour, RecordWriter {
             Instance.userData.adsWatchedToday = 0;
             
             PlayerPrefs.SetInt(PlayerPrefKeys.NumWagerBuybacksToday, 0);
+            PhotoFinish.Storage.PersistentData.SetDirty();
         }
     }
 

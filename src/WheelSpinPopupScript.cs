@@ -151,6 +151,7 @@ public class WheelSpinPopupScript : MonoBehaviour
 				UIUtils.PunchScale(NumFreeSpinsLabel.gameObject, new Vector3(0f,0f,0f), 0.3f);
 				NumFreeSpinsLabel.text = "0";
 				UserDataManager.Instance.userData.freeSpins = 0;
+				PhotoFinish.Storage.PersistentData.SetDirty(true);
 				StartWheelSpin();
 			}
 			else 
@@ -213,6 +214,7 @@ public class WheelSpinPopupScript : MonoBehaviour
 			{
 				Logger.Warning("HAVEN'T IMPLEMENTED SEASONAL CURRENCY YET!");
 			}
+			PhotoFinish.Storage.PersistentData.SetDirty(true);
 
 			if (AudioManager.instance != null) 
 			{

@@ -48,7 +48,7 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void TheWheelOpensWhileAFreeSpinIsHeldAndCreditsTheSliceTimesTheLoyaltyMultiplier()
+	public void TheWheelOpensWhileAFreeSpinIsHeldAndCreditsTheSliceTimesTheLoyaltyMultiplierWhichARestartKeeps()
 	{
 		User user = ReturningPlayer(u => { u.freeSpins = 1; u.consecutiveDaysPlayed = 9; });
 		string wheel = Screens + "WheelSpinScreen/";
@@ -63,6 +63,10 @@ public class EconomyTests : IDisposable
 		Assert.Equal("309", TestGame.Label(wheel + "Prize/Reward"));
 		TestGame.Tap(wheel + "Prize/CollectButton");
 		Assert.Equal(309u, user.cash);
+
+		TestGame.Boot(Application.persistentDataPath);
+		Assert.Equal((309u, 0), (UserDataManager.Instance.userData.cash, UserDataManager.Instance.userData.freeSpins));
+		Assert.Null(Engine.FindPath(Screens + "WheelSpinScreen"));
 	}
 
 	[Fact]
@@ -103,7 +107,7 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void TenCrownsAndAnEndedCooldownOpenAMysteryBoxWhoseRewardsAreShownAndCredited()
+	public void TenCrownsAndAnEndedCooldownOpenAMysteryBoxWhoseRewardsAreShownCreditedAndKeptAfterARestart()
 	{
 		User user = ReturningPlayer(u => { u.raceCrowns = 10; u.lastCrownBoxClaimDate = TTDateTime.Now.AddHours(-23).AddMinutes(-1); });
 		string bar = Screens + "HUD/Container/CrownBar/";
@@ -132,6 +136,11 @@ public class EconomyTests : IDisposable
 		Assert.Equal(premium, user.premium);
 		Assert.Equal(0, user.raceCrowns);
 		Assert.NotNull(Engine.FindPath(bar + "Cooldown"));
+		Assert.Null(Engine.FindPath(bar + "Claim"));
+
+		TestGame.Boot(Application.persistentDataPath);
+		user = UserDataManager.Instance.userData;
+		Assert.Equal(((uint)cash, premium, 0), (user.cash, user.premium, user.raceCrowns));
 		Assert.Null(Engine.FindPath(bar + "Claim"));
 	}
 
