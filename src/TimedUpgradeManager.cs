@@ -20,10 +20,11 @@ public class TimedUpgradeManager : MonoBehaviour
     public delegate void TimedUpgradeFinishedHandler(int tier, string category);
     public static event TimedUpgradeFinishedHandler OnTimedUpgradeFinished;
 
-    private void Start()
+    private IEnumerator Start()
     {
-        // Resumes upgrades started in earlier sessions. Those that finished while the game was
-        // closed are completed here immediately.
+        // Resumes upgrades started in earlier sessions, once the first sync has read the save.
+        // Those that finished while the game was closed are completed here immediately.
+        while (!Bootstrap.IsReady()) yield return null;
         CheckForAllUpgradesInProgress();
 
         //subscribe for events.

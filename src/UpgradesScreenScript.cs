@@ -222,6 +222,7 @@ public class UpgradesScreenScript : MonoBehaviour
 			// the targeted-offer check runs only when a countdown starts.
 			if (!_shouldShowCountdown)
 			{
+				_countdownSpan = _upgradeFinishTime - TTDateTime.Now;
 				CheckForTargetedOffer();
 				_shouldShowCountdown = true;
 				StartCoroutine(ShowUpgradeCountdown());

@@ -138,7 +138,7 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void UpgradesApplyAtOnceOrAfterTheirDeliveryTimeOrAtOnceForHorseshoes()
 	{
-		User user = ReturningPlayer(u => { u.cash = 2000; u.premium = 5; });
+		User user = ReturningPlayer(u => u.cash = 2000);
 		Horse horse = UserHorseManager.GetHorseByTier(1);
 		float speed = horse.attr1;
 		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_UPGRADES);
@@ -158,6 +158,11 @@ public class EconomyTests : IDisposable
 		TestGame.Tap(popup + "ButtonTwo");
 		Assert.Equal(1400u, user.cash);
 		Assert.Equal(speed + 5, horse.attr1);
+		Assert.Equal("Handful of Horseshoes", TestGame.Label(Immediate + "TargetedOfferScreen/Title"));
+		Engine.Advance(1f);
+		TestGame.Tap(Immediate + "TargetedOfferScreen/CloseButton");
+		TestGame.Tap(Immediate + "TargetedOfferScreen/ConfirmExit/Container/LeaveButton");
+		user.premium = 5;
 		Assert.Equal("1", TestGame.Label(screen + "SpeedupButton/Cost"));
 		TestGame.Tap(screen + "SpeedupButton");
 		TestGame.Tap(Mini + "ButtonOne");
@@ -171,6 +176,20 @@ public class EconomyTests : IDisposable
 		Engine.Advance(1.5f);
 		Assert.Equal(speed + 30, horse.attr1);
 		Assert.Equal("COMPLETED", TestGame.Label(popup + "Title"));
+	}
+
+	[Fact]
+	public void ATimedUpgradeThatFinishedWhileTheGameWasClosedCompletesAtStart()
+	{
+		float speed = 0;
+		ReturningPlayer(u => {
+			speed = UserHorseManager.GetHorseByTier(1).attr1;
+			UpgradeManager.BeginUpgrade(UpgradeManager.Instance.GetNextUpgrade(1, "1"));
+			UnbiasedTime.Offset = TimeSpan.FromMinutes(3);
+		});
+		Assert.False(UpgradeManager.IsUpgradeInProgress(1, "1"));
+		Assert.Equal(speed + 5, UserHorseManager.GetHorseByTier(1).attr1);
+		Assert.Equal(2, UserHorseManager.GetHorseByTier(1).GetNextUpgradeLevel("1"));
 	}
 
 	[Fact]
