@@ -15,6 +15,7 @@ public class HUDScript : MonoBehaviour
 	public UILabel CashLabel;
 	public UILabel PremiumLabel;
 	public UILabel EnergyLabel;
+	public UILabel EnergyTimeLabel;
 	public MysteryBoxHudComponent CrownBar;
 	public HudSaleButtonComponent SaleButton;
 
@@ -26,6 +27,7 @@ public class HUDScript : MonoBehaviour
 	void Start()
 	{
 		DoHUDUpdate();
+		InvokeRepeating("ShowEnergyRecharge", 0f, 1f);
 	}
 
 	void Update()
@@ -46,6 +48,17 @@ public class HUDScript : MonoBehaviour
 		// The sale button hides itself while no sale is on.
 		SaleButton.gameObject.SetActive(true);
 		SaleButton.Refresh();
+	}
+
+	/// <summary>While energy is below its cap of 10, the time until the next point.</summary>
+	void ShowEnergyRecharge()
+	{
+		bool isRecharging = UserDataManager.Instance.userData.energy < 10;
+		EnergyTimeLabel.gameObject.SetActive(isRecharging);
+		if (isRecharging)
+		{
+			EnergyTimeLabel.text = TimedEnergyManager.Instance.GetTimeStringUntilNextRecharge();
+		}
 	}
 
 	public void ShowHUD()

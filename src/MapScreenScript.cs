@@ -69,7 +69,7 @@ public class MapScreenScript : MonoBehaviour
 		AudioManager.instance.PlayButtonSound();
 		if (UserDataManager.Instance.userData.energy < mission.energycost)
 		{
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"NOT ENOUGH ENERGY"), iLoc.T((LocalizationKey)"popupNotEnoughEnergy"), false, new PopupButton(LocalizationKey.OKAY));
+			ScreenManager.Instance.ShowTargetedEnergyOfferScreen();
 			return;
 		}
 		UserDataManager.Instance._activeMission = mission;

@@ -48,6 +48,7 @@ public class TimedEnergyManager : MonoBehaviour
                     // Moving forward by whole intervals, rather than setting it to now, keeps the
                     // leftover partial time.
                     UserDataManager.Instance.userData.lastEnergyFill += toAddFromLastFill;
+                    curSessionTimeSinceEnergyFill -= toAddFromLastFill;
                     if (UserDataManager.Instance != null)
                     {
                         Logger.Info("Time Check: amountAdded= " + amount + ", userEnergy=" + UserDataManager.Instance.userData.energy +

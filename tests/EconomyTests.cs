@@ -91,15 +91,18 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCap()
+	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCapAndTheHudCountsDownToTheNextPointBelowIt()
 	{
 		ReturningPlayer(u => { u.energy = 5; u.lastEnergyFill = TTDateTime.Now; });
+		Assert.Matches("^9m 5.s$", TestGame.Label(Screens + "HUD/Container/Energy/Time"));
 		UnbiasedTime.Offset = TimeSpan.FromMinutes(25);
 		Engine.Advance(1.5f);
 		Assert.Equal("7", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Matches("^4m 5.s$", TestGame.Label(Screens + "HUD/Container/Energy/Time"));
 		UnbiasedTime.Offset = TimeSpan.FromHours(2);
 		Engine.Advance(1.5f);
 		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Null(Engine.FindPath(Screens + "HUD/Container/Energy/Time"));
 	}
 
 	[Fact]

@@ -87,12 +87,13 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void WithTooLittleEnergyThePlayerIsToldAndTheRaceDoesNotStart()
+	public void WithTooLittleEnergyTheRaceDoesNotStartAndTheEnergyOfferOpens()
 	{
 		OpenMap();
 		UserDataManager.Instance.userData.energy = 1;
 		TestGame.Tap(Screens + "MapScreen/PremierButton");
-		Assert.Equal("NOT ENOUGH ENERGY", TestGame.Label("UI Root/Popups/Popup(Clone)/Container/Title"));
+		Assert.Equal("Energy Bundle", TestGame.Label("UI Root/Immediate/TargetedOfferScreen/Title"));
+		Assert.NotNull(Engine.FindPath("UI Root/Immediate/TargetedOfferScreen/Rewards/Energy"));
 		Assert.Equal(1, UserDataManager.Instance.userData.energy);
 		Assert.Null(UserDataManager.Instance._activeMission);
 		Assert.NotNull(Engine.FindPath(Screens + "MapScreen"));
