@@ -103,11 +103,12 @@ public static class UIUtils
 	}
 
 	/// <summary>
-	/// "25%", or empty when there is no discount.
+	/// The discount the shop shows: the surplus in percent of the worth (twice the worth of the price
+	/// is "50%"), as the special bundle overlay works it out; empty when there is no discount.
 	/// </summary>
 	public static string GetDiscountString(int premium, int cash, int costUsd)
 	{
 		int pct = GetDiscountPct(premium, cash, costUsd);
-		return pct > 0 ? pct + "%" : string.Empty;
+		return pct > 0 ? UnityEngine.Mathf.RoundToInt(pct * 100f / (100 + pct)) + "%" : string.Empty;
 	}
 }

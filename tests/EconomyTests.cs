@@ -233,6 +233,7 @@ public class EconomyTests : IDisposable
 		Assert.StartsWith("Expires in 23:59:", TestGame.Label(sale + "Time"));
 		TestGame.Tap(Screens + "HUD/Container/SaleButton");
 		Assert.Equal("Starter Bundle", TestGame.Label(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.bundle.starter/Title"));
+		Assert.Equal("40% DISCOUNT", TestGame.Label(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.bundle.starter/Discount"));
 		TestGame.Tap(Immediate + "IAPScreen/CloseButton");
 
 		ScreenManager.Instance.ShowTargetedOfferScreen();
