@@ -47,7 +47,7 @@ public class User
 	public float dynamicDifficultyFudge;
 	public int dailyBonusNotifIndex;
 	public int raceCrowns;
-	public TTDateTime lastCrownBoxClaimDate = TTDateTime.Now;
+	public TTDateTime lastCrownBoxClaimDate = TTDateTime.MinValue;
 	public List<string> purchasedHorseTextures = new List<string>();
 	public List<string> unlockedHorseTextures = new List<string>();
 	public bool hasSeenChampionshipModeBootPopup;

@@ -35,6 +35,7 @@ public class CoreTests
 		Assert.Equal("1,500", TestGame.Label(Screens + "HUD/Container/Cash"));
 		Assert.Equal("7", TestGame.Label(Screens + "HUD/Container/Horseshoes"));
 		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Null(Engine.FindPath(Screens + "HUD/Container/CrownBar/Cooldown"));
 
 		TestGame.Tap(Screens + "IntroScreen/GuestButton");
 		TestGame.Tap(Screens + "HUD/Container/BackButton");

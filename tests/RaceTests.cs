@@ -12,7 +12,7 @@ public class RaceTests
 	/// <summary>A player past the first races goes from the main menu to the map of tier 1.</summary>
 	static void OpenMap()
 	{
-		TestGame.BootPastTutorial(u => u.lastCrownBoxClaimDate = TTDateTime.MinValue);
+		TestGame.BootPastTutorial();
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 	}
 

@@ -93,7 +93,7 @@ public class ServicesTests
 	static User ToMainMenu(string dataDir = null)
 	{
 		return TestGame.BootPastTutorial(u =>
-			(u.isNewUser, u.age, u.ftuePhaseIndex, u.lastCrownBoxClaimDate) = (false, 30, 1, TTDateTime.MinValue), dataDir);
+			(u.isNewUser, u.age, u.ftuePhaseIndex) = (false, 30, 1), dataDir);
 	}
 
 	/// <summary>From the main menu, buys the first speed upgrade of the horse in the stable.</summary>
