@@ -13,6 +13,8 @@ public class TTStoreItem
 	public string description;
 	public string sprite;
 	public string externalUrl;
+	/// <summary>The path of the interstitial image on the game server, such as "/images/champion.png".</summary>
+	public string interstitialImage;
 	public string category;
 	public int cash;
 	public int premium;

@@ -222,6 +222,8 @@ public class EconomyTests : IDisposable
 		TestGame.Tap(Screens + "HUD/Container/SaleButton");
 		string interstitial = "UI Root/Popups/PopupInterstitial(Clone)/Container/";
 		Assert.Equal("$7.99", TestGame.Label(interstitial + "BuyButton/Price"));
+		Assert.Equal(TestGame.Server.Url + "/images/champion_bundle.png", Engine.FindPath(interstitial + "Image").GetComponent<UITexture>().mainTexture.name);
+		Assert.Null(Engine.FindPath(interstitial + "Backing"));
 		TestGame.Tap(interstitial + "BuyButton");
 		Assert.Equal("Buy Champion Bundle?", TestGame.Label(Mini + "Body"));
 		TestGame.Tap("UI Root/Popups/PopupMini(Clone)/Scrim");

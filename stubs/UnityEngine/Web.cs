@@ -11,11 +11,15 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient s_Client = new HttpClient();
+		static int s_InFlight;
+		/// <summary>How many fetches are still waiting for their answer (for the driver, which waits for them).</summary>
+		public static int InFlight { get { return s_InFlight; } }
 		readonly Task m_Task;
 
 		public WWW(string url)
 		{
 			this.url = url;
+			System.Threading.Interlocked.Increment(ref s_InFlight);
 			m_Task = Fetch();
 		}
 
@@ -36,6 +40,7 @@ namespace UnityEngine
 				else error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e) { error = e.Message; }
+			finally { System.Threading.Interlocked.Decrement(ref s_InFlight); }
 		}
 	}
 
