@@ -37,6 +37,7 @@ public class CoreTests
 		Assert.Equal("1,500", TestGame.Label(Screens + "HUD/Container/Cash"));
 		Assert.Equal("0", TestGame.Label(Screens + "HUD/Container/Horseshoes"));
 		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Null(Engine.FindPath(Screens + "HUD/Container/CrownBar/Cooldown"));
 		Assert.Null(Engine.FindPath(Screens + "HUD/Container/BackButton"));
 		Engine.Key(KeyCode.Escape);
 		Engine.Advance(1f);

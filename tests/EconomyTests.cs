@@ -95,15 +95,18 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCap()
+	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCapAndTheHudCountsDownToTheNextPointBelowIt()
 	{
 		ReturningPlayer(u => { u.energy = 5; u.lastEnergyFill = TTDateTime.Now; });
+		Assert.Matches("^9m 5.s$", TestGame.Label(Screens + "HUD/Container/Energy/Time"));
 		UnbiasedTime.Offset = TimeSpan.FromMinutes(25);
 		Engine.Advance(1.5f);
 		Assert.Equal("7", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Matches("^4m 5.s$", TestGame.Label(Screens + "HUD/Container/Energy/Time"));
 		UnbiasedTime.Offset = TimeSpan.FromHours(2);
 		Engine.Advance(1.5f);
 		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
+		Assert.Null(Engine.FindPath(Screens + "HUD/Container/Energy/Time"));
 	}
 
 	[Fact]
@@ -147,7 +150,7 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void UpgradesApplyAtOnceOrAfterTheirDeliveryTimeOrAtOnceForHorseshoes()
 	{
-		User user = ReturningPlayer(u => { u.cash = 2000; u.premium = 5; });
+		User user = ReturningPlayer(u => u.cash = 2000);
 		Horse horse = UserHorseManager.GetHorseByTier(1);
 		float speed = horse.attr1;
 		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_UPGRADES);
@@ -167,6 +170,11 @@ public class EconomyTests : IDisposable
 		TestGame.Tap(popup + "ButtonTwo");
 		Assert.Equal(1400u, user.cash);
 		Assert.Equal(speed + 5, horse.attr1);
+		Assert.Equal("Handful of Horseshoes", TestGame.Label(Immediate + "TargetedOfferScreen/Title"));
+		Engine.Advance(1f);
+		TestGame.Tap(Immediate + "TargetedOfferScreen/CloseButton");
+		TestGame.Tap(Immediate + "TargetedOfferScreen/ConfirmExit/Container/LeaveButton");
+		user.premium = 5;
 		Assert.Equal("1", TestGame.Label(screen + "SpeedupButton/Cost"));
 		TestGame.Tap(screen + "SpeedupButton");
 		TestGame.Tap(Mini + "ButtonOne");
@@ -180,6 +188,20 @@ public class EconomyTests : IDisposable
 		Engine.Advance(1.5f);
 		Assert.Equal(speed + 30, horse.attr1);
 		Assert.Equal("COMPLETED", TestGame.Label(popup + "Title"));
+	}
+
+	[Fact]
+	public void ATimedUpgradeThatFinishedWhileTheGameWasClosedCompletesAtStart()
+	{
+		float speed = 0;
+		ReturningPlayer(u => {
+			speed = UserHorseManager.GetHorseByTier(1).attr1;
+			UpgradeManager.BeginUpgrade(UpgradeManager.Instance.GetNextUpgrade(1, "1"));
+			UnbiasedTime.Offset = TimeSpan.FromMinutes(3);
+		});
+		Assert.False(UpgradeManager.IsUpgradeInProgress(1, "1"));
+		Assert.Equal(speed + 5, UserHorseManager.GetHorseByTier(1).attr1);
+		Assert.Equal(2, UserHorseManager.GetHorseByTier(1).GetNextUpgradeLevel("1"));
 	}
 
 	[Fact]
@@ -209,6 +231,8 @@ public class EconomyTests : IDisposable
 		TestGame.Tap(Screens + "HUD/Container/SaleButton");
 		string interstitial = "UI Root/Popups/PopupInterstitial(Clone)/Container/";
 		Assert.Equal("$7.99", TestGame.Label(interstitial + "BuyButton/Price"));
+		Assert.Equal(TestGame.Server.Url + "/images/champion_bundle.png", Engine.FindPath(interstitial + "Image").GetComponent<UITexture>().mainTexture.name);
+		Assert.Null(Engine.FindPath(interstitial + "Backing"));
 		TestGame.Tap(interstitial + "BuyButton");
 		Assert.Equal("Buy Champion Bundle?", TestGame.Label(Mini + "Body"));
 		TestGame.Tap("UI Root/Popups/PopupMini(Clone)/Scrim");
@@ -220,6 +244,7 @@ public class EconomyTests : IDisposable
 		Assert.StartsWith("Expires in 23:59:", TestGame.Label(sale + "Time"));
 		TestGame.Tap(Screens + "HUD/Container/SaleButton");
 		Assert.Equal("Starter Bundle", TestGame.Label(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.bundle.starter/Title"));
+		Assert.Equal("40% DISCOUNT", TestGame.Label(Immediate + "IAPScreen/Scroll/Buttons/Btn_iap.bundle.starter/Discount"));
 		TestGame.Tap(Immediate + "IAPScreen/CloseButton");
 
 		ScreenManager.Instance.ShowTargetedOfferScreen();

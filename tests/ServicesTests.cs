@@ -93,7 +93,7 @@ public class ServicesTests
 	static User ToMainMenu(string dataDir = null)
 	{
 		return TestGame.BootPastTutorial(u =>
-			(u.isNewUser, u.age, u.ftuePhaseIndex, u.lastCrownBoxClaimDate) = (false, 30, 1, TTDateTime.MinValue), dataDir);
+			(u.isNewUser, u.age, u.ftuePhaseIndex) = (false, 30, 1), dataDir);
 	}
 
 	/// <summary>From the main menu, buys the first speed upgrade of the horse in the stable.</summary>
@@ -151,6 +151,9 @@ public class ServicesTests
 		BuyAnUpgrade();
 		TestGame.Tap(Screens + "UpgradesScreen/CashButton");
 		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
+		Engine.Advance(1f);
+		TestGame.Tap("UI Root/Immediate/TargetedOfferScreen/CloseButton");
+		TestGame.Tap("UI Root/Immediate/TargetedOfferScreen/ConfirmExit/Container/LeaveButton");
 		TestGame.Tap(Back);
 		TestGame.Tap(Screens + "MyStableScreen/Panel/BreedingButton");
 		Engine.Advance(5f);
