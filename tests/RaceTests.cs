@@ -27,13 +27,19 @@ public class RaceTests
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
 	}
 
-	/// <summary>Runs the race to its results and returns their total.</summary>
-	static uint FinishRace()
+	/// <summary>Runs the race to its full results.</summary>
+	static void RunToResults()
 	{
 		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
 		Engine.Advance(5f);
 		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
 		Engine.Advance(6f);
+	}
+
+	/// <summary>Runs the race to its results and returns their total.</summary>
+	static uint FinishRace()
+	{
+		RunToResults();
 		return uint.Parse(TestGame.Label(Results + "CashWinnings/Total").Replace(",", ""));
 	}
 
@@ -288,10 +294,7 @@ public class RaceTests
 		Engine.Advance(3f);
 		Assert.Equal(("seasonal", seasonHorse), (UserDataManager.Instance._activeMission.type, User.GetHorse()));
 		User._physics_acceleration = 1f;
-		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
-		Engine.Advance(5f);
-		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
-		Engine.Advance(6f);
+		RunToResults();
 		TestGame.Tap(Results + "RightSide/ContinueButton");
 		Engine.Advance(2f);
 		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
@@ -335,10 +338,7 @@ public class RaceTests
 		Mission major = UserDataManager.Instance._activeMission;
 		Assert.Equal((25, true), (major.idx, major.req_attr1 <= seasonHorse.attr1));
 		User._physics_acceleration = 1f;
-		while (InGameFlowManager.Instance.GetState() == InGameFlowManager.FlowState.Race) Engine.Advance(0.1f);
-		Engine.Advance(5f);
-		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
-		Engine.Advance(6f);
+		RunToResults();
 		TestGame.Tap(Results + "RightSide/ContinueButton");
 		TestGame.Tap(Screens + "MajorWinScreen/ContinueButton");
 		Assert.Equal("YOU WON THE GOLDEN WHIP!", TestGame.Label("UI Root/Popups/PopupItemUnlocked(Clone)/Container/Title"));
