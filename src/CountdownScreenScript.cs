@@ -23,7 +23,8 @@ public class CountdownScreenScript : MonoBehaviour
 			AudioManager.instance.PlayTickSound();
 			yield return new WaitForSeconds(1f);
 		}
-		// The start is handed to the user's horse before the race spends the equipped items' uses.
+		// The start is handed to the user's horse before the race spends the equipped items' uses; a later tap makes none.
+		_tapped = true;
 		HorseManager.Instance.GetUserHorseController().SetAccelerationMod(Tunables.START_ACCELERATION_MODS[(int)Helpers.instance._raceStartResult]);
 		InGameFlowManager.Instance.SetState(InGameFlowManager.FlowState.Race);
 	}

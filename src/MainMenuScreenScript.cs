@@ -7,9 +7,6 @@ using UnityEngine;
 /// </summary>
 public class MainMenuScreenScript : MonoBehaviour
 {
-	// The tier the player left for the race season, raced again once back on the main menu.
-	static int _tierBeforeSeason;
-
 	IEnumerator Start()
 	{
 		ScreenManager.Instance.SetBackgroundVisibility(true, BackgroundManager.Backgrounds.NORMAL);
@@ -20,9 +17,13 @@ public class MainMenuScreenScript : MonoBehaviour
 		yield return null;
 		if (FoalManager.Instance != null)
 			FoalManager.Instance.ShowFoalPoppitIfExists();
-		if (_tierBeforeSeason > 0)
-			RegionDataManager.Instance.ChangeCurRegion(_tierBeforeSeason);
-		_tierBeforeSeason = 0;
+		RegionDataManager regions = RegionDataManager.Instance;
+		if (regions.TIER_BEFORE_SEASON > 0)
+		{
+			int tier = regions.TIER_BEFORE_SEASON;
+			regions.TIER_BEFORE_SEASON = 0;
+			regions.ChangeCurRegion(tier);
+		}
 	}
 
 	void OnDestroy()
@@ -42,7 +43,7 @@ public class MainMenuScreenScript : MonoBehaviour
 		AudioManager.instance.PlayButtonSound();
 		// The season races its own region's horse: before the season begins, the race-season horse select
 		// offers that region's horses and stores the pick there.
-		_tierBeforeSeason = RegionDataManager.Instance.CUR_REGION;
+		RegionDataManager.Instance.TIER_BEFORE_SEASON = RegionDataManager.Instance.CUR_REGION;
 		RegionDataManager.Instance.ChangeCurRegion(RegionDataManager.Instance.SPECIAL_REGIONS[0]);
 		if (TimedSeasonManager.GetSeasonStatus() == TimedSeasonManager.Status.NOT_STARTED)
 			ScreenManager.Instance.ShowHorseBreedingScreen(true);

@@ -51,6 +51,7 @@ public class PopupOfferCodeScript : TTPopupBase
 			// A valid code always grants 10 premium currency; the code text is passed with the
 			// gift.
 			ResourceManager.Instance.AddPremium(10, ResourceManager.Category.Gift, CodeLabel.text);
+			PhotoFinish.Storage.PersistentData.SetDirty(true);
 			ScreenManager.Instance.CreateRewardPopup(0,10,(LocalizationKey)"lblPromoCodeRedeemSuccess");
 			OnCloseClicked(null);
 		}

@@ -71,6 +71,7 @@ public class MainRecord {
 
 public class RegionDataManagerRecord {
 	public int? currentRegionIdx;
+	public int? tierBeforeSeason;
 	/// <summary>
 	/// Keyed by region index; ComputeProgressScore goes over these values to compare local and
 	/// remote saves.

@@ -19,6 +19,8 @@ public class RegionDataManager : RecordWriter
 	public int MAX_REGIONS = 10;
 	public int CUR_REGION = 1;
 	public int CUR_VIEWING_REGION = 1;
+	// The tier the player left for the race season, raced again once back on the main menu.
+	public int TIER_BEFORE_SEASON;
 
 	public int[] SPECIAL_REGIONS = {101};
 
@@ -115,6 +117,7 @@ public class RegionDataManager : RecordWriter
 		}
 		
 		rec.currentRegionIdx = CUR_REGION;
+		rec.tierBeforeSeason = TIER_BEFORE_SEASON;
 		
 		mainRecord.regionDataManagerRecord = rec;
 	}
@@ -136,6 +139,7 @@ public class RegionDataManager : RecordWriter
 		
 		// A save without a current index falls back to tier 1.
 		_ChangeCurRegion(rec.currentRegionIdx ?? 1);
+		TIER_BEFORE_SEASON = rec.tierBeforeSeason ?? 0;
 	}
 
 

@@ -70,7 +70,7 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void AnOfferCodeGrantsTenHorseshoesOnceAndUnknownUsedOrEmptyCodesGrantNothing()
+	public void AnOfferCodeGrantsTenHorseshoesOnceWhichARestartKeepsAndUnknownUsedOrEmptyCodesGrantNothing()
 	{
 		User user = ReturningPlayer();
 		TestGame.Tap(Screens + "MainMenuScreen/FreeHorseshoesButton");
@@ -86,12 +86,13 @@ public class EconomyTests : IDisposable
 		Assert.Equal(10, user.premium);
 		Assert.Null(Engine.FindPath(popup));
 
+		TestGame.Boot(Application.persistentDataPath);
 		ScreenManager.Instance.ShowOfferCodePopup();
 		Engine.Advance(1f);
 		TestGame.Type(popup + "CodeInput", "FREESHOES10");
 		TestGame.Tap(popup + "ApplyButton");
 		Assert.Equal("That code has already been used.", TestGame.Label(popup + "Status"));
-		Assert.Equal(10, user.premium);
+		Assert.Equal(10, UserDataManager.Instance.userData.premium);
 	}
 
 	[Fact]

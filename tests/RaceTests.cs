@@ -102,6 +102,16 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void ATapAfterTheGatesOpenMakesNoStartAndTheResultsPayNone()
+	{
+		OpenMap();
+		StartRace("CircuitButton");
+		Assert.True(Engine.Tap(Screens + "CountdownScreen/StartButton"));
+		RunToResults();
+		Assert.Equal("0", TestGame.Label(Results + "CashWinnings/Start"));
+	}
+
+	[Fact]
 	public void WithTooLittleEnergyTheRaceDoesNotStartAndTheEnergyOfferOpens()
 	{
 		OpenMap();
@@ -315,6 +325,18 @@ public class RaceTests
 		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
 		Assert.Equal("2/25", TestGame.Label(Series + "Series1/Progress"));
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AfterARestartOnTheSeasonsHorseSelectRaceOpensTheMapOfThePlayersOwnTier()
+	{
+		TestGame.BootPastTutorial(u => { u.isNewUser = false; u.age = 30; u.ftuePhaseIndex = 1; });
+		TestGame.Tap(Screens + "MainMenuScreen/RaceSeasonButton");
+		Assert.NotNull(Engine.FindPath(Screens + "HorseBreedingScreen"));
+		TestGame.Boot(Application.persistentDataPath);
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		Assert.Equal("TIER 1", TestGame.Label(Screens + "MapScreen/Region"));
+		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/CircuitButton"));
 	}
 
 	[Fact]
