@@ -38,7 +38,7 @@ public static class Program
 	public static void AwaitWeb()
 	{
 		System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
-		while ((BestHTTP.HTTPRequest.Outstanding > 0 || UnityEngine.WWW.InFlight > 0) && waited.Elapsed.TotalSeconds < 10) {
+		while ((BestHTTP.HTTPRequest.Outstanding > 0 || UnityEngine.WWW.Outstanding > 0) && waited.Elapsed.TotalSeconds < 10) {
 			if (BestHTTP.HTTPRequest.InFlight > 0 || UnityEngine.WWW.InFlight > 0) System.Threading.Thread.Sleep(1);
 			else Engine.Frame();
 		}

@@ -227,6 +227,9 @@ public class EconomyTests : IDisposable
 	public void TheSaleButtonTakesTurnsBetweenTheHudBundleWithItsInterstitialAndTheCountedDownFirstTimeOfferAndTheTargetedOfferCountsDownToItsExitConfirmation()
 	{
 		ReturningPlayer();
+		// Bundles that came in with the data after the HUD's first look fetch their images at its next.
+		TTBundleManager.Instance.GetMyActiveBundles();
+		Program.AwaitWeb();
 		string sale = Screens + "HUD/Container/SaleButton/";
 		Assert.Equal("Champion Bundle", TestGame.Label(sale + "Title"));
 		TestGame.Tap(Screens + "HUD/Container/SaleButton");

@@ -14,11 +14,16 @@ namespace UnityEngine
 		static int s_InFlight;
 		/// <summary>How many fetches are still waiting for their answer (for the driver, which waits for them).</summary>
 		public static int InFlight { get { return s_InFlight; } }
+		/// <summary>How many fetches the game has not yet seen done (for the driver, which runs frames until it has).</summary>
+		public static int Outstanding { get; private set; }
+		static WWW() { Engine.OnStart += () => Outstanding = 0; }
 		readonly Task m_Task;
+		bool m_Seen;
 
 		public WWW(string url)
 		{
 			this.url = url;
+			Outstanding++;
 			System.Threading.Interlocked.Increment(ref s_InFlight);
 			m_Task = Fetch();
 		}
@@ -27,7 +32,7 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 		public bool isDone { get { return m_Task.IsCompleted; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		public override bool keepWaiting { get { if (isDone && !m_Seen) { m_Seen = true; Outstanding--; } return !isDone; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		/// <summary>A blank placeholder: images are not decoded.</summary>
 		public Texture2D texture { get { return new Texture2D(8, 8) { name = url }; } }
