@@ -17,13 +17,9 @@ public class MainMenuScreenScript : MonoBehaviour
 		yield return null;
 		if (FoalManager.Instance != null)
 			FoalManager.Instance.ShowFoalPoppitIfExists();
-		RegionDataManager regions = RegionDataManager.Instance;
-		if (regions.TIER_BEFORE_SEASON > 0)
-		{
-			int tier = regions.TIER_BEFORE_SEASON;
-			regions.TIER_BEFORE_SEASON = 0;
-			regions.ChangeCurRegion(tier);
-		}
+		if (RegionDataManager.Instance.TIER_BEFORE_SEASON > 0)
+			RegionDataManager.Instance.ChangeCurRegion(RegionDataManager.Instance.TIER_BEFORE_SEASON);
+		RegionDataManager.Instance.TIER_BEFORE_SEASON = 0;
 	}
 
 	void OnDestroy()
