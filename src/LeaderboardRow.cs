@@ -96,6 +96,9 @@ public class LeaderboardRow : MonoBehaviour
 		YouMarkerArrow.SetActive(false);
 		YouRightSideMarker.SetActive(false);
 		BG.color = _defaultRowBGColor;
+		_isBlocked = false;
+		_hasProfilePic = false;
+		_myPictureUrl = string.Empty;
 
 		// Only string.Empty hides the flag; the default argument is string.Empty, but an explicit
 		// null would reach ToLower and throw.
@@ -122,8 +125,7 @@ public class LeaderboardRow : MonoBehaviour
 		_uncensoredPlayerName = PlayerName;
 		if (TTProfanityFilter.IsWordProfane(_uncensoredPlayerName))
 		{
-			// This flag is only ever set here, never cleared, so a row reused for a clean player
-			// stays blocked until ShowUsername runs.
+			// Cleared above for each player, so a row reused for a clean player is not blocked.
 			_isBlocked = true;
 		}
 
@@ -168,12 +170,12 @@ public class LeaderboardRow : MonoBehaviour
 		_user.tier = TierLevelLabel.text;
 		_user.profilePicUrl = profilePicUrl;
 		_user.horseColorMod = horseColorModStr;
-		_user.countryCodeSpriteName = FlagIcon.spriteName;
+		_user.countryCodeSpriteName = countryCode.ToLower();
 	}
 
 	/// <summary>
 	/// A reply whose url differs from _myPictureUrl comes from an earlier request made before the
-	/// row was reused; it is ignored and the current url is requested again.
+	/// row was reused; it is ignored and the current url, if the row has one, is requested again.
 	/// </summary>
 	private void SetProfilePicTexture(string url, Texture tex)
 	{
@@ -195,7 +197,7 @@ public class LeaderboardRow : MonoBehaviour
 			}
 		}
 		// There's a mismatch in url and I want to redo the request with the right texture
-		else
+		else if (_myPictureUrl != string.Empty)
 		{
 			Logger.Info("You moved!" + url, "orange");
 			RaisePictureRequested(_myPictureUrl, SetProfilePicTexture);

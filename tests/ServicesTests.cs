@@ -205,6 +205,26 @@ public class ServicesTests
 		Assert.Equal("SHOW NAME", TestGame.Label(popup + "ButtonOne/Label"));
 		TestGame.Tap(popup + "ButtonOne");
 		Assert.Equal("Bob", TestGame.Label(rows + "Row3/Info/Name"));
+
+		// The row refilled for other players, as a pooled list does: a clean player after a blocked one
+		// shows their picture, and a player without a picture gets no late reply for the one before.
+		var asked = new List<System.Action<string, Texture2D>>();
+		LeaderboardRow.OnPictureRequested += (url, reply) => asked.Add(reply);
+		TestGame.Tap(rows + "Row3");
+		TestGame.Tap(popup + "ButtonOne");
+		LeaderboardRow row = Engine.FindPath(rows + "Row3").GetComponent<LeaderboardRow>();
+		Helpers.instance.ProfilePictureCache["eve.png"] = new Texture2D(8, 8);
+		row.SetData(3, "Eve", -1, 100, profilePicUrl: "eve.png");
+		asked[0]("eve.png", new Texture2D(8, 8));
+		Assert.NotNull(Engine.FindPath(rows + "Row3/Info/RawPic"));
+		TestGame.Tap(rows + "Row3");
+		Assert.NotNull(Engine.FindPath(popup + "RawPic"));
+		TestGame.Tap(popup + "CloseButton");
+		row.SetData(3, "Eve", -1, 100, profilePicUrl: "eve.png");
+		row.SetData(3, "Dan", -1, 100);
+		asked[1]("eve.png", new Texture2D(8, 8));
+		Assert.Null(Engine.FindPath(rows + "Row3/Info/RawPic"));
+		Assert.NotNull(Engine.FindPath(rows + "Row3/Info/Pic"));
 	}
 
 	[Fact]
