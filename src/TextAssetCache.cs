@@ -41,14 +41,14 @@ public class TextAssetCache
         FileInfo fileInfo = new FileInfo(Path.Combine(Application.persistentDataPath, cacheFileName));
 
 
-        // On a version mismatch this file is deleted and the current version recorded, so this
-        // call returns null.
-        if (PlayerPrefs.GetString(PlayerPrefKeys.CurrentVersion, string.Empty) != CurrentBundleVersion.version)
+        // On a version mismatch this file is deleted and the current version recorded for it alone,
+        // so this call returns null and each other file of the old version is dropped at its own read.
+        if (PlayerPrefs.GetString(PlayerPrefKeys.CurrentVersion + cacheFileName, string.Empty) != CurrentBundleVersion.version)
         {
             _logger.Info("NEW VERSION: Deleting cache: " + cacheFileName, "red");
             // FileInfo.Delete does nothing when the file is absent.
             fileInfo.Delete();
-            PlayerPrefs.SetString(PlayerPrefKeys.CurrentVersion, CurrentBundleVersion.version);
+            PlayerPrefs.SetString(PlayerPrefKeys.CurrentVersion + cacheFileName, CurrentBundleVersion.version);
         }
         else if (fileInfo.Exists)
         {

@@ -13,6 +13,7 @@ public class FoundationTests
 		TestGame.StartEngine();
 		TextAssetCache.Initialize();
 		Assert.Null(TextAssetCache.Read("dynamic.json"));
+		Assert.Null(TextAssetCache.Read("words.json"));
 		TextAssetCache.Write("horseshoes=10", "dynamic.json");
 		Assert.Equal("horseshoes=10", TextAssetCache.Read("dynamic.json"));
 
@@ -20,10 +21,14 @@ public class FoundationTests
 		File.WriteAllText(path, File.ReadAllText(path).Replace("=10", "=99"));
 		Assert.Null(TextAssetCache.Read("dynamic.json"));
 
+		// Every file cached under an old version is dropped, not only the first one read.
 		TextAssetCache.Write("horseshoes=10", "dynamic.json");
-		PlayerPrefs.SetString(PlayerPrefKeys.CurrentVersion, "0.9");
+		TextAssetCache.Write("first", "words.json");
+		PlayerPrefs.SetString(PlayerPrefKeys.CurrentVersion + "dynamic.json", "0.9");
+		PlayerPrefs.SetString(PlayerPrefKeys.CurrentVersion + "words.json", "0.9");
 		Assert.Null(TextAssetCache.Read("dynamic.json"));
 		Assert.False(File.Exists(path));
+		Assert.Null(TextAssetCache.Read("words.json"));
 	}
 
 	[Fact]
