@@ -49,9 +49,8 @@ public class PopupMOTDScript : MonoBehaviour
 		//Init the button object
 		btnObj.SetActive(true);
 		UILabel theLabel = btnObj.transform.FindChild("Label").GetComponent<UILabel>();
-		// Here ButtonLabel is treated as a key and translated again, though PopupButton already
-		// stores translated text.
-		theLabel.text = iLoc.T((LocalizationKey)btnScript.ButtonLabel);
+		// PopupButton already stores the translated text.
+		theLabel.text = btnScript.ButtonLabel;
 		
 		UIButtonMessage btnMessage = btnObj.GetComponent<UIButtonMessage>();
 		btnMessage.functionName = btnScript.ButtonCallback;
