@@ -142,7 +142,7 @@ public class NotificationManager : TTMonoBehaviour
                          , true, true, true);
 
         //30 day notif
-        ScheduleLocalNotif(29 * TTConstants.SECONDS_PER_DAY
+        ScheduleLocalNotif(30 * TTConstants.SECONDS_PER_DAY
                          , iLoc.T((LocalizationKey)"LocalRetentionNotif_DayThirty")
                          , NotifType.COME_BACK_D30
                          , true, true, true);

@@ -92,6 +92,7 @@ public class ScreenManager : MonoBehaviour {
   /// raised only when isDebug is set.
   /// </summary>
   public void CreateEngineRenderTexture(float debugMod=-1f, bool isDebug=false) {
+    Destroy(_engineRenderTexture);
     _engineRenderTexture = null;
     float w = GetNGUIScreenSize().x; 
     float h = GetNGUIScreenSize().y;

@@ -63,8 +63,7 @@ public class UserPopup : TTPopupBase
 		PlayerName.text = userMetaData.nickName;
 		Tier.text = userMetaData.tier;
 		Horse.SetHorseIconFromJockeyColorAndHorseColor(userMetaData.jockeyColor, userMetaData.horseColor, TTUtils.StringToColor(userMetaData.horseColorMod));
-		// Both branches enable the flag, so an empty sprite name still shows whatever sprite was
-		// set before.
+		// An empty sprite name hides the flag.
 		if (userMetaData.countryCodeSpriteName != string.Empty)
 		{
 			FlagIcon.enabled = true;
@@ -73,7 +72,7 @@ public class UserPopup : TTPopupBase
 		else
 		{
 
-			FlagIcon.enabled = true;
+			FlagIcon.enabled = false;
 		}
 
 		// Blocked players never get their picture loaded, and the placeholder PlayerPic stays
@@ -127,6 +126,8 @@ public class UserPopup : TTPopupBase
 	{
 		WWW www = new WWW(url);
 		yield return www;
+		// A failed download leaves the placeholder and caches nothing.
+		if (!string.IsNullOrEmpty(www.error)) yield break;
 		
 		SetProfilePicTexture(www.texture);
 		

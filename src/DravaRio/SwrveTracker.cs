@@ -88,7 +88,7 @@ namespace DravaRio
             userProps["test_device"] = DravaRioSDK.Instance.IsTestDevice.ToString().ToLower();
             userProps["tp_sdk_version"] = TPSDKVersion.version;
             userProps["version_name"] = TPDeviceInfo.GameVersion;
-            userProps["verison_code"] = TPDeviceInfo.GameBuildNumber;
+            userProps["version_code"] = TPDeviceInfo.GameBuildNumber;
             userProps["player_id"] = playerId;
 
             // These Config values are assigned before Init below, which is the call that starts

@@ -393,7 +393,7 @@ namespace PhotoFinish.Storage
 
         /// <summary>
         /// Each merged dataset is synced once to pull it in, then deleted and synced again to push
-        /// the delete, and only then disposed.
+        /// the delete, and only then disposed; a failed sync disposes it at once.
         /// </summary>
         public bool HandleDatasetMerged(Dataset localDataset, List<string> mergedDatasetNames)
         {
@@ -424,6 +424,7 @@ namespace PhotoFinish.Storage
                     dataset.SynchronizeAsync();
                 };
                 dataSet.OnSyncSuccess += syncSuccessHandler;
+                dataSet.OnSyncFailure += (sender, e) => ((Dataset) sender).Dispose();
                 dataSet.SynchronizeAsync();
             }
 
