@@ -218,9 +218,8 @@ public class GameplayHudScript : MonoBehaviour
 		horseController = horse.GetComponent<HorseController>();
 		Transform[] lanes = LaneManager.Instance.GetLaneTransformsFromLaneNumber(horseController.laneNumber);
 
-		// Starts the travel tally from the first lane point instead of the horse's spot, so the
-		// first Update also counts the distance between those two points.
-		_lastPos = lanes[0].position;
+		// Starts the travel tally from the horse's spot.
+		_lastPos = horse.transform.position;
 		
 		Track.SetIsLongRace(false);
 		float startdisttofinish = Mathf.Abs(Vector3.Distance (FinishLine.Instance.transform.position, horse.transform.position));
@@ -256,6 +255,7 @@ public class GameplayHudScript : MonoBehaviour
 	void StartWhipMovement()
 	{
 		_isWhipMoving = true;
+		_doubleSecretCantClickProbation = false;
 
 		// If nobody taps, the cursor reaches y 110 and the outcome is rated there, which always
 		// falls in the VERY LATE band.
@@ -265,7 +265,7 @@ public class GameplayHudScript : MonoBehaviour
 	void DetermineWhipOutcome()
 	{
 		// Set before the moving check so a tap that lands while the guide is collapsing is
-		// ignored; it is cleared only in the collapse callback at the end of this method.
+		// ignored; it is cleared in the collapse callback at the end of this method.
 		_doubleSecretCantClickProbation = true;
 
 		// This runs both from a tap and from the tween's OnComplete, so the flag makes sure only
@@ -398,6 +398,8 @@ public class GameplayHudScript : MonoBehaviour
 		// get a move on
 		else if (!_outOfStamina)
 		{
+			// Taps are ignored until the guide has opened and the cursor moves.
+			_doubleSecretCantClickProbation = true;
 			BoostGuide.SetActive(true);
 			AudioManager.instance.PlayButtonSound();
 			BoostGuide.transform.DOScaleX(1f, 0.15f).OnComplete(StartWhipMovement);

@@ -126,6 +126,11 @@ public class HorseController : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        UserHorseAnimListener.OnWhipComplete -= CpuListenForUserWhipComplete;
+    }
+
 
     /// <summary>
     /// Derives speed, acceleration and stamina from the horse's attributes, picks textures, and
@@ -333,8 +338,8 @@ public class HorseController : MonoBehaviour
             if (!IS_USER_HORSE)
             {
                 GetComponent<SlingshotAI>().Activate();
-                // Static event. HorseDone removes this handler again, and it must, or a destroyed
-                // horse stays subscribed.
+                // Static event. HorseDone removes this handler again, or OnDestroy for a horse left
+                // before the finish, so a destroyed horse does not stay subscribed.
                 UserHorseAnimListener.OnWhipComplete += CpuListenForUserWhipComplete;
             }
         }

@@ -38,9 +38,9 @@ public class LiveEventCategoryButton : MonoBehaviour
         _isComplete = isComplete;
         CompleteImage.gameObject.SetActive(isComplete);
         // The lock object is switched on for completed buttons but its sprite is hidden, so the
-        // object is visible while the lock icon itself is not.
-        Lock.gameObject.SetActive(isComplete);
-        Lock.GetComponent<UISprite>().enabled = false;
+        // object is visible while the lock icon itself is not; otherwise the lock shows as locked.
+        Lock.gameObject.SetActive(isComplete || _isLocked);
+        Lock.GetComponent<UISprite>().enabled = !isComplete;
 
         if (isComplete)
         {
@@ -82,6 +82,7 @@ public class LiveEventCategoryButton : MonoBehaviour
 	public void SetStageTwoButton(bool instant = false)
 	{
 		GetComponent<BoxCollider>().enabled = false;
+		ScaleTween.gameObject.transform.DOKill();
 		if (!instant)
 		{
 			ScaleTween.gameObject.transform.DOLocalMoveX(-1300f, 0.33f, false);
@@ -95,6 +96,7 @@ public class LiveEventCategoryButton : MonoBehaviour
 	public void SetStageOneButton(bool instant = false)
 	{
 		GetComponent<BoxCollider>().enabled = true;
+		ScaleTween.gameObject.transform.DOKill();
 		if (!instant)
 		{
 			// The 0.2 s delay starts the return after the 0.33 s exit of the other stage has

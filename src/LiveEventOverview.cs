@@ -68,7 +68,7 @@ public class LiveEventOverview : TTPopupBase
 		// turns restart the fade cleanly.
 		Fader.alpha = 1.0f;
 		DOTween.Kill(Fader.gameObject);
-		DOTween.To(() => Fader.alpha, x => Fader.alpha = x, 0.0f, 0.5f).SetEase(Ease.OutSine);
+		DOTween.To(() => Fader.alpha, x => Fader.alpha = x, 0.0f, 0.5f).SetEase(Ease.OutSine).SetTarget(Fader.gameObject);
 		
 		foreach (GameObject go in TipPages)
 		{

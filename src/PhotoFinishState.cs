@@ -6,8 +6,7 @@ public class PhotoFinishState : MonoBehaviour {
 	public static PhotoFinishState Instance;
 	private bool _isActive;
 	/// <summary>
-	/// Never reset in StateStart, so a second photo finish starts counting from the time the first
-	/// one ended at.
+	/// Reset in StateStart, so each photo finish counts from 0.
 	/// </summary>
 	private float elapsed;
 	
@@ -39,6 +38,7 @@ public class PhotoFinishState : MonoBehaviour {
 	//Public Accessors
 	public void StateStart() {
 	    _isActive = true;
+	    elapsed = 0f;
 	    
 	    //Spook the Horses!
 	    AudioManager.instance.StopAllSoundEffects();

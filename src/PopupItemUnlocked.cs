@@ -181,6 +181,12 @@ public class PopupItemUnlocked : TTPopupBase
 		ClosePopup();
 	}
 
+	void OnDestroy()
+	{
+		// The screen-sized texture made in Awake goes with the popup.
+		Destroy(_texture);
+	}
+
 	void LoadTrophyFromPath(Transform parent, string path)
 	{
 		GameObject newObj = GameObject.Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/Trophies/"+path)) as GameObject;

@@ -273,9 +273,8 @@ public class RaceFinishFullScript : MonoBehaviour
 				omniataDictionary.Add(text + "_finishpos", value4);
 				omniataDictionary.Add(text + "_finishtime", value5);
 			}
-			// The event is always sent as "sink" with the bet or win amount; flowType set above is
-			// not passed along.
-			TTAnalyticsManager.Instance.TrackResourceEvent("sink", "cash", (int)num, ResourceManager.Category.OnlineStakes, "bet:" + activeMission.wager.BetAmount);
+			// The event is sent as a source with the win amount or as a sink with the bet amount.
+			TTAnalyticsManager.Instance.TrackResourceEvent(flowType.ToString().ToLower(), "cash", (int)num, ResourceManager.Category.OnlineStakes, "bet:" + activeMission.wager.BetAmount);
 			long num3 = 0L;
 			if (DidWin())
 			{
@@ -320,7 +319,7 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// The callback can arrive after this screen is destroyed, so it checks this object and
 		// each referenced widget before use.
-		if (!(base.gameObject == null) && !(this == null))
+		if (!(this == null) && !(base.gameObject == null))
 		{
 			_isSubmissionPending = false;
 			if ((UnityEngine.Object)SubmittingScoreContainer != (UnityEngine.Object)null)
@@ -521,8 +520,8 @@ public class RaceFinishFullScript : MonoBehaviour
 				num4 = activeMission.wager.WinAmount / 4u;
 			}
 		}
-		// Labels show only the bonus parts; the wager part is counted in _raceBonus.GetTotal but
-		// is not shown here.
+		// Labels show only the bonus parts; the wager part is kept in _raceBonus.Wager, outside
+		// _raceBonus.GetTotal, since the mission's completion pays it.
 		SetBonusText(Finish, num3);
 		SetBonusText(Fame, num);
 		SetBonusText(StartLabel, num2);
@@ -553,8 +552,8 @@ public class RaceFinishFullScript : MonoBehaviour
 			}
 			TTAnalyticsManager.Instance.TrackRaceEvent(action, _raceBonus, wager, DidWin());
 		}
-		// Every non-token race credits the full bonus total, including wager winnings on a win, at
-		// the moment results are calculated, before the player presses continue.
+		// Every non-token race credits the bonus total (the wager winnings are paid when the mission
+		// completes) at the moment results are calculated, before the player presses continue.
 		ResourceManager.Instance.AddCash(_raceBonus.GetTotal(), ResourceManager.Category.RaceBonus, "R" + UserDataManager.Instance._activeMission.region + "L" + UserDataManager.Instance._activeMission.idx);
 	}
 
@@ -577,8 +576,7 @@ public class RaceFinishFullScript : MonoBehaviour
 		yield return new WaitForSeconds(2f);
 		if (this != null)
 		{
-			// This always punches Total, even when the token total label was animated.
-			UIUtils.PunchScale(Total.gameObject);
+			UIUtils.PunchScale(label.gameObject);
 		}
 	}
 
@@ -706,8 +704,8 @@ public class RaceFinishFullScript : MonoBehaviour
 
 	public void RestartRace()
 	{
-		// The restart is logged with didWin true and no bonus or wager.
-		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Restart, null, null, didWin: true);
+		// The restart, offered only after a loss, is logged with didWin false and no bonus or wager.
+		TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Restart, null, null, didWin: false);
 		Helpers.instance.SCENE_TO_LOAD = "Gameplay";
 		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE, isAdditive: false);
 	}

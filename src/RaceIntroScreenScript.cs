@@ -118,9 +118,8 @@ public class RaceIntroScreenScript : MonoBehaviour
             return false;
         }
 
-        // Scans all six lanes; if several rival horses are premium, the panel and
-        // LastHorseControllerSeen end up holding the last one, and one fake horse is spawned per
-        // match.
+        // Scans all six lanes; if several rival horses are premium, the panel,
+        // LastHorseControllerSeen and the fake horse end up holding the last one.
         for (int i = 0; i < 6; i++)
         {
             HorseController h = HorseManager.Instance.HorseControllers[i];
@@ -145,6 +144,10 @@ public class RaceIntroScreenScript : MonoBehaviour
                 });
                 
                 //spawn in the fake horse so it can run in for the intro
+                if (_generatedFakePremiumHorse != null)
+                {
+                    Destroy(_generatedFakePremiumHorse);
+                }
                 _generatedFakePremiumHorse = Instantiate(FakePremiumHorsePrefab);
                 _generatedFakePremiumHorse.GetComponent<PremiumHorseCutscene>().SetData(h, true);
 

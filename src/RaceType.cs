@@ -16,9 +16,12 @@ public class RaceType
 		public int Finish;
 		public uint Wager;
 
+		/// <summary>
+		/// The bonus parts only: the wager winnings are paid when the mission completes.
+		/// </summary>
 		public int GetTotal()
 		{
-			return Fame + Start + Odds + Finish + (int)Wager;
+			return Fame + Start + Odds + Finish;
 		}
 	}
 

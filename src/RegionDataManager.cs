@@ -161,8 +161,8 @@ public class RegionDataManager : RecordWriter
 	}
 
 	/// <summary>
-	/// Rows are split on '\n' and columns on '~'; Split always returns at least one element, so
-	/// every row, including a trailing blank one, is parsed.
+	/// Rows are split on '\n' and columns on '~'; a row with fewer than the 15 columns
+	/// CreateMissionStruct reads, such as a trailing blank one, is skipped.
 	/// </summary>
 	private void LoadMissionData(string configData)
 	{
@@ -171,7 +171,7 @@ public class RegionDataManager : RecordWriter
 		foreach (string row in rowarr)
 		{
 			string[] colarr = row.Split('~');
-			if (colarr.Length > 0)
+			if (colarr.Length > 14)
 			{
 				Mission m = CreateMissionStruct(colarr);
 				AddMissionToRegionData(m);
@@ -388,8 +388,7 @@ public class RegionDataManager : RecordWriter
                         count = "";
                     break;
                 case "championship":
-                    // Checks the current tier, not the tier chosen by idx.
-                    if( !IsChampionshipUnlockedInRegion() )
+                    if( !IsChampionshipUnlockedInRegion( idx > 0 ? idx : -1 ) )
                         count = iLoc.T( "LOCKED" );
                     else if( rd.curIdxChampionship > rd.ChampionshipRaces.Count )
                         count = iLoc.T( "COMPLETE" );
@@ -705,9 +704,8 @@ public class RegionDataManager : RecordWriter
 			break;
 		case "onlinestakes":
 			rd.curIdxOnlineStakes++;
-			// Wraps back to 1 on reaching the count, so the last online stakes race, index Count,
-			// is never served.
-			if (rd.curIdxOnlineStakes >= rd.OnlineStakesRaces.Count)
+			// Wraps back to 1 once past the count, after the last online stakes race, index Count.
+			if (rd.curIdxOnlineStakes > rd.OnlineStakesRaces.Count)
 				rd.curIdxOnlineStakes = 1;
 			break;
 		case "championship":

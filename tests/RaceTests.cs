@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -188,6 +190,12 @@ public class RaceTests
 		Assert.Equal(2, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("major", 1));
 
 		Engine.Advance(5f);
+		// A second photo finish slows the game as long as the first: 0.5 s of game time at 0.15.
+		PhotoFinishState.Instance.StateStart();
+		Engine.Advance(0.5f);
+		Assert.Equal(0.15f, Time.timeScale);
+		Engine.Advance(3f);
+		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal("You finished in place 1!", TestGame.Label(Screens + "RaceFinishBriefScreen/Place"));
 		TestGame.Tap(Screens + "RaceFinishBriefScreen/ContinueButton");
 		Engine.Advance(6f);
@@ -208,6 +216,11 @@ public class RaceTests
 	[Fact]
 	public void TheMapTellsOnceOfTheUnlockedChampionshipThenOfTheDefeatedTierWhosePremierButtonIsHidden()
 	{
+		// The races come from the mission data, which may end with a newline.
+		TestGame.StartEngine();
+		RegionDataManager.Initialize(File.ReadAllText(Path.Combine(Program.Root(), "Assets/Resources/Data/MissionData.txt")) + "\n");
+		Assert.Equal(5, RegionDataManager.Instance.GetRegionDataForTier(1).MajorRaces.Count);
+
 		TestGame.BootPastTutorial(u => RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("major", 1, 5));
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 		Assert.Equal(("CHAMPIONSHIP RACE", "The championship races of this tier are open!"), (TestGame.Label(MapPopup + "Title"), TestGame.Label(MapPopup + "Body")));
@@ -222,6 +235,25 @@ public class RaceTests
 		TestGame.Tap(Screens + "HUD/Container/BackButton");
 		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
 		Assert.Null(Engine.FindPath(MapPopup));
+		// The championship of an open tier whose premier races are not won is locked, whatever the current tier.
+		RegionDataManager.Instance.GetRegionDataForTier(2).isLocked = false;
+		Assert.Equal("LOCKED", RegionDataManager.Instance.GetFriendlyCountStringForMissionProgress("championship", 2));
+	}
+
+	[Fact]
+	public void ExitingAFullLengthRaceFromThePauseLeadsBackToTheMapAndLeavesNoRivalListeningForTheUsersWhip()
+	{
+		TestGame.BootPastTutorial(u => RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("major", 1, 5));
+		TestGame.Tap(Screens + "MainMenuScreen/RaceButton");
+		TestGame.Tap(MapPopup + "ButtonOne");
+		StartRace("PremierButton", "MajorRaceIntroScreen");
+		Assert.Equal(RaceType.RaceLength.FULL, UserDataManager.Instance._activeMission.length);
+		TestGame.Tap(Hud + "PauseButton");
+		TestGame.Tap("UI Root/Popups/Popup(Clone)/Container/ButtonTwo");
+		Engine.Advance(2f);
+		Assert.NotNull(Engine.FindPath(Screens + "MapScreen/PremierButton"));
+		Assert.Null(typeof(UserHorseAnimListener).GetField("OnWhipComplete", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -255,6 +287,7 @@ public class RaceTests
 		TestGame.Server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 90000 };
 		UserDataManager.Instance.userData.nickName = "Me";
 		ResourceManager.Instance.AddCash(1000);
+		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("onlinestakes", 1, 2);
 		Assert.Equal("ONLINE STAKES", TestGame.Label(Screens + "MapScreen/OnlineStakesButton/Label"));
 		TestGame.Tap(Screens + "MapScreen/OnlineStakesButton");
 		Engine.Advance(2f);
@@ -265,6 +298,10 @@ public class RaceTests
 		Assert.Equal("600", TestGame.Label(Hud + "Wager/Amount"));
 		User._physics_acceleration = 1f;
 		uint total = FinishRace();
+		int bonus = 0;
+		foreach (string part in new[] { "Fame", "Start", "Finish", "Odds" }) bonus += int.Parse(TestGame.Label(Results + "CashWinnings/" + part).Replace(",", ""));
+		Assert.Equal(("600", 600 + bonus), (TestGame.Label(Results + "CashWinnings/Winnings"), (int)total));
+		Assert.Equal(3, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("onlinestakes", 1));
 		Assert.Equal(700 + total, UserDataManager.Instance.userData.cash);
 		Assert.Equal(total, (long)TestGame.Server.Scores[AWSManager.Instance.GetCognitoId()]["score"]);
 
@@ -296,6 +333,8 @@ public class RaceTests
 		const string Series = Screens + "LiveEventScreen/Categories/";
 		Assert.Equal(("ROSES SERIES", "1/25", true), (TestGame.Label(Series + "Series1/Title"), TestGame.Label(Series + "Series1/Progress"), Engine.FindPath(Series + "Series1/Sparkles") != null));
 		Assert.NotNull(Engine.FindPath(Series + "Series2/Lock"));
+		Engine.FindPath(Series + "Series2").GetComponent<LiveEventCategoryButton>().SetComplete(false);
+		Assert.True(Engine.FindPath(Series + "Series2/Lock").GetComponent<UISprite>().enabled);
 		TestGame.Tap(Series + "Series2");
 		Assert.NotNull(Engine.FindPath(Screens + "LiveEventScreen"));
 		TestGame.Tap(Series + "Series1");

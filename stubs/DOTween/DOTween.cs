@@ -267,6 +267,7 @@ namespace DG.Tweening
 		public static T SetLoops<T>(this T t, int loops) where T : Tween { t.m_Loops = loops < -1 ? -1 : loops == 0 ? 1 : loops; return t; }
 		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.m_LoopType = loopType; return t.SetLoops(loops); }
 		public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween { t.m_SpeedBased = isSpeedBased; return t; }
+		public static T SetTarget<T>(this T t, object target) where T : Tween { t.m_Target = target; return t; }
 		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.m_OnStart = action; return t; }
 		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.m_OnUpdate = action; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.m_OnComplete = action; return t; }
