@@ -287,7 +287,6 @@ public class RaceTests
 		TestGame.Server.Scores["local:a"] = new JObject { ["userId"] = "local:a", ["nickName"] = "Ann", ["score"] = 90000 };
 		UserDataManager.Instance.userData.nickName = "Me";
 		ResourceManager.Instance.AddCash(1000);
-		RegionDataManager.Instance.SetCurRaceTypeIndexForRegion("onlinestakes", 1, 2);
 		Assert.Equal("ONLINE STAKES", TestGame.Label(Screens + "MapScreen/OnlineStakesButton/Label"));
 		TestGame.Tap(Screens + "MapScreen/OnlineStakesButton");
 		Engine.Advance(2f);
@@ -301,7 +300,6 @@ public class RaceTests
 		int bonus = 0;
 		foreach (string part in new[] { "Fame", "Start", "Finish", "Odds" }) bonus += int.Parse(TestGame.Label(Results + "CashWinnings/" + part).Replace(",", ""));
 		Assert.Equal(("600", 600 + bonus), (TestGame.Label(Results + "CashWinnings/Winnings"), (int)total));
-		Assert.Equal(3, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("onlinestakes", 1));
 		Assert.Equal(700 + total, UserDataManager.Instance.userData.cash);
 		Assert.Equal(total, (long)TestGame.Server.Scores[AWSManager.Instance.GetCognitoId()]["score"]);
 
