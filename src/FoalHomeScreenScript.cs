@@ -44,6 +44,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
     TrainingActivity _curActivity = null;
     Horse _curfoal;
     bool _isCountingDown = false;
+    Tween _adSpeedupPulse;
     #endregion
 
     #region MONOBEHAVIOUR_METHODS
@@ -81,10 +82,10 @@ public class FoalHomeScreenScript : MonoBehaviour {
             AdSpeedupButton.SetActive(true);
             
             // Tweens a local that the OnUpdate closure reads, so the backing's red channel pulses
-            // between 0 and 0.3 at alpha 0.6, forever.
+            // between 0 and 0.3 at alpha 0.6 until the screen is destroyed.
             float redStart = 0f;
             float redEnd = 0.3f;
-            DOTween.To(() => redStart, x => redStart = x, redEnd, 1.5f).SetLoops(-1, LoopType.Yoyo)
+            _adSpeedupPulse = DOTween.To(() => redStart, x => redStart = x, redEnd, 1.5f).SetLoops(-1, LoopType.Yoyo)
                 .OnUpdate(() => AdSpeedupButtonBacking.color = new Color(redStart, 0f, 0f, 0.6f)); 
         }
         else
@@ -163,7 +164,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
 
 		while(_isCountingDown) {
 
-			// If _curfoal becomes null, the loop never yields and spins within one frame.
+			// While _curfoal is null the loop only waits, so the game keeps running.
 			if (_curfoal != null) {
 
                 TimerBarContainer.SetActive(true);
@@ -222,9 +223,9 @@ public class FoalHomeScreenScript : MonoBehaviour {
 				if (timeTilAdult.TotalSeconds < 0) {
 					_isCountingDown = false;
 				}
-
-				yield return new WaitForSeconds(0.9f);
 			}
+
+			yield return new WaitForSeconds(0.9f);
 		}
 
         // This is only reached once the loop has ended, which means the adult date has passed.
@@ -487,6 +488,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
 
         FoalTrainingManager.OnFoalTrainingFinished -= OnFoalTrainingFinished;
         FoalTrainingManager.OnFoalTrainingClaimed -= OnFoalTrainingClaimed;
+        _adSpeedupPulse.Kill();
 
     }
 

@@ -569,10 +569,11 @@ public Horse InitializeFromRecord(HorseRecord record) {
     this._totalTrainingSessions = RecordUtils.GetValueOrDefault((int?)record.totalTrainingSessions, this._totalTrainingSessions);
 
     Dictionary<string, int> _upgradeLevelIndexes = new Dictionary<string, int>();
-    // Only upgrades listed for the loaded tier are kept. The fallback reads the current dictionary
-    // by key and throws if the key is absent, so load the tier before this loop.
+    // Only upgrades listed for the loaded tier are kept. An upgrade the record lacks starts at index
+    // 1, as the constructor sets it, so load the tier before this loop.
     foreach (string u in UpgradeManager.Instance.GetUpgradesList(this._tier)) {
-        _upgradeLevelIndexes[u] = RecordUtils.GetValueOrDefault((int?)record.upgradeLevelIndexes[u], this._upgradeLevelIndexes[u]);
+        int savedIndex;
+        _upgradeLevelIndexes[u] = RecordUtils.GetValueOrDefault(record.upgradeLevelIndexes.TryGetValue(u, out savedIndex) ? savedIndex : (int?)null, 1);
     }
 
     // Replaces the dictionary as a whole, which drops any upgrade keys that are not part of the

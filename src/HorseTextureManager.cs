@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using RenmeTec;
 
@@ -65,7 +66,7 @@ public class HorseTextureManager
 
 	/// <summary>
 	/// Picks up to 5 distinct random shirts, never the active horse's jockey colour. Slots stay
-	/// null if the list is empty.
+	/// null once no such shirt is left to pick.
 	/// </summary>
 	public string[] GetShirtsForCPUHorses()
 	{
@@ -75,11 +76,11 @@ public class HorseTextureManager
 		// populate 5 shirts (random)
 		//
 		int index = 0;
-		// Loops until 5 picks are accepted; with fewer than 5 usable shirts (for example 4 names,
-		// one of them the player's colour) no draw is ever accepted again and this never ends.
+		// Loops until 5 picks are accepted or no usable shirt is left (for example 4 names, one of
+		// them the player's colour).
 		while ( index < 5 )
 		{
-			if ( shirtTextures.Count > 0 )
+			if ( shirtTextures.Cast<string>().Any(name => name != UserHorseManager.GetActiveHorse().jockeycolor && Array.IndexOf(shirts, name) < 0) )
 			{
 				int un = UnityEngine.Random.Range(0, shirtTextures.Count);
 				string rand = shirtTextures[un].ToString();
@@ -136,7 +137,7 @@ public class HorseTextureManager
 		int index = 0;
 		while ( index < 5 )
 		{
-			if ( championshipShirtTextures.Count > 0 )
+			if ( championshipShirtTextures.Cast<string>().Any(name => name != UserHorseManager.GetActiveHorse().jockeycolor && Array.IndexOf(shirts, name) < 0) )
 			{
 				int un = UnityEngine.Random.Range(0, championshipShirtTextures.Count);
 				string rand = championshipShirtTextures[un].ToString();
@@ -199,7 +200,7 @@ public class HorseTextureManager
 		}
 		while ( index < 5 )
 		{
-			if ( arrayToUse.Count > 0 )
+			if ( arrayToUse.Cast<string>().Any(name => name != UserHorseManager.GetActiveHorse().jockeycolor && Array.IndexOf(shirts, name) < 0) )
 			{
 				int un = UnityEngine.Random.Range(0, arrayToUse.Count);
 				string rand = arrayToUse[un].ToString();

@@ -45,9 +45,9 @@ public class HorseTypeManager
 		{
 			string[] horserow = horsedata.Split('~');
 			
-			// Split always gives at least one part, so this lets every row through; a short or
-			// blank row throws an index error in AddHorse.
-			if (horserow.Length > 0)
+			// Only rows with every field AddHorse reads, up to index 8, are added; a short or blank
+			// row, such as the one after a closing newline, is skipped.
+			if (horserow.Length > 8)
 			{
 				this.AddHorse(horserow);
 			}
@@ -189,9 +189,8 @@ public class HorseTypeManager
 			{
 				string[] horserow = horsedata.Split('=');
 				
-				// A row with no '=' has one part and falls through both checks; a row keyed
-				// "first" or "second" with no '=' would throw.
-				if (horserow.Length > 0)
+				// Only rows with an '=' are read; a row with no '=' is skipped.
+				if (horserow.Length > 1)
 				{
 					if ( horserow[0] == "first" )
 					{

@@ -17,12 +17,12 @@ public class ReqIconScript : MonoBehaviour
 
     private Color32 DarkText = new Color32(0x2A, 0x22, 0x02, 0xFF);
 
-    private void Start()
+    private void Awake()
     {
         recommended.SetActive(false);
         required.SetActive(false);
-        // Start runs after any Set call made in the same frame, so it can override a state set
-        // right after creation.
+        // Awake runs when the icon is created or first activated, before any Set call takes
+        // effect, so a state set right after creation is kept.
         status = "new";
     }
 

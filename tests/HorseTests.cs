@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,12 @@ public class HorseTests
 		TestGame.Boot(dir);
 		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
 		Assert.Equal("Dobbin", UserHorseManager.GetActiveHorse().name);
+
+		// A saved horse whose record lacks an upgrade loads with that upgrade at its first level.
+		HorseRecord saved = UserHorseManager.GetActiveHorse().GenerateRecord();
+		string upgrade = UpgradeManager.Instance.GetUpgradesList(1)[0];
+		saved.upgradeLevelIndexes.Remove(upgrade);
+		Assert.Equal(1, new Horse(1).InitializeFromRecord(saved).GetNextUpgradeLevel(upgrade));
 	}
 
 	[Fact]
@@ -138,10 +145,22 @@ public class HorseTests
 	{
 		User user = ToStable();
 		user.premium = 2;
+		// Tier data that ends with a newline gives the same offers.
+		StaticGameData data = Resources.Load<StaticGameData>("StaticGameData");
+		data.HORSE_DATA = new TextAsset(data.HORSE_DATA.text + "\n");
+		HorseTypeManager.Instance = null;
+		HorseTypeManager.Initialize();
 		BreedAFoal(user);
 		Horse foal = UserHorseManager.GetHorseByTier(2);
 		Assert.Equal(("Sunny", Horse.LifeStage.FOAL, 0u), (foal.name, foal.lifeStage, user.cash));
 		Assert.NotNull(Engine.FindPath(Screens + "FoalHomeScreen"));
+
+		// The foal grows up while its home screen counts down; the next readiness check finds no foal and the game runs on.
+		FoalManager.Instance.GraduateFoalToAdult();
+		TestGame.Tap(Screens + "FoalHomeScreen/Trainings/Training01");
+		Thread scrimTap = new Thread(() => { Engine.Tap(Screens + "FoalHomeScreen/Poppit/Scrim"); Engine.Advance(2f); }) { IsBackground = true };
+		scrimTap.Start();
+		Assert.True(scrimTap.Join(30000), "the game froze");
 	}
 
 	[Fact]
@@ -175,12 +194,30 @@ public class HorseTests
 
 		FoalTrainingManager.Instance.ReduceAdultTime(foal, 48 * 3600);
 		Engine.Advance(3f);
+		UISprite adBacking = Engine.FindPath(Foal + "AdSpeedupButton").GetComponent<UISprite>();
 		TestGame.Tap(Foal + "FinalizeButton");
 		Engine.Advance(10f);
 		Assert.Equal(Horse.LifeStage.ADULT, foal.lifeStage);
+		Color pulse = adBacking.color; // the ad button's pulse ends with its screen
+		Engine.Advance(0.5f);
+		Assert.Equal(pulse, adBacking.color);
 		TestGame.Tap(Screens + "FoalReadyToRaceScreen/ContinueButton");
 		TestGame.Tap("UI Root/Popups/PopupFTUE(Clone)/Container/ButtonOne");
 		Assert.NotNull(Engine.FindPath(Screens + "MainMenuScreen"));
+	}
+
+	[Fact]
+	public void ARequirementIconKeepsTheStateSetWhenItIsMade()
+	{
+		TestGame.StartEngine();
+		GameObject icon = new GameObject("ReqIcon");
+		icon.SetActive(false);
+		ReqIconScript req = icon.AddComponent<ReqIconScript>();
+		req.recommended = new GameObject("Recommended");
+		req.required = new GameObject("Required");
+		req.SetRequired();
+		Engine.Frame();
+		Assert.Equal(("required", true, false), (req.status, req.required.activeSelf, req.recommended.activeSelf));
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -160,6 +162,16 @@ public class RaceTests
 		Engine.Advance(1.5f);
 		Assert.Equal("VERY LATE", TestGame.Label(Hud + "BoostStatus"));
 		Assert.Equal(InGameFlowManager.FlowState.Race, InGameFlowManager.Instance.GetState());
+
+		// With fewer than five usable shirts each goes to one CPU horse and the others keep their own.
+		HorseTextureManager few = new HorseTextureManager("Shirt=" + UserHorseManager.GetActiveHorse().jockeycolor + "\nShirt=Shirt_GreenRed\nShirt=Shirt_RedWhite\nShirt=Shirt_PinkWhite\nChampionshipShirt=Shirt_USA\nChampionshipShirt=Shirt_USA");
+		string[][] shirts = null;
+		Thread pick = new Thread(() => shirts = new[] { few.GetShirtsForCPUHorses(), few.GetChampionshipShirtsForCPUHorses(), few.GetShirtsForFakeOnlineHorses() }) { IsBackground = true };
+		pick.Start();
+		Assert.True(pick.Join(30000), "picking shirts froze");
+		Assert.Equal(new[] { null, null, "Shirt_GreenRed", "Shirt_PinkWhite", "Shirt_RedWhite" }, shirts[0].OrderBy(s => s));
+		Assert.Equal(new[] { null, null, null, null, "Shirt_USA" }, shirts[1].OrderBy(s => s));
+		Assert.Equal(new[] { null, "Shirt_GreenRed", "Shirt_PinkWhite", "Shirt_RedWhite", "Shirt_USA" }, shirts[2].OrderBy(s => s));
 	}
 
 	[Fact]
