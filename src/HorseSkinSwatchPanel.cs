@@ -243,6 +243,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 		// panel does not touch the active horse.
 		if(_didShow)
         {
+            _didShow = false;
             UserHorseManager.SwitchActiveHorseSkin(this._previousEquippedHorseColor, this._previousEquippedHorseBreed, false);
             if (BarnHelpers.Instance != null)
             {
@@ -257,8 +258,8 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 
 	void OnDisable()
 	{
-		// Close also calls ResetHorse and then deactivates the object, so the restore and closed
-		// event run twice on that path.
+		// Close also calls ResetHorse and then deactivates the object; ResetHorse clears the shown
+		// flag, so the restore and closed event run once on that path.
 		ResetHorse();
 	}
 

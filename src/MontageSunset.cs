@@ -84,9 +84,8 @@ public class MontageSunset : MonoBehaviour
 			if (Input.GetKey(KeyCode.Escape))
 			{
 				ExitScene();
-				// The break still falls through to the final fade loop and a second ExitScene call
-				// once the object has been destroyed.
-				break; // If the Escapce key has been pressed, get out of this loop prematurely
+				// Ends the coroutine, so the final fade loop and a second ExitScene call do not run.
+				yield break; // If the Escapce key has been pressed, get out of this coroutine prematurely
 			}
 
 			yield return new WaitForEndOfFrame();

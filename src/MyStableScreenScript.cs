@@ -252,8 +252,8 @@ public class MyStableScreenScript : MonoBehaviour
 		int numJockeySilkUnlocks = 0;
 		int jockeySilkUnlockCount = 0;
 		numJockeySilkUnlocks = RegionDataManager.Instance.MAX_REGIONS;
-		// Counts regions 1 to MAX_REGIONS - 2 only, while the total shown is MAX_REGIONS.
-		for (int i = 1; i < numJockeySilkUnlocks - 1; ++i)
+		// Counts regions 1 to MAX_REGIONS, the total shown.
+		for (int i = 1; i <= numJockeySilkUnlocks; ++i)
 		{
 			if (RegionDataManager.Instance.DidCompleteChampionshipInRegion(i))
 			{

@@ -284,7 +284,7 @@ public class PremiumHorseManager : MonoBehaviour
 			}
 			Logger.Debug(dictString);
 
-			int choice = UnityEngine.Random.Range(0, _maxRareTextureIndex + 1);
+			int choice = UnityEngine.Random.Range(0, _maxRareTextureIndex);
 			foreach(var kv in _premiumHorseTextureNamesByRarity)
 			{
 				if(choice < kv.Key)
