@@ -99,14 +99,15 @@ public class HudSaleButtonComponent : MonoBehaviour
 			break;
 		case SaleType.HudItem:
 			
-			TTStoreItem hudItem = TTStoreItemManager.Instance.GetFirstStoreItemByTag(TTStoreItemTag.hud);
+			TTStoreItem hudItem = TTStoreItemManager.Instance.GetFirstStoreItemByTag(TTStoreItemTag.hud) ?? _cachedHudItem;
 			Icon.spriteName = string.Empty;
 			if(hudItem != null && !string.IsNullOrEmpty(hudItem.sprite))
 			{
 				Icon.spriteName = hudItem.sprite;
 			}
 			
-			// hudItem is used here even when null; the null check above only guards the sprite.
+			// hudItem is not null here: Refresh lists this sale only with the bundle it cached, which
+			// stands in when the store no longer lists a hud item.
 			TitleLabel.text = hudItem.LocalizedTitle;
 			TitleLabel.color = Color.white;
 			TimeLabel.color = Color.white;
@@ -206,8 +207,9 @@ public class HudSaleButtonComponent : MonoBehaviour
 				this.TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", stimeString));
 				break;
 			case SaleType.HudItem:
-				// Uses _cachedHudItem from Refresh, not the item looked up in OneTimeGuiUpdate.
-				if(this.DynamicTexture.mainTexture != _cachedHudItem.HudTexture)
+				// Uses _cachedHudItem from Refresh, not the item looked up in OneTimeGuiUpdate. A bundle
+				// without a texture of its own keeps the placeholder.
+				if(_cachedHudItem.HudTexture != null && this.DynamicTexture.mainTexture != _cachedHudItem.HudTexture)
 				{
 					this.DynamicTexture.mainTexture = _cachedHudItem.HudTexture;
 				}
@@ -257,8 +259,7 @@ public class HudSaleButtonComponent : MonoBehaviour
 	{
 		User user = UserDataManager.Instance.userData;
 		// Order here sets rotation order: special offer, first-time offer, then at most one hud
-		// bundle. The index is not reset, so a shorter list can leave it out of range until the
-		// next cycle.
+		// bundle. An index past the end of a shorter list goes back to the first sale.
 		_availableSales = new List<SaleType>();
 		
 		_cachedGameTime = user.elapsedGameTime;
@@ -284,6 +285,11 @@ public class HudSaleButtonComponent : MonoBehaviour
 				_availableSales.Add(SaleType.HudItem);
 				break;
 			}
+		}
+		
+		if(_activeSaleIdx >= _availableSales.Count)
+		{
+			_activeSaleIdx = 0;
 		}
 		
 		Logger.Info ("Refresh: _availableSales.Count= " + _availableSales.Count.ToString(), "cyan");

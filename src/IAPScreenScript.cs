@@ -123,7 +123,7 @@ public class IAPScreenScript : TTPopupBase
 		{					
 			// Placement is 1-based: a value of 2 puts the offer-wall button second, before the
 			// item that would take slot 2.
-			if (_numButtonsOnScreen + 1 == tapjoyButtonPlacement)
+			if (tapjoyEnabled && _numButtonsOnScreen + 1 == tapjoyButtonPlacement)
 			{
 				// add tapjoy button
 				tjButtonAdded = AddTapjoyButton();
@@ -179,9 +179,9 @@ public class IAPScreenScript : TTPopupBase
 
 	private void CenterScrollView()
 	{
-		// Picks the middle button; with 5 buttons index 2 is centered. Throws if the list is
-		// empty.
-		GameObject objToCenter = _iapButtons[_iapButtons.Count / 2];
+		// Picks the middle button; with 5 buttons index 2 is centered. An empty list centers
+		// nothing.
+		GameObject objToCenter = _iapButtons.Count > 0 ? _iapButtons[_iapButtons.Count / 2] : null;
 		
 		if(objToCenter != null)
 		{

@@ -62,6 +62,7 @@ public class MysteryBoxHudComponent : MonoBehaviour
 			{
 				MysteryBoxSprite.color = new Color(0.4f, 0.4f, 0.4f);
 				MysteryBoxSprite.transform.DOKill();
+				MysteryBoxSprite.transform.localScale = Vector3.one;
 			}
 
 			// Cleared so that Update calls BoxRefresh once when this cooldown runs out.

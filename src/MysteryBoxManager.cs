@@ -218,12 +218,13 @@ public class MysteryBoxManager : MonoBehaviour
 	public MysteryBox GetBoxFromClass(CollectibleClass colclass)
 	{
 		// Keys are running weight totals. Example: weights 3 and 5 give keys 3 and 8; a roll of
-		// 0-2 picks the first, 3-7 the second.
+		// 0-2 picks the first, 3-7 the second. A box of weight 0 could never be picked and is left
+		// out.
 		int totalWeight = 0;
 		var weightedClassList = new Dictionary<int,MysteryBox>();
 		foreach(var box in _mysteryBoxDefinitions)
 		{
-			if(box.Class == colclass)
+			if(box.Class == colclass && box.Weight > 0)
 			{
 				totalWeight += box.Weight;
 				weightedClassList.Add(totalWeight, box);

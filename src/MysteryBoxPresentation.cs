@@ -119,13 +119,13 @@ public class MysteryBoxPresentation: MonoBehaviour
 	public void ClosePopup()
 	{
 		// Advances to the next reward, or closes the popup after the last one. With no parent
-		// popup, Reset is called again with the index past the end.
+		// popup, the last reward stays shown.
 		rewardsShown++;
 		if (ParentPopup != null && rewardsShown >= _collectiblesToAward.Count)
 		{
             ParentPopup.OnCloseClicked();
 		}
-		else
+		else if (rewardsShown < _collectiblesToAward.Count)
 		{
 			Reset();
 		}

@@ -45,6 +45,7 @@ public class PopupMysteryBoxScript : TTPopupBase
 
 	public void OnScreenPress()
 	{
+		CancelInvoke("AnimateInMysteryBox");
 		MysteryBoxAnimation.OnBoxClicked();
 		if(AudioManager.instance != null)
 		{

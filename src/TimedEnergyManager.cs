@@ -91,8 +91,8 @@ public class TimedEnergyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This getter has a side effect. A span over ten minutes, or more than a second negative,
-    /// resets lastEnergyFill to now and reports ten minutes.
+    /// This getter has a side effect. A span over the recharge interval, or more than a second
+    /// negative, resets lastEnergyFill to now and reports the interval.
     /// </summary>
     private TimeSpan GetSpanUntilNextRecharge()
     {
@@ -103,10 +103,10 @@ public class TimedEnergyManager : MonoBehaviour
         Logger.Debug(newspan.TotalSeconds + " seconds in span");
 
         // if you have a lot of minutes or negative minutes, correct it.
-        if (newspan.TotalMinutes > 10 || newspan.TotalSeconds < -1)
+        if (newspan > setSpan || newspan.TotalSeconds < -1)
         {
             UserDataManager.Instance.userData.lastEnergyFill = TTDateTime.Now;
-            newspan = new TimeSpan(0, 10, 0);
+            newspan = setSpan;
             Logger.Debug("Resetting 10 minutes in span");
         }
         return newspan;

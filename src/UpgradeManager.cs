@@ -33,8 +33,8 @@ public class UpgradeManager : RecordWriter {
 
     /// <summary>
     /// Each line is '~'-separated: tier, category, level, name, cash, premium, seasonal, minutes,
-    /// then four boosts. Split never returns an empty array, so every line, including a trailing
-    /// blank one, reaches GetUpgradeFromData and must have at least 12 fields.
+    /// then four boosts. Only lines with all 12 fields reach GetUpgradeFromData; shorter ones,
+    /// such as a trailing blank one, are skipped.
     /// </summary>
     public UpgradeManager(string configData) {
         tierUpgradesLookup = new Dictionary<int, TierUpgrades>();
@@ -42,7 +42,7 @@ public class UpgradeManager : RecordWriter {
         string[] lines = configData.Split(new char[] { '\n' });
         foreach(string line in lines) {
             string[] upgradeData = line.Split(new char[] {'~'});
-            if (upgradeData.Length > 0) {
+            if (upgradeData.Length > 11) {
                 Upgrade upgrade = GetUpgradeFromData(upgradeData);
                 
                 if (!tierUpgradesLookup.ContainsKey(upgrade.tier)) {
@@ -381,9 +381,9 @@ public class UpgradeManager : RecordWriter {
         List<string> upgradesList = GetUpgradesList(horse.tier);
 
         foreach(var upgrade in upgradesList) {
-            // A category counts as maxed once its next level reaches 10, and every category of the
+            // A category counts as maxed once its next level passes 10, and every category of the
             // horse's tier must meet that.
-            if (horse.GetNextUpgradeLevel(upgrade) < MAX_UPGRADE_LEVEL) {
+            if (horse.GetNextUpgradeLevel(upgrade) <= MAX_UPGRADE_LEVEL) {
                 allMaxed = false;
                 break;
             }

@@ -237,6 +237,10 @@ public class UpgradesScreenScript : MonoBehaviour
 			{
 				CurrencyIconSprite.SetIconFromCollectibleType(CollectibleType.Seasonal);
 			}
+			else
+			{
+				CurrencyIconSprite.SetIconFromCollectibleType(CollectibleType.Cash);
+			}
 			_shouldShowCountdown = false;
 			RaiseUpgradeSelected(data, upgradeId);
 			CashButton.SetActive(true);

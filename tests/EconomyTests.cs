@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
 using PhotoFinish.Storage;
 using UnityEngine;
 using Xunit;
@@ -45,6 +47,26 @@ public class EconomyTests : IDisposable
 		Assert.StartsWith("Purchase failed.", TestGame.Label(Mini + "Body"));
 		Assert.Equal(0u, user.cash);
 		Assert.NotNull(Engine.FindPath(Immediate + "IAPScreen"));
+
+		// A player without an identity has no offer wall, wherever the data places its button, and a
+		// list with no items and no offer wall shows empty.
+		string dir = TestGame.NewDataDir();
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "cognito-identity"), "");
+		JObject data = JObject.Parse(File.ReadAllText(Path.Combine(Program.Root(), "Assets/Resources/Data/BaseDynamicData.json")));
+		data["runtime_vars"]["tapjoyButtonPlacementCash"] = 2;
+		foreach (string pack in new[] { "premium_small", "premium_medium", "premium_large" }) data["iap_data"][pack].Parent.Remove();
+		GameServerStandIn server = new GameServerStandIn();
+		server.DynamicData["runtime_vars"] = data["runtime_vars"];
+		server.DynamicData["iap_data"] = data["iap_data"];
+		TestGame.Boot(dir, server);
+		ScreenManager.Instance.ShowBuyCashScreen();
+		Engine.Advance(1f);
+		Assert.NotNull(Engine.FindPath(shop + "Btn_iap.cash.medium"));
+		Assert.Null(Engine.FindPath(shop + "TapjoyButton(Clone)"));
+		TestGame.Tap(Immediate + "IAPScreen/BuyOtherButton");
+		Assert.Equal("BUY HORSESHOES", TestGame.Label(Immediate + "IAPScreen/Title"));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -98,7 +120,7 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void EnergyRefillsOnePointPerRechargeIntervalUpToTheCapAndTheHudCountsDownToTheNextPointBelowIt()
 	{
-		ReturningPlayer(u => { u.energy = 5; u.lastEnergyFill = TTDateTime.Now; });
+		User user = ReturningPlayer(u => { u.energy = 5; u.lastEnergyFill = TTDateTime.Now; });
 		Assert.Matches("^9m 5.s$", TestGame.Label(Screens + "HUD/Container/Energy/Time"));
 		UnbiasedTime.Offset = TimeSpan.FromMinutes(25);
 		Engine.Advance(1.5f);
@@ -108,6 +130,15 @@ public class EconomyTests : IDisposable
 		Engine.Advance(1.5f);
 		Assert.Equal("10", TestGame.Label(Screens + "HUD/Container/Energy"));
 		Assert.Null(Engine.FindPath(Screens + "HUD/Container/Energy/Time"));
+
+		// A recharge interval longer than ten minutes counts down from itself and still refills.
+		TTRuntime.Instance.Variables.minBetweenEnergyRecharge = 15;
+		(user.energy, user.lastEnergyFill) = (5, TTDateTime.Now);
+		Engine.Advance(1.5f);
+		Assert.Matches("^14m 5.s$", TestGame.Label(Screens + "HUD/Container/Energy/Time"));
+		UnbiasedTime.Offset += TimeSpan.FromMinutes(16);
+		Engine.Advance(1.5f);
+		Assert.Equal("6", TestGame.Label(Screens + "HUD/Container/Energy"));
 	}
 
 	[Fact]
@@ -124,6 +155,11 @@ public class EconomyTests : IDisposable
 		UnbiasedTime.Offset = TimeSpan.FromHours(2);
 		Engine.Advance(1.5f);
 		Assert.NotNull(Engine.FindPath(bar + "Crowns/Crown10"));
+		// Boxes of weight 0 in the data, after others of their class, are never picked and stop no other.
+		StaticGameData data = Resources.Load<StaticGameData>("StaticGameData");
+		data.MYSTERYBOX_DATA = new TextAsset(data.MYSTERYBOX_DATA.text + "\nbasic_none~basic~1~Cash01~~~0~~\nsilver_none~silver~1~Cash02~~~0~~\ngold_none~gold~1~Cash03~~~0~~");
+		new GameObject("MysteryBoxManager").AddComponent<MysteryBoxManager>();
+		Engine.Advance(0.1f);
 		TestGame.Tap(Screens + "HUD/Container/CrownBar");
 		string box = "UI Root/Popups/PopupMysteryBox(Clone)/";
 		Engine.Advance(1f);
@@ -154,9 +190,17 @@ public class EconomyTests : IDisposable
 		User user = ReturningPlayer(u => u.cash = 2000);
 		Horse horse = UserHorseManager.GetHorseByTier(1);
 		float speed = horse.attr1;
+		// Upgrade data ending with a newline reads as without it.
+		Assert.Equal("Speed Training", new UpgradeManager(GameData.GetUpgradeData() + "\n").GetUpgrade(1, "1", 1).name);
+		UpgradeManager.Instance.GetUpgrade(1, "2", 1).cost_seasonal = 5;
 		ScreenManager.Instance.InitializeNewScreen(global::Screens.SCREEN_UPGRADES);
 		Engine.Advance(1f);
 		string screen = Screens + "UpgradesScreen/";
+		// A token-priced upgrade shows the token icon, and the next cash-priced one the cash icon.
+		TestGame.Tap(screen + "Scroll/Upgrade02");
+		Assert.Equal("TokenIcon", Engine.FindPath(screen + "CashButton/Icon").GetComponent<UISprite>().spriteName);
+		TestGame.Tap(screen + "Scroll/Upgrade01");
+		Assert.Equal(Helpers.IconCashSpriteName, Engine.FindPath(screen + "CashButton/Icon").GetComponent<UISprite>().spriteName);
 		Assert.Equal("Speed Training", TestGame.Label(screen + "Title"));
 		Assert.Equal("Level 1", TestGame.Label(screen + "Level"));
 		Assert.Equal("200", TestGame.Label(screen + "CashButton/Cost"));
@@ -189,6 +233,13 @@ public class EconomyTests : IDisposable
 		Engine.Advance(1.5f);
 		Assert.Equal(speed + 30, horse.attr1);
 		Assert.Equal("COMPLETED", TestGame.Label(popup + "Title"));
+
+		// Every upgrade maxed is every level 10 bought, not merely reached.
+		foreach (string category in UpgradeManager.Instance.GetUpgradesList(1)) horse.SetNextUpgradeLevel(category, category == "1" ? 9 : 10);
+		UpgradeManager.Instance.AdvanceUpgradeLevel(1, "1");
+		Assert.Equal(0, PlayerPrefs.GetInt("achievement.ach_maxupgrade"));
+		foreach (string category in UpgradeManager.Instance.GetUpgradesList(1)) UpgradeManager.Instance.AdvanceUpgradeLevel(1, category);
+		Assert.Equal(1, PlayerPrefs.GetInt("achievement.ach_maxupgrade"));
 	}
 
 	[Fact]
@@ -259,5 +310,25 @@ public class EconomyTests : IDisposable
 		Engine.Advance(60f);
 		TestGame.Tap(offer + "ConfirmExit/Container/LeaveButton");
 		Assert.Null(Engine.FindPath(offer));
+
+		// Data that no longer tags the bundle for the HUD leaves its turn drawn from the bundle it came with.
+		Action<string> awaitSale = title => {
+			for (int i = 0; i < 16 && TestGame.Label(sale + "Title") != title; i++) Engine.Advance(1f);
+			Assert.Equal(title, TestGame.Label(sale + "Title"));
+		};
+		JObject data = JObject.Parse(File.ReadAllText(Path.Combine(Program.Root(), "Assets/Resources/Data/BaseDynamicData.json")));
+		data["iap_data"]["champion_bundle"]["tags"] = new JArray("interstitial");
+		TestGame.Server.DynamicData["iap_data"] = data["iap_data"];
+		TTDynamicData.LoadDynamicDataFromWeb();
+		Program.AwaitWeb();
+		awaitSale("STARTING OUT CASH PACK");
+		awaitSale("Champion Bundle");
+		// Bought while it shows, last in turn, the bundle leaves the first-time offer showing.
+		TestGame.Tap(Screens + "HUD/Container/SaleButton");
+		Billing.Store.SetPurchaseSucceeds("iap.bundle.champion");
+		TestGame.Tap(interstitial + "BuyButton");
+		TestGame.Tap(Mini + "ButtonOne");
+		TestGame.Tap("UI Root/Popups/RewardPopup(Clone)/Container/ButtonOne");
+		awaitSale("STARTING OUT CASH PACK");
 	}
 }
