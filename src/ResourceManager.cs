@@ -388,7 +388,7 @@ public class ResourceManager : TTMonoBehaviour
 
         RaisePurchaseFinished(storeItem, true);
 
-        HUDScript.Instance.DoHUDUpdate();
+        UpdateHud();
 
         // Marks the save dirty so the granted rewards get persisted.
         PersistentData.SetDirty(true);
