@@ -122,12 +122,10 @@ public class TTOfferWallManager : MonoBehaviour
 					switch (reward.currency)
 					{
 					case "horseshoes":
-						ResourceManager.Instance.AddPremium((int)reward.amount);
 						premiumHorseshoesAwarded += (int)reward.amount;
 						rewardsToClaim.Add(reward.id);
 						break;
 					case "bucks":
-						ResourceManager.Instance.AddCash((int)reward.amount);
 						cashAwarded += (int)reward.amount;
 						rewardsToClaim.Add(reward.id);
 						break;
@@ -147,24 +145,39 @@ public class TTOfferWallManager : MonoBehaviour
 					awards.Add("cash", cashAwarded);
 				}
 
-				if (onCheckComplete != null)
-				{
-					onCheckComplete(awards);
-				}
-
 				if (rewardsToClaim.Count > 0)
 				{
-					PhotoFinish.Storage.PersistentData.SetDirty(true);
+					// The rewards are granted once the server has marked them claimed; a failed claim
+					// grants nothing and leaves them pending for the next check.
 					TTWebServices.Tapjoy.Service.MarkRewardsClaimed(rewardsToClaim,
 						(claimResponse) =>
 						{
-							return;
+							if (premiumHorseshoesAwarded > 0)
+							{
+								ResourceManager.Instance.AddPremium(premiumHorseshoesAwarded);
+							}
+							if (cashAwarded > 0)
+							{
+								ResourceManager.Instance.AddCash(cashAwarded);
+							}
+							PhotoFinish.Storage.PersistentData.SetDirty(true);
+							if (onCheckComplete != null)
+							{
+								onCheckComplete(awards);
+							}
 						},
 						() =>
 						{
-							return;
+							if (onCheckComplete != null)
+							{
+								onCheckComplete(new Dictionary<string, int>());
+							}
 						}
 					);
+				}
+				else if (onCheckComplete != null)
+				{
+					onCheckComplete(awards);
 				}
 			},
 			() =>
@@ -195,12 +208,14 @@ public class TTOfferWallManager : MonoBehaviour
 		else if (currencyAmounts.ContainsKey("premium") && currencyAmounts["premium"] > 0)
 		{
 			// horseshoes only
+			TTAnalyticsManager.Instance.TrackResourceEvent("source", "premium", currencyAmounts["premium"], ResourceManager.Category.OfferWall, "tapjoy");
 			ScreenManager.Instance.CreateRewardPopup(0, currencyAmounts["premium"], LocalizationKey.SUCCESS);
 			premiumAwarded = currencyAmounts["premium"];
 		}
 		else if (currencyAmounts.ContainsKey("cash") && currencyAmounts["cash"] > 0)
 		{
 			// cash only
+			TTAnalyticsManager.Instance.TrackResourceEvent("source", "cash", currencyAmounts["cash"], ResourceManager.Category.OfferWall, "tapjoy");
 			ScreenManager.Instance.CreateRewardPopup(currencyAmounts["cash"], 0, LocalizationKey.SUCCESS);
 			cashAwarded = currencyAmounts["cash"];
 		}
@@ -480,9 +495,14 @@ public class TTOfferWallManager : MonoBehaviour
 		else
 		{
 			Log("Tapjoy was not connected, so connecting...");
-			this._connectSuccessCallback = successCallback;
-			this._connectFailureCallback = connectFailureCallback;
-			ConnectToTapjoy();
+			// A connection already under way runs these callbacks too, after the earlier ones.
+			bool isConnecting = _connectSuccessCallback != null || _connectFailureCallback != null;
+			this._connectSuccessCallback += successCallback;
+			this._connectFailureCallback += connectFailureCallback;
+			if (!isConnecting)
+			{
+				ConnectToTapjoy();
+			}
 		}
 	}
 
@@ -561,6 +581,7 @@ public class TTOfferWallManager : MonoBehaviour
 				else
 				{
 					Log(logPrefix + ", content available but not ready, waiting for callback...");
+					StartWaitingForPlacement(placement);
 				}
 			},
 			() =>

@@ -82,6 +82,21 @@ public class ServicesTests
 		Assert.Equal(new[] { "r1", "r2" }, server.ClaimedRewardIds);
 		TestGame.Boot(dir, server);
 		Assert.Equal(15, UserDataManager.Instance.userData.premium);
+
+		// A claim that does not reach the server grants nothing; the next check grants the reward once.
+		server.PendingRewards["local:p2"].Add(JObject.Parse("{ id: 'r3', currency: 'horseshoes', amount: 5 }"));
+		GameServerStandIn down = new GameServerStandIn();
+		down.Stop();
+		string url = TTWebServices.GameServer.Url;
+		TTOfferWallManager.CheckPendingOffers();
+		TTWebServices.GameServer.Url = down.Url;
+		Program.AwaitWeb();
+		Assert.Equal(15, UserDataManager.Instance.userData.premium);
+		TTWebServices.GameServer.Url = url;
+		TTOfferWallManager.CheckPendingOffers();
+		Program.AwaitWeb();
+		Assert.Equal(20, UserDataManager.Instance.userData.premium);
+		Assert.Equal(new[] { "r1", "r2", "r3" }, server.ClaimedRewardIds);
 	}
 
 	const string Screens = "UI Root/Screens/";
