@@ -573,7 +573,7 @@ public Horse InitializeFromRecord(HorseRecord record) {
     // 1, as the constructor sets it, so load the tier before this loop.
     foreach (string u in UpgradeManager.Instance.GetUpgradesList(this._tier)) {
         int savedIndex;
-        _upgradeLevelIndexes[u] = RecordUtils.GetValueOrDefault(record.upgradeLevelIndexes.TryGetValue(u, out savedIndex) ? savedIndex : (int?)null, 1);
+        _upgradeLevelIndexes[u] = record.upgradeLevelIndexes.TryGetValue(u, out savedIndex) ? savedIndex : 1;
     }
 
     // Replaces the dictionary as a whole, which drops any upgrade keys that are not part of the

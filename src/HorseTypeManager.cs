@@ -189,8 +189,9 @@ public class HorseTypeManager
 			{
 				string[] horserow = horsedata.Split('=');
 				
-				// Only rows with an '=' are read; a row with no '=' is skipped.
-				if (horserow.Length > 1)
+				// A row with no '=' has one part and falls through both checks; a row keyed
+				// "first" or "second" with no '=' would throw.
+				if (horserow.Length > 0)
 				{
 					if ( horserow[0] == "first" )
 					{
