@@ -184,8 +184,8 @@ public class Horse {
 
             // Starts that finished outside the top three each cost 10000, so the result can be
             // negative.
-            int _otherIdk = this._starts - (this._firsts + this._seconds + this._thirds);
-            horseValue -= _otherIdk * 10000;
+            int otherFinishes = this._starts - (this._firsts + this._seconds + this._thirds);
+            horseValue -= otherFinishes * 10000;
 
             return horseValue;
         }
@@ -551,10 +551,10 @@ public Horse InitializeFromRecord(HorseRecord record) {
     this._hybridcolormodstring = RecordUtils.GetValueOrDefault(record.hybridcolormodstring, this._hybridcolormodstring);
     this._hybridblendamount = RecordUtils.GetValueOrDefault(record.hybridblendamount, this._hybridblendamount);
 
-    string _lifeStageString = RecordUtils.GetValueOrDefault(record.lifeStage, this._lifeStage.ToString());
+    string lifeStageString = RecordUtils.GetValueOrDefault(record.lifeStage, this._lifeStage.ToString());
     try {
         // An unknown or malformed life-stage string falls back to ADULT instead of throwing.
-        this._lifeStage = (LifeStage)System.Enum.Parse (typeof(LifeStage), _lifeStageString);
+        this._lifeStage = (LifeStage)System.Enum.Parse (typeof(LifeStage), lifeStageString);
     }
     catch (System.ArgumentException)
     {
@@ -566,19 +566,19 @@ public Horse InitializeFromRecord(HorseRecord record) {
 
     this._completedSecretTrainingOne = RecordUtils.GetValueOrDefault(record.completedSecretTrainingOne, this._completedSecretTrainingOne);
     this._completedSecretTrainingTwo = RecordUtils.GetValueOrDefault(record.completedSecretTrainingTwo, this._completedSecretTrainingTwo);
-    this._totalTrainingSessions = RecordUtils.GetValueOrDefault((int?)record.totalTrainingSessions, this._totalTrainingSessions);
+    this._totalTrainingSessions = RecordUtils.GetValueOrDefault(record.totalTrainingSessions, this._totalTrainingSessions);
 
-    Dictionary<string, int> _upgradeLevelIndexes = new Dictionary<string, int>();
+    Dictionary<string, int> upgradeLevelIndexes = new Dictionary<string, int>();
     // Only upgrades listed for the loaded tier are kept. An upgrade the record lacks starts at index
     // 1, as the constructor sets it, so load the tier before this loop.
     foreach (string u in UpgradeManager.Instance.GetUpgradesList(this._tier)) {
         int savedIndex;
-        _upgradeLevelIndexes[u] = record.upgradeLevelIndexes.TryGetValue(u, out savedIndex) ? savedIndex : 1;
+        upgradeLevelIndexes[u] = record.upgradeLevelIndexes.TryGetValue(u, out savedIndex) ? savedIndex : 1;
     }
 
     // Replaces the dictionary as a whole, which drops any upgrade keys that are not part of the
     // loaded tier.
-    this._upgradeLevelIndexes = _upgradeLevelIndexes;
+    this._upgradeLevelIndexes = upgradeLevelIndexes;
 
     this._stats.InitializeFromRecord(record.stats);
 
@@ -590,63 +590,63 @@ public Horse InitializeFromRecord(HorseRecord record) {
 
 /* This shouldn't be for assigning values for the current horse.  It should only be for turning this horse into a record. */
 public HorseRecord GenerateRecord() {
-    HorseRecord @record = new HorseRecord();
+    HorseRecord record = new HorseRecord();
 
-    @record.name = _name;
-    @record.jockeyname = _jockeyname;
-    @record.attr1 = _attr1;
-    @record.attr2 = _attr2;
-    @record.attr3 = _attr3;
-    @record.attr4 = _attr4;
-    @record.attr5 = _attr5;
+    record.name = _name;
+    record.jockeyname = _jockeyname;
+    record.attr1 = _attr1;
+    record.attr2 = _attr2;
+    record.attr3 = _attr3;
+    record.attr4 = _attr4;
+    record.attr5 = _attr5;
 
-    @record.minAttr1 = _minAttr1;
-    @record.minAttr2 = _minAttr2;
-    @record.minAttr3 = _minAttr3;
-    @record.minAttr4 = _minAttr4;
+    record.minAttr1 = _minAttr1;
+    record.minAttr2 = _minAttr2;
+    record.minAttr3 = _minAttr3;
+    record.minAttr4 = _minAttr4;
 
-    @record.number = _number;
-    @record.jockeycolor = _jockeycolor;
-    @record.horsecolor = _horsecolor;
-    @record.jockeyskin = _jockeyskin;
-    @record.mane = _mane;
-    @record.tail = _tail;
+    record.number = _number;
+    record.jockeycolor = _jockeycolor;
+    record.horsecolor = _horsecolor;
+    record.jockeyskin = _jockeyskin;
+    record.mane = _mane;
+    record.tail = _tail;
 
-    @record.breed = _breed;
-    @record.maxForm = _maxForm;
-    @record.tier = _tier;
-    @record.lifeStage = _lifeStage.ToString();
-    @record.bornDate = RecordUtils.Serialize(_bornDate);
-    @record.adultDate = RecordUtils.Serialize(_adultDate);
+    record.breed = _breed;
+    record.maxForm = _maxForm;
+    record.tier = _tier;
+    record.lifeStage = _lifeStage.ToString();
+    record.bornDate = RecordUtils.Serialize(_bornDate);
+    record.adultDate = RecordUtils.Serialize(_adultDate);
 
-    @record.completedSecretTrainingOne = _completedSecretTrainingOne;
-    @record.completedSecretTrainingTwo = _completedSecretTrainingTwo;
-    @record.totalTrainingSessions = _totalTrainingSessions;
+    record.completedSecretTrainingOne = _completedSecretTrainingOne;
+    record.completedSecretTrainingTwo = _completedSecretTrainingTwo;
+    record.totalTrainingSessions = _totalTrainingSessions;
 
-    @record.upgradeLevelIndexes = new Dictionary<string, int>();
+    record.upgradeLevelIndexes = new Dictionary<string, int>();
     foreach(KeyValuePair<string, int> kv in _upgradeLevelIndexes) {
-        @record.upgradeLevelIndexes.Add(kv.Key, kv.Value);
+        record.upgradeLevelIndexes.Add(kv.Key, kv.Value);
     }
 
-    @record.hybridblendamount = _hybridblendamount;
-    @record.hybridcolormodstring = _hybridcolormodstring;
-    @record.hybridtextureone = _hybridtextureone;
-    @record.hybridtexturetwo = _hybridtexturetwo;
+    record.hybridblendamount = _hybridblendamount;
+    record.hybridcolormodstring = _hybridcolormodstring;
+    record.hybridtextureone = _hybridtextureone;
+    record.hybridtexturetwo = _hybridtexturetwo;
 
-    @record.stats = new HorseStatsRecord();
-    @record.stats.starts = _stats.starts;
-    @record.stats.firsts = _stats.firsts;
-    @record.stats.seconds = _stats.seconds;
-    @record.stats.thirds = _stats.thirds;
-    @record.stats.totalEarnings = _stats.totalEarnings;
-    @record.stats.fastestSprint = _stats.fastestSprint;
-    @record.stats.fastestFull = _stats.fastestFull;
+    record.stats = new HorseStatsRecord();
+    record.stats.starts = _stats.starts;
+    record.stats.firsts = _stats.firsts;
+    record.stats.seconds = _stats.seconds;
+    record.stats.thirds = _stats.thirds;
+    record.stats.totalEarnings = _stats.totalEarnings;
+    record.stats.fastestSprint = _stats.fastestSprint;
+    record.stats.fastestFull = _stats.fastestFull;
     // This reads the recalculated value, not the stored field.
-    @record.stats.horseValue = _stats.horseValue;
-    @record.stats.majorRacesWon = _stats.majorRacesWon;
-    @record.stats.championshipRacesWon = _stats.championshipRacesWon;
+    record.stats.horseValue = _stats.horseValue;
+    record.stats.majorRacesWon = _stats.majorRacesWon;
+    record.stats.championshipRacesWon = _stats.championshipRacesWon;
 
-    return @record;
+    return record;
 }
 
 public int GetLastUpgradeLevel(string category) {
@@ -666,33 +666,31 @@ public void SetNextUpgradeLevel(string category, int index) {
 
 private string GenerateSkinTone() {
     // The integer Range has an exclusive upper bound, so this gives Skintone1 to Skintone6.
-    int nr = UnityEngine.Random.Range (1, 7);
-    string col = "Skintone" + nr;
-    return col;
+    int toneNumber = UnityEngine.Random.Range (1, 7);
+    return "Skintone" + toneNumber;
 }
 
 public string GenerateJockeyName() {
-    string n = "Jack Fielding";
+    string jockeyName = "Jack Fielding";
 
     ArrayList names = new ArrayList();
-    string _jockeynames = GameData.GetJockeyNamesData();
+    string jockeyNamesData = GameData.GetJockeyNamesData();
     // Splits on the newline character. A trailing newline leaves an empty entry that can be picked
     // as a name.
-    string[] _jockeynameA = _jockeynames.Split("\n"[0]);
-    foreach(string jockeyname in _jockeynameA) {
+    string[] jockeyNameRows = jockeyNamesData.Split("\n"[0]);
+    foreach(string jockeyname in jockeyNameRows) {
         names.Add(jockeyname);
     }
 
-    int _jockeynameIdx = UnityEngine.Random.Range(0, names.Count);
-    n = names[_jockeynameIdx].ToString();
+    int jockeyNameIndex = UnityEngine.Random.Range(0, names.Count);
+    jockeyName = names[jockeyNameIndex].ToString();
 
-    return n;
+    return jockeyName;
 }
 
 public string GenerateHorseName() {
-    string[] _names = HorseTypeManager.Instance.GetUniqueHorseNames(1);
-    string _name = _names[0];
-    return _name;
+    string[] names = HorseTypeManager.Instance.GetUniqueHorseNames(1);
+    return names[0];
 }
 
 /// <summary>
@@ -712,9 +710,9 @@ public void ComputeMaxAttributeValues() {
 		maxAttr4 += _maxForm;
 	}
 	else {
-        UpgradeManager.TierUpgrades _tu = UpgradeManager.Instance.GetTierUpgrades(_tier);
-        foreach (UpgradeManager.UpgradeLevels ul in _tu.Values) {
-            foreach(Upgrade u in ul.Values) {
+        UpgradeManager.TierUpgrades tierUpgrades = UpgradeManager.Instance.GetTierUpgrades(_tier);
+        foreach (UpgradeManager.UpgradeLevels levels in tierUpgrades.Values) {
+            foreach(Upgrade u in levels.Values) {
                 maxAttr1 += u.boost_attr1;
                 maxAttr2 += u.boost_attr2;
                 maxAttr3 += u.boost_attr3;
@@ -729,13 +727,13 @@ public void ComputeMaxAttributeValues() {
 /// earnings 0 with all four attributes at 100 gives 7500 + 7100 + 7300 + 7900 = 29800.
 /// </summary>
 public int GetHorseValue() {
-    int _hv = this._stats.totalEarnings * 2;
-    _hv += ((int)this._attr1) * 75;
-    _hv += ((int)this._attr2) * 71;
-    _hv += ((int)this._attr3) * 73;
-    _hv += ((int)this._attr4) * 79;
+    int horseValue = this._stats.totalEarnings * 2;
+    horseValue += ((int)this._attr1) * 75;
+    horseValue += ((int)this._attr2) * 71;
+    horseValue += ((int)this._attr3) * 73;
+    horseValue += ((int)this._attr4) * 79;
 
-    return _hv;
+    return horseValue;
 }
 
 public void AddToWinningsStat(int amount) {
@@ -831,32 +829,32 @@ public void MakeConsistentWithTier(int tier) {
 /// </summary>
 public void EnsureUpgradeBasedMinimumAttributes() {
     if (this._lifeStage == LifeStage.ADULT) {
-        float _currentMinAttr1 = this._minAttr1;
-        float _currentMinAttr2 = this._minAttr2;
-        float _currentMinAttr3 = this._minAttr3;
-        float _currentMinAttr4 = this._minAttr4;
+        float currentMinAttr1 = this._minAttr1;
+        float currentMinAttr2 = this._minAttr2;
+        float currentMinAttr3 = this._minAttr3;
+        float currentMinAttr4 = this._minAttr4;
         
-        UpgradeManager.TierUpgrades _tu = UpgradeManager.Instance.GetTierUpgrades(this._tier);
-        foreach (UpgradeManager.UpgradeLevels ul in _tu.Values) {
-            foreach(Upgrade u in ul.Values) {
+        UpgradeManager.TierUpgrades tierUpgrades = UpgradeManager.Instance.GetTierUpgrades(this._tier);
+        foreach (UpgradeManager.UpgradeLevels levels in tierUpgrades.Values) {
+            foreach(Upgrade u in levels.Values) {
                 // Throws if an upgrade's category is missing from the dictionary.
                 if (this._upgradeLevelIndexes[u.category] > u.level) {
-                    _currentMinAttr1 += u.boost_attr1;
-                    _currentMinAttr2 += u.boost_attr2;
-                    _currentMinAttr3 += u.boost_attr3;
-                    _currentMinAttr4 += u.boost_attr4;
+                    currentMinAttr1 += u.boost_attr1;
+                    currentMinAttr2 += u.boost_attr2;
+                    currentMinAttr3 += u.boost_attr3;
+                    currentMinAttr4 += u.boost_attr4;
                 }
             }
         }
 
-        if (_attr1 < _currentMinAttr1 || _attr2 < _currentMinAttr2 || _attr3 < _currentMinAttr3 || _attr4 < _currentMinAttr4) {
+        if (_attr1 < currentMinAttr1 || _attr2 < currentMinAttr2 || _attr3 < currentMinAttr3 || _attr4 < currentMinAttr4) {
             Logger.Error("Detected missing upgrade attributes!  Fixing...");
             
             // Max only raises the attributes, so values above the floor are kept as they are.
-            this._attr1 = Mathf.Max(this._attr1, _currentMinAttr1);
-            this._attr2 = Mathf.Max(this._attr2, _currentMinAttr2);
-            this._attr3 = Mathf.Max(this._attr3, _currentMinAttr3);
-            this._attr4 = Mathf.Max(this._attr4, _currentMinAttr4);
+            this._attr1 = Mathf.Max(this._attr1, currentMinAttr1);
+            this._attr2 = Mathf.Max(this._attr2, currentMinAttr2);
+            this._attr3 = Mathf.Max(this._attr3, currentMinAttr3);
+            this._attr4 = Mathf.Max(this._attr4, currentMinAttr4);
         }
     }
 }
