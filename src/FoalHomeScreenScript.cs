@@ -102,11 +102,11 @@ public class FoalHomeScreenScript : MonoBehaviour {
     
         TimeDot.transform.localPosition = LeftMostPoint.transform.localPosition;
         
-        // With SetSpeedBased, n is a speed in units per second, not a duration; for points 500
-        // units apart, n = 100.
-        float n = Mathf.Abs((LeftMostPoint.transform.localPosition.x - RightMostPoint.transform.localPosition.x)/5);
+        // With SetSpeedBased, speed is in units per second, not a duration; for points 500
+        // units apart, speed = 100.
+        float speed = Mathf.Abs((LeftMostPoint.transform.localPosition.x - RightMostPoint.transform.localPosition.x)/5);
         
-        TimeDot.transform.DOLocalMoveX(RightMostPoint.transform.localPosition.x, n)
+        TimeDot.transform.DOLocalMoveX(RightMostPoint.transform.localPosition.x, speed)
                          .OnComplete(AnimateTimerDot)
                          .SetEase(Ease.InExpo)
                          .SetSpeedBased();
@@ -175,9 +175,9 @@ public class FoalHomeScreenScript : MonoBehaviour {
                 float totalPointsPossible = _curfoal.maxAttr1 + _curfoal.maxAttr2 + _curfoal.maxAttr3 + _curfoal.maxAttr4;
 				float totalPoints = _curfoal.attr1 + _curfoal.attr2 + _curfoal.attr3 + _curfoal.attr4;
 
-				// pts is how many points remain before the maximum; for a max of 400 with 250
+				// pointsToMax is how many points remain before the maximum; for a max of 400 with 250
 				// earned, it is 150.
-				float pts = totalPointsPossible - totalPoints;
+				float pointsToMax = totalPointsPossible - totalPoints;
 
                 // Once less than half the grow-up time is left, the text moves to the left label
                 // and the ad button moves to x = -116, so it stays on the side opposite the
@@ -186,7 +186,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
                 {
                     TimeRemainingLeftLabel.text = iLoc.T(iLocString.lblReadyToRaceInTime, "time", UIUtils.GetLongerTimeStringFromSecs(timeTilAdult.TotalSeconds));
 
-                    MaxPointsLabel.text = iLoc.T(iLocString.lblTrainingFromMax, "points", pts.ToString("N0"));
+                    MaxPointsLabel.text = iLoc.T(iLocString.lblTrainingFromMax, "points", pointsToMax.ToString("N0"));
 
                     TimeRemainingRightLabel.text = "";
                     MaxPointsLabelRight.text = "";
@@ -199,7 +199,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
                 else
                 {
                     TimeRemainingRightLabel.text = iLoc.T(iLocString.lblReadyToRaceInTime, "time", UIUtils.GetLongerTimeStringFromSecs(timeTilAdult.TotalSeconds));
-                    MaxPointsLabelRight.text = iLoc.T(iLocString.lblTrainingFromMax, "points", pts.ToString("N0"));
+                    MaxPointsLabelRight.text = iLoc.T(iLocString.lblTrainingFromMax, "points", pointsToMax.ToString("N0"));
 
                     TimeRemainingLeftLabel.text = "";
                     MaxPointsLabel.text = "";
@@ -401,8 +401,8 @@ public class FoalHomeScreenScript : MonoBehaviour {
 
     public void OnTrainingSpeedupClicked() {
 
-        PopupButton FooBtnOne = new PopupButton(iLocString.YES, gameObject, "OnTrainingSpeedupAttemptConfirmed");
-        ScreenManager.Instance.CreateMiniPopup(iLoc.T(iLocString.foalTrainSpeedupConfirm), FooBtnOne);
+        PopupButton yesButton = new PopupButton(iLocString.YES, gameObject, "OnTrainingSpeedupAttemptConfirmed");
+        ScreenManager.Instance.CreateMiniPopup(iLoc.T(iLocString.foalTrainSpeedupConfirm), yesButton);
     }
 
     /// <summary>
@@ -508,8 +508,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
 	}
 
 	string BuildExpectedRewardString(int reward) {
-		string str = iLoc.T(iLocString.shouldEarnNumPoints, "points", reward.ToString());
-		return str;
+		return iLoc.T(iLocString.shouldEarnNumPoints, "points", reward.ToString());
 	}
 
 	/// <summary>
