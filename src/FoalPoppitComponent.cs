@@ -91,7 +91,7 @@ public class FoalPoppitComponent : MonoBehaviour
 				// we actually award the player or cancel the expired training, the age grind
 				// will cap out at 100%.
 
-				double pctDone = 1.0 - ((double) timeLeft.TotalSeconds / (double) totalSeconds);
+				double pctDone = 1.0 - (timeLeft.TotalSeconds / totalSeconds);
 				
 				// Maps progress into 0.15–1 so a fresh timer still shows a sliver. For example,
 				// 50% done gives 0.575. The clamp caps it at 1.
