@@ -12,7 +12,7 @@ public class FoalReadyToRaceScreenScript : MonoBehaviour {
 
     [Header("Objects")]     
 	public GameObject ContinueButton;
-    GameObject _Foal3D;
+    GameObject _foal3D;
     public GameObject FlashScrim;
     public GameObject FlashSprite;   
 
@@ -66,7 +66,7 @@ public class FoalReadyToRaceScreenScript : MonoBehaviour {
 
             // Each tier adds 100 to the bar scale: tier 0 gives a max of 100 and tier 2 gives 300,
             // so an attribute of 150 at tier 2 fills the bar halfway.
-            float maxAttr = ((int)foal.tier + 1) * 100;
+            float maxAttr = (foal.tier + 1) * 100;
 
             yield return new WaitForSeconds(0.4f);
             
@@ -113,8 +113,8 @@ public class FoalReadyToRaceScreenScript : MonoBehaviour {
         foal3dModel.transform.position = BarnHelpers.Instance.FoalFinalizePos.position;
         foal3dModel.transform.rotation = BarnHelpers.Instance.FoalFinalizePos.rotation;
 
-        HorseTextureHelper foalHorse = foal3dModel.GetComponent<HorseTextureHelper>(); 
-        foalHorse.Refresh();
+        HorseTextureHelper textureHelper = foal3dModel.GetComponent<HorseTextureHelper>(); 
+        textureHelper.Refresh();
         foal3dModel.SetActive(true);
 
         HorseTypeLabel.text = adultHorse.name;
