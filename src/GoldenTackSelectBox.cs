@@ -48,7 +48,7 @@ public class GoldenTackSelectBox : MonoBehaviour
 
 			// 25 uses fills the bar. For example, 10 uses gives 0.4 × 126, which truncates to 50
 			// px.
-			float percentage = UserDataManager.Instance.userData.GetUseCountsForAwardItem(MyAwardItem.ToString())/25f;
+			float percentage = UserDataManager.Instance.userData.GetUseCountsForAwardItem(MyAwardItem.ToString())/(float)AwardItemManager.MAX_USE_COUNT;
 
 			// resize bar based on percentage
 			UseCountMeter.width = (int)(percentage * _useCountMeterFullWidth);
@@ -66,7 +66,7 @@ public class GoldenTackSelectBox : MonoBehaviour
 		ResourceManager.Instance.DeductCurrency("premium", 50, "refill", MyAwardItem.ToString());
 		int currentUseCounts = UserDataManager.Instance.userData.GetUseCountsForAwardItem(MyAwardItem.ToString());
 		// The gap up to 25. For example, 7 left gives 18.
-		int amountToAdd = 25 - currentUseCounts;
+		int amountToAdd = AwardItemManager.MAX_USE_COUNT - currentUseCounts;
 
 		UserDataManager.Instance.userData.UpdateAwardItemUseCount(MyAwardItem.ToString(), amountToAdd);
 
