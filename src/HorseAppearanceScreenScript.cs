@@ -423,12 +423,12 @@ public class HorseAppearanceScreenScript : TTScreenBase
 		else
 		{
 			HorseSwatchPanel.SetActive(true);
-			UIPanel HorseSwatchWidget = HorseSwatchPanel.GetComponent<UIPanel>();
-			HorseSwatchWidget.alpha = 0f;
+			UIPanel swatchUIPanel = HorseSwatchPanel.GetComponent<UIPanel>();
+			swatchUIPanel.alpha = 0f;
 			
-			if(HorseSwatchWidget != null)
+			if(swatchUIPanel != null)
 			{
-				DOTween.To(()=> HorseSwatchWidget.alpha,x=> HorseSwatchWidget.alpha = x, 1, 0.25f).SetEase(Ease.InSine);
+				DOTween.To(()=> swatchUIPanel.alpha,x=> swatchUIPanel.alpha = x, 1, 0.25f).SetEase(Ease.InSine);
 			}
 			_horseSwatchPanel.ShowBreedingPanel();
 		}
@@ -443,12 +443,12 @@ public class HorseAppearanceScreenScript : TTScreenBase
 		
 		SpecialItemsPanel.SetActive(true);
 		
-		UIPanel HorseSwatchWidget = SpecialItemsPanel.GetComponent<UIPanel>();
-		HorseSwatchWidget.alpha = 0f;
+		UIPanel specialItemsUIPanel = SpecialItemsPanel.GetComponent<UIPanel>();
+		specialItemsUIPanel.alpha = 0f;
 		
-		if(HorseSwatchWidget != null)
+		if(specialItemsUIPanel != null)
 		{
-			DOTween.To(()=> HorseSwatchWidget.alpha,x=>HorseSwatchWidget.alpha = x, 1, 0.25f).SetEase(Ease.InSine);
+			DOTween.To(()=> specialItemsUIPanel.alpha,x=>specialItemsUIPanel.alpha = x, 1, 0.25f).SetEase(Ease.InSine);
 		}
 
 		//Try and remove the notification
@@ -464,14 +464,14 @@ public class HorseAppearanceScreenScript : TTScreenBase
 	{
 		AudioManager.instance.PlayButtonSound();
 		
-		UIPanel HorseSwatchWidget = SpecialItemsPanel.GetComponent<UIPanel>();
+		UIPanel specialItemsUIPanel = SpecialItemsPanel.GetComponent<UIPanel>();
 		UpdateSpecialItemsEquippedTotal();
 		
-		if(HorseSwatchWidget != null)
+		if(specialItemsUIPanel != null)
 		{
 			// The panel is deactivated only after the fade-out finishes, so it stays visible while
 			// fading.
-			DOTween.To(()=> HorseSwatchWidget.alpha,x=> HorseSwatchWidget.alpha = x, 0, 0.25f).SetEase(Ease.OutSine).OnComplete(()=>
+			DOTween.To(()=> specialItemsUIPanel.alpha,x=> specialItemsUIPanel.alpha = x, 0, 0.25f).SetEase(Ease.OutSine).OnComplete(()=>
 			                                                                           {	
 				                                                                           SpecialItemsPanel.SetActive(false);
 			});
@@ -634,68 +634,68 @@ public class HorseAppearanceScreenScript : TTScreenBase
 	/// </summary>
 	GameObject GetJockeyButtonFromColor()
 	{
-		GameObject ret = null;
+		GameObject button = null;
 		
 		
 		switch(_jockeyColor)
 		{
 			case("Shirt_BlackYellow"):
-				ret = JockeyColor_BlackYellow;
+				button = JockeyColor_BlackYellow;
 				break;
 			case("Shirt_BlueYellow"):
-				ret = JockeyColor_BlueYellow;
+				button = JockeyColor_BlueYellow;
 				break;
 			case("Shirt_GreenRed"):
-				ret = JockeyColor_GreenRed;
+				button = JockeyColor_GreenRed;
 				break;
 			case("Shirt_OrangeWhite"):
-				ret = JockeyColor_OrangeWhite;
+				button = JockeyColor_OrangeWhite;
 				break;
 			case("Shirt_PurpleWhite"):
-				ret = JockeyColor_PurpleWhite;
+				button = JockeyColor_PurpleWhite;
 				break;
 			
 			case("Shirt_PinkWhite"):
-				ret = JockeyColor_PinkWhite;
+				button = JockeyColor_PinkWhite;
 				break;
 			case("Shirt_RedWhite"):
-				ret = JockeyColor_RedWhite;
+				button = JockeyColor_RedWhite;
 				break;
 			case("Shirt_SkyblueGreen"):
-				ret = JockeyColor_SkyblueGreen;
+				button = JockeyColor_SkyblueGreen;
 				break;
 
 			//Get the button that uses the color, badass!
 		}
-		return ret;
+		return button;
 	}
 
 	GameObject GetHorseButtonFromColor()
 	{
 
-		GameObject ret = null;
+		GameObject button = null;
 
 
 		switch(_horseColor)
 		{
 			case("Horse_Black"):
-				ret = HorseColor_Black;
+				button = HorseColor_Black;
 				break;
 			case("Horse_Brown"):
-				ret = HorseColor_Brown;
+				button = HorseColor_Brown;
 				break;
 			case("Horse_BrownLight"):
-				ret = HorseColor_BrownLight;
+				button = HorseColor_BrownLight;
 				break;
 			case("Horse_Gray"):
-				ret = HorseColor_Gray;
+				button = HorseColor_Gray;
 				break;
 
 			
 
 			//Get the button that uses the color, badass!
 		}
-		return ret;
+		return button;
 
 	}
 
