@@ -577,10 +577,10 @@ public class HorseBreedingScreenScript : TTScreenBase
         double halfTime = trainingDuration.TotalSeconds / 2;
         // The second reminder fires 620 seconds before the foal becomes an adult; for a one hour
         // training (3600 s) that is at 2980 s, while the first one is at 1800 s.
-        double quarterTimeFour = trainingDuration.TotalSeconds - 620;
+        double secondReminderTime = trainingDuration.TotalSeconds - 620;
 
         NotificationManager.Instance.ScheduleLocalNotif((int)halfTime, iLoc.T("foalSecretNotifOne"), NotificationManager.NotifType.FOAL_TRAINING);
-        NotificationManager.Instance.ScheduleLocalNotif((int)quarterTimeFour, iLoc.T("foalSecretNotifTwo"), NotificationManager.NotifType.FOAL_TRAINING);
+        NotificationManager.Instance.ScheduleLocalNotif((int)secondReminderTime, iLoc.T("foalSecretNotifTwo"), NotificationManager.NotifType.FOAL_TRAINING);
     }
 
     public void GoToCashShop()
