@@ -80,7 +80,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 		ConfirmButton.transform.localPosition = new Vector3(_confirmButtonPosition.x, _confirmButtonPosition.y - 120f, _confirmButtonPosition.z);
 	}
 
-	private void ResetPreveiewPane()
+	private void ResetPreviewPane()
 	{
 		// Each selection restarts the slide-in from the offscreen position.
 		PreviewPane.transform.DOKill();
@@ -91,7 +91,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 	private void SkinSelected(PremiumHorse premiumHorse)
 	{
 		ResetConfirmButton();
-		ResetPreveiewPane();
+		ResetPreviewPane();
 		
 		this.ConfirmButtonBG.color = ChangeAppearanceButtonColor;
 		HorseTextureHelper helper = BarnHelpers.Instance.GetFrontEndHorseAtIndex(0).GetComponent<HorseTextureHelper>();
@@ -179,7 +179,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 		}
 	}
 
-	void Refreshdata()
+	void RefreshData()
 	{
 		int i = 0;
 		foreach (PremiumHorse premiumHorse in PremiumHorseManager.Instance.GetPremiumHorses()) 
@@ -204,7 +204,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 		UserDataManager.Instance.userData.AddUnlockedHorseTexture(this._lastHorseSelected.id);
 		
 		AudioManager.instance.PlayDingNeigh ();
-		Refreshdata();
+		RefreshData();
 	}
 
 	private void OnCheckSuccess()
@@ -233,7 +233,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 			BarnHelpers.Instance.RefreshStable(false);
 		}
 
-		Refreshdata();
+		RefreshData();
 	}
 
 	private void ResetHorse()
@@ -297,7 +297,7 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 		foreach(PremiumHorse premiumHorse in PremiumHorseManager.Instance.GetPremiumHorses())
 		{
 
-			GameObject containerEntry = GameObject.Instantiate(BreedingPatternPrefab) as GameObject;
+			GameObject containerEntry = GameObject.Instantiate(BreedingPatternPrefab);
 			containerEntry.transform.SetParent(BreedingPatternContainer.transform);
 			containerEntry.transform.localScale = Vector3.one;
 			containerEntry.SetActive(true);
@@ -318,13 +318,13 @@ public class HorseSkinSwatchPanel : MonoBehaviour
 
 	public void Close()
 	{
-        UIPanel HorseSwatchWidget = this.gameObject.GetComponent<UIPanel>();
+        UIPanel swatchUIPanel = this.gameObject.GetComponent<UIPanel>();
 		this.ResetHorse();
-        if (HorseSwatchWidget != null)
+        if (swatchUIPanel != null)
         {
             // Deactivation waits for the fade to finish; without a UIPanel the object stays
             // active.
-            DOTween.To(() => HorseSwatchWidget.alpha, x => HorseSwatchWidget.alpha = x, .0f, .25f).SetEase(DG.Tweening.Ease.OutSine)
+            DOTween.To(() => swatchUIPanel.alpha, x => swatchUIPanel.alpha = x, .0f, .25f).SetEase(DG.Tweening.Ease.OutSine)
                                 .OnComplete(() =>
                                 {
                                     this.gameObject.SetActive(false);
