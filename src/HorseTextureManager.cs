@@ -82,8 +82,8 @@ public class HorseTextureManager
 		{
 			if ( shirtTextures.Cast<string>().Any(name => name != UserHorseManager.GetActiveHorse().jockeycolor && Array.IndexOf(shirts, name) < 0) )
 			{
-				int un = UnityEngine.Random.Range(0, shirtTextures.Count);
-				string rand = shirtTextures[un].ToString();
+				int randomIndex = UnityEngine.Random.Range(0, shirtTextures.Count);
+				string shirt = shirtTextures[randomIndex].ToString();
 				
 				/////////////
 				// make sure not in our array already
@@ -91,7 +91,7 @@ public class HorseTextureManager
 				//
 				bool isSafe = true;
 				//ACTIVE HORSE CHECK, WAS USER HORSE
-				if ( UserHorseManager.GetActiveHorse().jockeycolor == rand )
+				if ( UserHorseManager.GetActiveHorse().jockeycolor == shirt )
 				{
 					isSafe = false;
 				}
@@ -99,7 +99,7 @@ public class HorseTextureManager
 				{
 					for ( int j = 0; j < shirts.Length; j++ ) 
 					{
-						if ( shirts[j] == rand )
+						if ( shirts[j] == shirt )
 						{
 							isSafe = false;
 							break;
@@ -112,7 +112,7 @@ public class HorseTextureManager
 				//
 				if ( isSafe == true )
 				{
-					shirts[index] = rand;
+					shirts[index] = shirt;
 					index ++;
 				}
 			}
@@ -139,8 +139,8 @@ public class HorseTextureManager
 		{
 			if ( championshipShirtTextures.Cast<string>().Any(name => name != UserHorseManager.GetActiveHorse().jockeycolor && Array.IndexOf(shirts, name) < 0) )
 			{
-				int un = UnityEngine.Random.Range(0, championshipShirtTextures.Count);
-				string rand = championshipShirtTextures[un].ToString();
+				int randomIndex = UnityEngine.Random.Range(0, championshipShirtTextures.Count);
+				string shirt = championshipShirtTextures[randomIndex].ToString();
 				
 				/////////////
 				// make sure not in our array already
@@ -148,7 +148,7 @@ public class HorseTextureManager
 				//
 				bool isSafe = true;
 				//ACTIVE HORSE CHECK, WAS USER HORSE
-				if ( UserHorseManager.GetActiveHorse().jockeycolor == rand )
+				if ( UserHorseManager.GetActiveHorse().jockeycolor == shirt )
 				{
 					isSafe = false;
 				}
@@ -156,7 +156,7 @@ public class HorseTextureManager
 				{
 					for ( int j = 0; j < shirts.Length; j++ ) 
 					{
-						if ( shirts[j] == rand )
+						if ( shirts[j] == shirt )
 						{
 							isSafe = false;
 							break;
@@ -169,7 +169,7 @@ public class HorseTextureManager
 				//
 				if ( isSafe == true )
 				{
-					shirts[index] = rand;
+					shirts[index] = shirt;
 					index ++;
 				}
 			}
@@ -202,8 +202,8 @@ public class HorseTextureManager
 		{
 			if ( arrayToUse.Cast<string>().Any(name => name != UserHorseManager.GetActiveHorse().jockeycolor && Array.IndexOf(shirts, name) < 0) )
 			{
-				int un = UnityEngine.Random.Range(0, arrayToUse.Count);
-				string rand = arrayToUse[un].ToString();
+				int randomIndex = UnityEngine.Random.Range(0, arrayToUse.Count);
+				string shirt = arrayToUse[randomIndex].ToString();
 				
 				/////////////
 				// make sure not in our array already
@@ -211,7 +211,7 @@ public class HorseTextureManager
 				//
 				bool isSafe = true;
 				//ACTIVE HORSE CHECK, WAS USER HORSE
-				if ( UserHorseManager.GetActiveHorse().jockeycolor == rand )
+				if ( UserHorseManager.GetActiveHorse().jockeycolor == shirt )
 				{
 					isSafe = false;
 				}
@@ -219,7 +219,7 @@ public class HorseTextureManager
 				{
 					for ( int j = 0; j < shirts.Length; j++ ) 
 					{
-						if ( shirts[j] == rand )
+						if ( shirts[j] == shirt )
 						{
 							isSafe = false;
 							break;
@@ -232,7 +232,7 @@ public class HorseTextureManager
 				//
 				if ( isSafe == true )
 				{
-					shirts[index] = rand;
+					shirts[index] = shirt;
 					index ++;
 				}
 			}
