@@ -177,8 +177,8 @@ public class HorseTypeManager
 	{
 		string horsePopulateData = GameData.GetHorseNameData();
 
-		ArrayList _firstNameArray = new ArrayList();
-		ArrayList _lastNameArray = new ArrayList();
+		ArrayList firstNameOptions = new ArrayList();
+		ArrayList secondNameOptions = new ArrayList();
 
 
 		if ( horsePopulateData != null )
@@ -195,11 +195,11 @@ public class HorseTypeManager
 				{
 					if ( horserow[0] == "first" )
 					{
-						_firstNameArray.Add(horserow[1]);
+						firstNameOptions.Add(horserow[1]);
 					}
 					else if ( horserow[0] == "second" )
 					{
-						_lastNameArray.Add(horserow[1]);
+						secondNameOptions.Add(horserow[1]);
 					}
 				}
 			}
@@ -207,7 +207,7 @@ public class HorseTypeManager
 
 
 		// build these bad boys
-		string[] ret = new string[numUnique];
+		string[] names = new string[numUnique];
 		
 		
 		/////
@@ -217,47 +217,47 @@ public class HorseTypeManager
 		System.Collections.Generic.List<string> firstNames = new System.Collections.Generic.List<string>();
 		System.Collections.Generic.List<string> secondNames = new System.Collections.Generic.List<string>();
 		
-		int fNum = UnityEngine.Random.Range(0, _firstNameArray.Count);
-		int sNum = UnityEngine.Random.Range(0, _lastNameArray.Count);
+		int firstIndex = UnityEngine.Random.Range(0, firstNameOptions.Count);
+		int secondIndex = UnityEngine.Random.Range(0, secondNameOptions.Count);
 		// Throws if either name list is empty.
-		string f = _firstNameArray[fNum].ToString();
-		string s = _lastNameArray[sNum].ToString();
-		ret[0] = f + " " + s;
+		string firstName = firstNameOptions[firstIndex].ToString();
+		string secondName = secondNameOptions[secondIndex].ToString();
+		names[0] = firstName + " " + secondName;
 		
-		firstNames.Add(f);
-		secondNames.Add(s);
+		firstNames.Add(firstName);
+		secondNames.Add(secondName);
 		
-		int ctr = 0;
+		int retries = 0;
 		
 		for (int i = 1; i < numUnique; i ++ )
 		{
-			while ( firstNames.Contains(f) )
+			while ( firstNames.Contains(firstName) )
 			{
-				fNum = UnityEngine.Random.Range(0, _firstNameArray.Count);
-				f = _firstNameArray[fNum].ToString();
-				ctr++;
+				firstIndex = UnityEngine.Random.Range(0, firstNameOptions.Count);
+				firstName = firstNameOptions[firstIndex].ToString();
+				retries++;
 			}
-			firstNames.Add(f);
+			firstNames.Add(firstName);
 			
-			while ( secondNames.Contains(s) )
+			while ( secondNames.Contains(secondName) )
 			{
-				sNum = UnityEngine.Random.Range(0, _lastNameArray.Count);
-				s = _lastNameArray[sNum].ToString();
-				ctr++;
+				secondIndex = UnityEngine.Random.Range(0, secondNameOptions.Count);
+				secondName = secondNameOptions[secondIndex].ToString();
+				retries++;
 			}
-			secondNames.Add(s);
+			secondNames.Add(secondName);
 			
-			ret[i] = f + " " + s;
+			names[i] = firstName + " " + secondName;
 		}
 		
 		// Retry count and names are joined into this string only; it is never returned.
-		string x = ctr + " cycles to get: ";
+		string summary = retries + " cycles to get: ";
 		
-		for ( int i = 0; i < ret.Length; i ++ )
+		for ( int i = 0; i < names.Length; i ++ )
 		{
-			x = x + ret[i] + ", ";
+			summary = summary + names[i] + ", ";
 		}
 		
-		return ret;
+		return names;
 	}
 }
