@@ -17,8 +17,8 @@ public class HybridTextureManager : MonoBehaviour
 	/// <summary>
 	/// Holds only the first 10 blended textures; later ones are counted but not stored here.
 	/// </summary>
-	public Texture2D[] texturezzzz = new Texture2D[10];
-	int textureCtr = 0;
+	public Texture2D[] blendedTextures = new Texture2D[10];
+	int blendedTextureCount = 0;
 	private void Awake()
 	{
 		Instance = this;
@@ -149,11 +149,11 @@ public class HybridTextureManager : MonoBehaviour
             _hybridTextures.Remove(fileName);
         }
         _hybridTextures.Add(fileName, texture);
-		if (textureCtr < texturezzzz.Length)
+		if (blendedTextureCount < blendedTextures.Length)
 		{
-			texturezzzz[textureCtr] = texture;
+			blendedTextures[blendedTextureCount] = texture;
 		}
-		textureCtr++;
+		blendedTextureCount++;
 		return texture;
 	}
 }
