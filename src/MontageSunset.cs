@@ -74,10 +74,10 @@ public class MontageSunset : MonoBehaviour
 		}
 
 		// Allow for a few seconds with the sunset
-		float _elapsed = 0;
-		while (_elapsed < 15)
+		float elapsed = 0;
+		while (elapsed < 15)
 		{
-			_elapsed += Time.deltaTime;
+			elapsed += Time.deltaTime;
 
 			// Escape ends the montage at once, skipping the closing fade; ExitScene then snaps
 			// alpha to 1 and volume to 0.
@@ -117,7 +117,7 @@ public class MontageSunset : MonoBehaviour
 
     IEnumerator LoadSunsetPrefab()
     {
-        GameObject sunset = Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/CheesySunset")) as GameObject;
+        GameObject sunset = Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/CheesySunset"));
 
         if (sunset != null)
         {   // This is the 2D representation of the sunset - to mimic the 3D sunset - would work if there was not back to back sunset
