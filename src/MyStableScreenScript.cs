@@ -350,7 +350,7 @@ public class MyStableScreenScript : MonoBehaviour
 		if(AudioManager.instance != null)
 			AudioManager.instance.PlayButtonSound();
 
-		PopupButton btn2 = new PopupButton("OKAY", gameObject, null, Color.clear);
+		PopupButton okButton = new PopupButton("OKAY", gameObject, null, Color.clear);
 		string msg;
 
 		if(_breedingButtonType == BreedingButtonType.BREEDING)
@@ -362,7 +362,7 @@ public class MyStableScreenScript : MonoBehaviour
 				ScreenManager.Instance.CreateFTUEPopup(
 					iLoc.T("INFORMATION"),
 					iLoc.T("popupBreedingNotAvailable") + " " + msg,
-					btn2, false, false);
+					okButton, false, false);
 			}
 			else if(TierFromViewingIdx() == 101)
 			{
@@ -370,7 +370,7 @@ public class MyStableScreenScript : MonoBehaviour
 				ScreenManager.Instance.CreateFTUEPopup(
 					iLoc.T("INFORMATION"),
 					iLoc.T("popupBreedingNotAvailable") + " " + msg,
-					btn2, false, false);
+					okButton, false, false);
 			}
 			else
 			{
@@ -398,7 +398,7 @@ public class MyStableScreenScript : MonoBehaviour
 						ScreenManager.Instance.CreateFTUEPopup(
 							iLoc.T("INFORMATION"),
 							iLoc.T("popupBreedingNotAvailable") + " " + msg,
-							btn2, false, false);
+							okButton, false, false);
 					}
 				}
 				else
@@ -407,7 +407,7 @@ public class MyStableScreenScript : MonoBehaviour
 					ScreenManager.Instance.CreateFTUEPopup(
 						iLoc.T("INFORMATION"),
 						iLoc.T("popupBreedingNotAvailable") + " " + msg,
-						btn2, false, false);
+						okButton, false, false);
 				}
 			}
 		}
