@@ -497,7 +497,7 @@ public class FoalHomeScreenScript : MonoBehaviour {
 	/// so it does not follow the anchor.
 	/// </summary>
 	void ShowRatingsBoostAfterTraining(float[] trainingRewards) {
-		GameObject ratingsDisplay = Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/UIComponents/HorseRatingComponent")) as GameObject;
+		GameObject ratingsDisplay = Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/UIComponents/HorseRatingComponent"));
         ratingsDisplay.transform.SetParent(LeftMostPoint);
 		TTUtils.ResetToZero(ratingsDisplay.transform);
         ratingsDisplay.transform.SetParent(transform);

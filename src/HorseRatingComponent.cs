@@ -45,7 +45,7 @@ public class HorseRatingComponent : MonoBehaviour
 	private void CreateBarPrefabForAttribute(Transform toParentTo, float startAttrib, float endAttrib, float maxAttrib, string attributeName, float rangeMin, float rangeMax)
 	{
 		// Each call adds a new bar under the locator, and nothing here removes earlier bars.
-		GameObject go = GameObject.Instantiate (AttributeBarPrefab) as GameObject;
+		GameObject go = GameObject.Instantiate (AttributeBarPrefab);
 		go.transform.SetParent (toParentTo);
 		TTUtils.ResetToZero (go.transform);
 		AttributeBarComponent attrib =	go.GetComponent<AttributeBarComponent> ();

@@ -19,7 +19,7 @@ public class HorseTradeCompleteScreen : MonoBehaviour
 		_isInputLocked = true;
 		FinalTextContainer.SetActive(false);
 		
-		GameObject cutscene = Instantiate(AssetLoader.Load<GameObject>("Prefabs/HorseTradeCutsceneContainer")) as GameObject;
+		GameObject cutscene = Instantiate(AssetLoader.Load<GameObject>("Prefabs/HorseTradeCutsceneContainer"));
 		// Subscribed before Initialize so a completion raised during Initialize is not missed.
 		HorseTradeCutscene.OnComplete += OnSceneComplete;
 		

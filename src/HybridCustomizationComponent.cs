@@ -94,7 +94,7 @@ public class HybridCustomizationComponent : MonoBehaviour
 	{
 		foreach(PremiumHorse breed in PremiumHorseManager.Instance.GetPremiumHorses())
 		{
-			GameObject thisGridItem = GameObject.Instantiate(PremiumBreedPrefab) as GameObject;
+			GameObject thisGridItem = GameObject.Instantiate(PremiumBreedPrefab);
 			thisGridItem.transform.SetParent(TextureGrid.transform);
 			thisGridItem.transform.ResetToZero();
 			

@@ -45,7 +45,7 @@ public class OneTimeHorseOfferScreen : MonoBehaviour
 			HUDScript.Instance.DisableBackButton();
 		}
 
-		_generatedFakePremiumHorse = Instantiate(FakePremiumHorsePrefab) as GameObject;
+		_generatedFakePremiumHorse = Instantiate(FakePremiumHorsePrefab);
 		_generatedFakePremiumHorse.GetComponent<PremiumHorseCutscene>().SetData(PremiumHorseManager.Instance.LastHorseControllerSeen, false);
 		_generatedFakePremiumHorse.GetComponent<PremiumHorseCutscene>().SetOneTimeOffer();
 		_myPremiumHorse = PremiumHorseManager.Instance.LastHorseControllerSeen.MyPremiumHorse;
