@@ -164,8 +164,8 @@ public class HorseSelectScreenScript : MonoBehaviour
 			// below it; for example index 3 gives the key for major2.
 			if(currentCup > 2)
 			{
-				LocalizationKey regionCupKey = (LocalizationKey)("t" + RegionDataManager.Instance.CUR_VIEWING_REGION + "major" + (currentCup - 1) + "_name");
-				cupName = (iLoc.T(regionCupKey).ToUpper() + " " + iLoc.T((LocalizationKey)"CHAMPION").ToUpper());
+				LocalizationKey regionCupKey = "t" + RegionDataManager.Instance.CUR_VIEWING_REGION + "major" + (currentCup - 1) + "_name";
+				cupName = (iLoc.T(regionCupKey).ToUpper() + " " + iLoc.T("CHAMPION").ToUpper());
 			}
 			
 			TitleLabel.text = cupName;
