@@ -124,7 +124,7 @@ public class HorseAppearanceIcon : MonoBehaviour
 		else
 		{
 			HorseHead.spriteName = HorseIconHorseColorableSpriteName;
-			HorseHead.color = (Color)Helpers.instance.GetColorFromHorseColor(horseColor);
+			HorseHead.color = Helpers.instance.GetColorFromHorseColor(horseColor);
 		}
 	}
 
