@@ -5,7 +5,7 @@ public class DooberLarge : MonoBehaviour
 {
 	private UISprite _dooberImage;
 	private Vector3 _spawnPosition;
-	private float hieght;
+	private float _height;
 
 	private void Awake()
 	{
@@ -72,7 +72,7 @@ public class DooberLarge : MonoBehaviour
 		// units.
 		float rotation = Random.Range(20, 80);
 		
-		hieght = Random.Range(100, 400);
+		_height = Random.Range(100, 400);
 		
 		float width = Random.Range(100, 400);
 		
@@ -86,14 +86,14 @@ public class DooberLarge : MonoBehaviour
 		transform.DOLocalRotate(new Vector3(0, 0, rotation * -leftRightFlip), 1.5f);
 		// The rise takes 0.5 s and then Fall runs. The 1.5 s sideways drift carries on across
 		// both.
-		transform.DOLocalMoveY(transform.localPosition.y + hieght, 0.5f).SetDelay(delay).OnComplete(Fall).SetEase(Ease.OutSine);
+		transform.DOLocalMoveY(transform.localPosition.y + _height, 0.5f).SetDelay(delay).OnComplete(Fall).SetEase(Ease.OutSine);
 	}
 	
 	private void Fall()
 	{
 		// Drops twice the rise plus half the NGUI screen height from the peak. For example, a rise
 		// of 200 on a 1280-high screen ends 1040 below the peak.
-		transform.DOLocalMoveY(transform.localPosition.y - (hieght * 2) - (ScreenManager.Instance.GetNGUIScreenSize().y * 0.5f), 1f)
+		transform.DOLocalMoveY(transform.localPosition.y - (_height * 2) - (ScreenManager.Instance.GetNGUIScreenSize().y * 0.5f), 1f)
 			.SetEase(Ease.InSine)
 			.OnComplete(Finish);
 	}
