@@ -202,7 +202,7 @@ public class HudSaleButtonComponent : MonoBehaviour
 				
 				// Remaining time is the offer duration minus total elapsed game time.
 				float firstTimeOfferCurrentDuration = (float)(FirstTimeOfferScreenScript.FIRSTTIME_OFFER_DURATION - UserDataManager.Instance.userData.elapsedGameTime);
-				string stimeString = UIUtils.GetTimeStringFromSecs((double)firstTimeOfferCurrentDuration);
+				string stimeString = UIUtils.GetTimeStringFromSecs(firstTimeOfferCurrentDuration);
 
 				this.TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", stimeString));
 				break;

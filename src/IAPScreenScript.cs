@@ -207,21 +207,21 @@ public class IAPScreenScript : TTPopupBase
 	{
 		if(_iapCategory == TTStoreItemTag.cash)
 		{
-			ScreenTitle.text = iLoc.T((LocalizationKey)"lblBuyCash");
+			ScreenTitle.text = iLoc.T("lblBuyCash");
 			BuyOtherCurrencyIcon.spriteName = Helpers.IconHorseshoesSpriteName;
-			BuyOtherCurrencyButtonLabel.text = iLoc.T((LocalizationKey)"lblBuyHorseshoes");
+			BuyOtherCurrencyButtonLabel.text = iLoc.T("lblBuyHorseshoes");
 		}
 		else if(_iapCategory == TTStoreItemTag.premium)
 		{
-			ScreenTitle.text = iLoc.T((LocalizationKey)"lblBuyHorseshoes");
-			BuyOtherCurrencyButtonLabel.text = iLoc.T((LocalizationKey)"lblBuyCash");
+			ScreenTitle.text = iLoc.T("lblBuyHorseshoes");
+			BuyOtherCurrencyButtonLabel.text = iLoc.T("lblBuyCash");
 			BuyOtherCurrencyIcon.spriteName = Helpers.IconCashSpriteName;
 		}
 		else //limited_bundle
 		{
-			ScreenTitle.text = iLoc.T((LocalizationKey)"lblSpecialsButton");
+			ScreenTitle.text = iLoc.T("lblSpecialsButton");
 			BuyOtherCurrencyIcon.spriteName = Helpers.IconHorseshoesSpriteName;
-			BuyOtherCurrencyButtonLabel.text = iLoc.T((LocalizationKey)"lblBuyHorseshoes");
+			BuyOtherCurrencyButtonLabel.text = iLoc.T("lblBuyHorseshoes");
 		}
 	}
 	#endregion
@@ -242,7 +242,7 @@ public class IAPScreenScript : TTPopupBase
 			HUDScript.Instance.DoHUDUpdate();
 			
 			// Show the popup
-			ScreenManager.Instance.CreateRewardPopup(0, 1, (LocalizationKey)"SUCCESS");
+			ScreenManager.Instance.CreateRewardPopup(0, 1, LocalizationKey.SUCCESS);
 		}
 	}
 	

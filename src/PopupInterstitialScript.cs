@@ -138,7 +138,7 @@ public class PopupInterstitialScript : TTPopupBase
 			}
 			else
 			{
-				StatusLabel.text = iLoc.T((LocalizationKey)"LOADING");
+				StatusLabel.text = iLoc.T("LOADING");
 			}
 			
 			LeftArrow.SetActive(false);
@@ -233,7 +233,7 @@ public class PopupInterstitialScript : TTPopupBase
 		if (_curBundle.actualExpirationDate != null)
 		{
 			TimeSpan expiration = _curBundle.actualExpirationDate - TTDateTime.Now;
-			TimeRemainingLabel.text = iLoc.T((LocalizationKey)"expiresInTime", new iLocHash("time", UIUtils.GetLongerTimeStringFromSecs(expiration.TotalSeconds)));
+			TimeRemainingLabel.text = iLoc.T("expiresInTime", new iLocHash("time", UIUtils.GetLongerTimeStringFromSecs(expiration.TotalSeconds)));
 			// Under an hour left, each refresh also plays a tick sound.
 			if(expiration.TotalMinutes < 60)
 			{
@@ -266,8 +266,8 @@ public class PopupInterstitialScript : TTPopupBase
 			{
 				// For external-URL bundles the player must confirm leaving the game; PromptToExit
 				// runs only on YES.
-				PopupButton okBtn = new PopupButton((LocalizationKey)"YES", this.gameObject, "PromptToExit");
-				ScreenManager.Instance.CreateMiniPopup(iLoc.T((LocalizationKey)"exitToTwinSpires"), okBtn, null);
+				PopupButton okBtn = new PopupButton("YES", this.gameObject, "PromptToExit");
+				ScreenManager.Instance.CreateMiniPopup(iLoc.T("exitToTwinSpires"), okBtn, null);
 			}
 			else
 			{

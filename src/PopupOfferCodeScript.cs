@@ -47,21 +47,21 @@ public class PopupOfferCodeScript : TTPopupBase
 
 		if(result == CodeResult.SUCCESS)
 		{
-			StatusLabel.text = iLoc.T((LocalizationKey)"SUCCESS");
+			StatusLabel.text = iLoc.T(LocalizationKey.SUCCESS);
 			// A valid code always grants 10 premium currency; the code text is passed with the
 			// gift.
 			ResourceManager.Instance.AddPremium(10, ResourceManager.Category.Gift, CodeLabel.text);
 			PhotoFinish.Storage.PersistentData.SetDirty(true);
-			ScreenManager.Instance.CreateRewardPopup(0,10,(LocalizationKey)"lblPromoCodeRedeemSuccess");
+			ScreenManager.Instance.CreateRewardPopup(0,10,"lblPromoCodeRedeemSuccess");
 			OnCloseClicked(null);
 		}
 		else if(result == CodeResult.FAIL_DOESNTEXIST)
 		{
-			StatusLabel.text = iLoc.T((LocalizationKey)"INVALID_CODE");
+			StatusLabel.text = iLoc.T("INVALID_CODE");
 		}
 		else if(result == CodeResult.FAIL_ALREADYUSED)
 		{
-			StatusLabel.text = iLoc.T((LocalizationKey)"CODE_REDEEMED");
+			StatusLabel.text = iLoc.T("CODE_REDEEMED");
 		}
 		
 		// The entry is cleared after every result, including failures, ready for another attempt.

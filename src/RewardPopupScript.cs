@@ -52,19 +52,19 @@ public class RewardPopupScript : TTPopupBase
         // Both currencies together show a bundle icon; -1 is passed as the amount in that case.
         if (cashAmount > 0 && premiumAmount > 0)
         {
-            formattedString += iLoc.T((LocalizationKey)"popupCashShoesAdded", new iLocHash("amountcash",cashAmount.ToString("#,##0"), "amountpremium", premiumAmount.ToString("#,##0")));
+            formattedString += iLoc.T("popupCashShoesAdded", new iLocHash("amountcash",cashAmount.ToString("#,##0"), "amountpremium", premiumAmount.ToString("#,##0")));
             _rewardType = CurrencyRewardIcon.RewardType.BUNDLE;
             amountToSet = -1;
         }
         else if (premiumAmount > 0)
         {
-            formattedString += iLoc.T((LocalizationKey)"popupShoesAdded", new iLocHash("amount", premiumAmount.ToString("#,##0")));
+            formattedString += iLoc.T("popupShoesAdded", new iLocHash("amount", premiumAmount.ToString("#,##0")));
             _rewardType = CurrencyRewardIcon.RewardType.HORSESHOES;
             amountToSet = premiumAmount;
         }
         else if (cashAmount > 0)
         {
-            formattedString += iLoc.T((LocalizationKey)"popupCashAdded", new iLocHash("amount", cashAmount.ToString("#,##0")));
+            formattedString += iLoc.T("popupCashAdded", new iLocHash("amount", cashAmount.ToString("#,##0")));
             _rewardType = CurrencyRewardIcon.RewardType.HORSEBUCKS;
             amountToSet = cashAmount;
         }

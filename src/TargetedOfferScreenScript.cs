@@ -67,7 +67,7 @@ public class TargetedOfferScreenScript : TTPopupBase
             }
             else
             {
-                CountdownLabel.text = iLoc.T((LocalizationKey)"expiresInTime", new iLocHash("time", Mathf.FloorToInt(TIMER_MAX - _elapsed) + " " + iLoc.T((LocalizationKey)"lblSeconds")));
+                CountdownLabel.text = iLoc.T("expiresInTime", new iLocHash("time", Mathf.FloorToInt(TIMER_MAX - _elapsed) + " " + iLoc.T("lblSeconds")));
                 // Width is proportional to time left, e.g. 15 s left of 60 on a 948 bar gives 237.
                 CountdownBarSprite.width = Mathf.FloorToInt(TTUtils.MapRange((TIMER_MAX - _elapsed), 0, TIMER_MAX, 0, _origCountdownBarWidth));
             }

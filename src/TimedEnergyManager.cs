@@ -96,7 +96,7 @@ public class TimedEnergyManager : MonoBehaviour
     /// </summary>
     private TimeSpan GetSpanUntilNextRecharge()
     {
-        minutesBetweenFills = (int)TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
+        minutesBetweenFills = TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
         TimeSpan setSpan = TimeSpan.FromMinutes(minutesBetweenFills);
 
         TimeSpan newspan = setSpan.Subtract(curSessionTimeSinceEnergyFill);
@@ -117,16 +117,16 @@ public class TimedEnergyManager : MonoBehaviour
     /// </summary>
     public string GetTimeStringUntilNextRecharge()
     {
-        minutesBetweenFills = (int)TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
+        minutesBetweenFills = TTRuntime.Instance.Variables.minBetweenEnergyRecharge;
         TimeSpan span = GetSpanUntilNextRecharge();
 
         string timeStr = string.Empty;
         if(span.Hours > 0)
-            timeStr += span.Hours + iLoc.T((LocalizationKey)"timeH") + " ";
+            timeStr += span.Hours + iLoc.T("timeH") + " ";
         if(span.Minutes > 0)
-            timeStr += span.Minutes + iLoc.T((LocalizationKey)"timeM") + " ";
+            timeStr += span.Minutes + iLoc.T("timeM") + " ";
         if(span.Seconds > 0)
-            timeStr += span.Seconds.ToString("##") + iLoc.T((LocalizationKey)"timeS");
+            timeStr += span.Seconds.ToString("##") + iLoc.T("timeS");
 
         return timeStr;
     }

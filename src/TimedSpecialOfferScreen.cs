@@ -30,7 +30,7 @@ public class TimedSpecialOfferScreen : TTPopupBase
         }
         else
         {
-            CountdownLabel.text = iLoc.T((LocalizationKey)"lblSaleEnding");
+            CountdownLabel.text = iLoc.T("lblSaleEnding");
         }
     }
 
@@ -43,11 +43,11 @@ public class TimedSpecialOfferScreen : TTPopupBase
             int secs = UserDataManager.Instance.userData.specialRaceOfferSecondsRemaining;
             if (secs > 0)
             {
-                CountdownLabel.text = iLoc.T((LocalizationKey)"lblSaleEnds", new iLocHash("time", UIUtils.GetTimeStringFromSecs(secs)));
+                CountdownLabel.text = iLoc.T("lblSaleEnds", new iLocHash("time", UIUtils.GetTimeStringFromSecs(secs)));
             }
             else
             {
-                CountdownLabel.text = iLoc.T((LocalizationKey)"lblSaleEnding");
+                CountdownLabel.text = iLoc.T("lblSaleEnding");
                 break;
             }
             yield return new WaitForSeconds(1f);
