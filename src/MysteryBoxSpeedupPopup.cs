@@ -108,7 +108,7 @@ public class MysteryBoxSpeedupPopup : TTPopupBase
 			CountdownLabel.text = iLoc.T("availableIn", new iLocHash(new string[] { "time", UIUtils.GetTimeStringFromSecs(seconds) }));
 			// Bar width scales with seconds over a full day, e.g. 43200 s left gives floor(474) =
 			// 474 of 948.
-			CountdownBarSprite.width = Mathf.FloorToInt(TTUtils.MapRange(seconds, 0, 86400, 0, _origCountdownBarWidth));
+			CountdownBarSprite.width = Mathf.FloorToInt(TTUtils.MapRange(seconds, 0, TTConstants.SECONDS_PER_DAY, 0, _origCountdownBarWidth));
 
 			ClaimButton.SetActive(false);
 

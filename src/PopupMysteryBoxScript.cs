@@ -90,9 +90,7 @@ public class PopupMysteryBoxScript : TTPopupBase
 	
 	MysteryBox GetHackBox()
 	{
-		MysteryBox box = new MysteryBox();
-		
-		return box;
+		return new MysteryBox();
 	}
 	#endregion
 }

@@ -400,7 +400,7 @@ public class UpgradeManager : RecordWriter {
     /// Acceleration, Stamina and Finish.
     /// </summary>
     Upgrade GetUpgradeFromData(string[] data) {
-        var upgrade = new Upgrade() {
+        return new Upgrade() {
             tier = Helpers.IntFromString(data[0]),
             category = data[1],
             level = Helpers.IntFromString(data[2]),
@@ -416,7 +416,6 @@ public class UpgradeManager : RecordWriter {
             boost_attr3 = Helpers.FloatFromString(data[10]),
             boost_attr4 = Helpers.FloatFromString(data[11])
         };
-        return upgrade;
     }
 
     /// <summary>
