@@ -202,9 +202,9 @@ public class HudSaleButtonComponent : MonoBehaviour
 				
 				// Remaining time is the offer duration minus total elapsed game time.
 				float firstTimeOfferCurrentDuration = (float)(FirstTimeOfferScreenScript.FIRSTTIME_OFFER_DURATION - UserDataManager.Instance.userData.elapsedGameTime);
-				string stimeString = UIUtils.GetTimeStringFromSecs(firstTimeOfferCurrentDuration);
+				string timeString = UIUtils.GetTimeStringFromSecs(firstTimeOfferCurrentDuration);
 
-				this.TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", stimeString));
+				this.TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", timeString));
 				break;
 			case SaleType.HudItem:
 				// Uses _cachedHudItem from Refresh, not the item looked up in OneTimeGuiUpdate. A bundle
