@@ -129,15 +129,15 @@ public class IAPScreenScript : TTPopupBase
 				tjButtonAdded = AddTapjoyButton();
 			}
 			
-			GameObject sub = UnityEngine.Object.Instantiate(IAPButtonPrefab) as GameObject;
-			sub.transform.SetParent(ButtonContainer);
-			sub.transform.ResetToZero();
-			sub.transform.localPosition = new Vector3(_xPos, 0, 0);
+			GameObject button = UnityEngine.Object.Instantiate(IAPButtonPrefab) as GameObject;
+			button.transform.SetParent(ButtonContainer);
+			button.transform.ResetToZero();
+			button.transform.localPosition = new Vector3(_xPos, 0, 0);
 			_xPos += ButtonSpacing;
 			
-			IAPButtonComponent iapComponent = sub.GetComponent<IAPButtonComponent>();
+			IAPButtonComponent iapComponent = button.GetComponent<IAPButtonComponent>();
 			iapComponent.Initialize(item, ButtonScrollView);
-			_iapButtons.Add(sub);
+			_iapButtons.Add(button);
 			_numButtonsOnScreen++;
 			
 			if(item.HasTag(TTStoreItemTag.interstitial))
@@ -155,22 +155,22 @@ public class IAPScreenScript : TTPopupBase
 		}
 		
 		// Center now
-		int someValue = 0;
+		int delayValue = 0;
 		// One-tenth of a second tween used only as a delay so layout settles before centering.
-		DOTween.To(() => someValue, x => someValue = x, 1, 0.1f).OnComplete(CenterScrollView);
+		DOTween.To(() => delayValue, x => delayValue = x, 1, 0.1f).OnComplete(CenterScrollView);
 	}
 
 	private bool AddTapjoyButton()
 	{
-		GameObject sub = UnityEngine.Object.Instantiate(TapjoyButtonPrefab) as GameObject;
-		sub.transform.SetParent(ButtonContainer);
-		sub.transform.ResetToZero();
-		sub.transform.localPosition = new Vector3(_xPos, 0, 0);
+		GameObject button = UnityEngine.Object.Instantiate(TapjoyButtonPrefab) as GameObject;
+		button.transform.SetParent(ButtonContainer);
+		button.transform.ResetToZero();
+		button.transform.localPosition = new Vector3(_xPos, 0, 0);
 		
-		TapjoyButtonComponent tjComponent = sub.GetComponent<TapjoyButtonComponent>();
+		TapjoyButtonComponent tjComponent = button.GetComponent<TapjoyButtonComponent>();
 		tjComponent.Initialize(_iapCategory);
 		
-		_iapButtons.Add(sub);
+		_iapButtons.Add(button);
 		_numButtonsOnScreen++;
 		_xPos += ButtonSpacing;
 
