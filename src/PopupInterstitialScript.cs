@@ -82,13 +82,13 @@ public class PopupInterstitialScript : TTPopupBase
 		// bundle no clone is made.
 		for (int i = 0; i < _myBundles.Count; i++)
 		{
-			GameObject newObj = PageDotOne.gameObject;
+			GameObject dot = PageDotOne.gameObject;
 			if (i > 0)
 			{
-				newObj = GameObject.Instantiate(PageDotOne.gameObject) as GameObject;
-				newObj.name = "Dot" + (i + 1);
-				newObj.transform.SetParent(PageDotOne.transform.parent);
-				newObj.transform.ResetToZero();
+				dot = GameObject.Instantiate(PageDotOne.gameObject) as GameObject;
+				dot.name = "Dot" + (i + 1);
+				dot.transform.SetParent(PageDotOne.transform.parent);
+				dot.transform.ResetToZero();
 			}
 		}
 
