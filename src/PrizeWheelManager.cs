@@ -230,14 +230,14 @@ public class PrizeWheelManager : MonoBehaviour
         PlayClip(SpinSource,SpinPrize);
         // The prize comes from the last peg the stopper touched, not from the chosen index, so
         // slice angles and peg names must agree.
-        var wonItem = StopperComponent.GetLastCollider().name;
+        var pegName = StopperComponent.GetLastCollider().name;
 
         int index = -1;
         // Peg names look like "PegCollider7"; the suffix is the prize index. If parsing fails, the
         // callback gets null.
-        string result = wonItem.Replace("PegCollider", string.Empty);
+        string indexText = pegName.Replace("PegCollider", string.Empty);
 
-        var success = int.TryParse(result, out index);
+        var success = int.TryParse(indexText, out index);
 
         CollectibleReward wonPrize = null;
         if (success)
