@@ -81,29 +81,29 @@ public class TimedUpgradeManager : MonoBehaviour
                 if (upgradeManager != null)
                 {                    // key = "tier4_upgrade3_level8"
                     string key = upgrade.Key;
-                    string[] breakable = key.Split('_');
-                    if (breakable.Length == 3)
+                    string[] keyParts = key.Split('_');
+                    if (keyParts.Length == 3)
                     {
                         int tier = -1;
                         int upgradeNumber = -1;
                         int level = -1;
                         int newTimeSeconds = -1;
                         // Replace strips the prefix, leaving only the number for TryParse.
-                        string tierNumber = breakable[0].Replace("tier", string.Empty);
-                        string upgradeNum = breakable[1].Replace("upgrade", string.Empty);
-                        string levelNum = breakable[2].Replace("level", string.Empty);
+                        string tierNumber = keyParts[0].Replace("tier", string.Empty);
+                        string upgradeNum = keyParts[1].Replace("upgrade", string.Empty);
+                        string levelNum = keyParts[2].Replace("level", string.Empty);
 
                         bool tierParseSuccess = int.TryParse(tierNumber, out tier);
                         bool upgradeParseSuccess = int.TryParse(upgradeNum, out upgradeNumber);
                         bool levelParseSuccess = int.TryParse(levelNum, out level);
                         if (tierParseSuccess && upgradeParseSuccess && levelParseSuccess)
                         {
-                            DynamicUpgradeTimeOverride dynamicUTO = upgrade.Value;
-                            if (dynamicUTO != null)
+                            DynamicUpgradeTimeOverride timeOverride = upgrade.Value;
+                            if (timeOverride != null)
                             {
-                                if (dynamicUTO.time != null)
+                                if (timeOverride.time != null)
                                 {
-                                    if (dynamicUTO.time != null) newTimeSeconds = (int)dynamicUTO.time; 
+                                    if (timeOverride.time != null) newTimeSeconds = (int)timeOverride.time; 
                                     // The override is in seconds.
                                     upgradeManager.ChangeTimeOnTimedUpgrade(tier, upgradeNumber, level, newTimeSeconds);
                                 }
