@@ -258,16 +258,16 @@ public class UpgradeManager : RecordWriter {
         }
         
         // add new in progress upgrade
-        var p = new InProgressUpgrade();
-        p.tier = upgrade.tier;
-        p.category = upgrade.category;
+        var newUpgrade = new InProgressUpgrade();
+        newUpgrade.tier = upgrade.tier;
+        newUpgrade.category = upgrade.category;
         // import_time is in minutes, and the completion date is fixed at this moment. Example: 90
         // gives a completion one and a half hours from now.
         var completionTime = TTDateTime.Now.AddMinutes(upgrade.import_time);
 
-        p.completionDate = completionTime;
-        Instance._inProgressUpgrades.Add(p);
-        Logger.Info($"Upgrade [{p.tier}, {p.category}] will complete on {completionTime}","cyan");
+        newUpgrade.completionDate = completionTime;
+        Instance._inProgressUpgrades.Add(newUpgrade);
+        Logger.Info($"Upgrade [{newUpgrade.tier}, {newUpgrade.category}] will complete on {completionTime}","cyan");
         PhotoFinish.Storage.PersistentData.SetDirty();
     }
 
@@ -424,7 +424,7 @@ public class UpgradeManager : RecordWriter {
     /// category seen, and an unmatched attribute name returns null.
     /// </summary>
     public Upgrade GetAnyAvailableUpgradeForAttribute(string attribute) {
-        Upgrade willGiveTheBiggestHackBoost = null;
+        Upgrade biggestBoost = null;
         bool championshipUnlocked = RegionDataManager.Instance.IsChampionshipUnlockedInRegion();
         var allUpgrades = UpgradeManager.Instance.GetUpgradesList(RegionDataManager.Instance.CUR_REGION);
         foreach (string upgrade in allUpgrades)
@@ -439,35 +439,35 @@ public class UpgradeManager : RecordWriter {
                     
                     case "Speed":
                         if (nextUpgrade.boost_attr1 > 0) {
-                            if (willGiveTheBiggestHackBoost == null || willGiveTheBiggestHackBoost.boost_attr1 < nextUpgrade.boost_attr1)
-                                willGiveTheBiggestHackBoost = nextUpgrade;
+                            if (biggestBoost == null || biggestBoost.boost_attr1 < nextUpgrade.boost_attr1)
+                                biggestBoost = nextUpgrade;
                         }
                         break;
 
                     case "Acceleration":
                         if (nextUpgrade.boost_attr2 > 0) {
-                            if (willGiveTheBiggestHackBoost == null || willGiveTheBiggestHackBoost.boost_attr2 < nextUpgrade.boost_attr2)
-                                willGiveTheBiggestHackBoost = nextUpgrade;
+                            if (biggestBoost == null || biggestBoost.boost_attr2 < nextUpgrade.boost_attr2)
+                                biggestBoost = nextUpgrade;
                         }
                         break;
 
                     case "Stamina":
                         if (nextUpgrade.boost_attr3 > 0) {
-                            if (willGiveTheBiggestHackBoost == null || willGiveTheBiggestHackBoost.boost_attr3 < nextUpgrade.boost_attr3)
-                                willGiveTheBiggestHackBoost = nextUpgrade;
+                            if (biggestBoost == null || biggestBoost.boost_attr3 < nextUpgrade.boost_attr3)
+                                biggestBoost = nextUpgrade;
                         }
                         break;
 
                     case "Finish":
                         if (nextUpgrade.boost_attr4 > 0) {
-                            if (willGiveTheBiggestHackBoost == null || willGiveTheBiggestHackBoost.boost_attr4 < nextUpgrade.boost_attr4)
-                                willGiveTheBiggestHackBoost = nextUpgrade;
+                            if (biggestBoost == null || biggestBoost.boost_attr4 < nextUpgrade.boost_attr4)
+                                biggestBoost = nextUpgrade;
                         }
                         break;
                 }
             }
         }       
-        return willGiveTheBiggestHackBoost;
+        return biggestBoost;
     }
 
     /// <summary>
