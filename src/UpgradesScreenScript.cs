@@ -760,9 +760,9 @@ public class UpgradesScreenScript : MonoBehaviour
 	
 	public void EnableButton(string buttonid, bool enabled)
 	{
-		GameObject obj = GameObject.Find(buttonid);
+		GameObject buttonObject = GameObject.Find(buttonid);
 		
-		UIButton button = obj.GetComponent<UIButton>();
+		UIButton button = buttonObject.GetComponent<UIButton>();
 		
 		button.enabled = enabled;
 	}
@@ -778,15 +778,15 @@ public class UpgradesScreenScript : MonoBehaviour
 		SpeedupStatus.text = iLoc.T("DELIVERED!");
 		WaitLength.text = "0:00";
 		
-		string name = "Upgrade";
+		string upgradeName = "Upgrade";
 		
 		Horse horse = UserHorseManager.GetHorseByTier(tier);
-		int level = horse.GetNextUpgradeLevel(category);
-		Upgrade upgrade = UpgradeManager.Instance.GetUpgrade(tier, category, level);
+		int nextLevel = horse.GetNextUpgradeLevel(category);
+		Upgrade upgrade = UpgradeManager.Instance.GetUpgrade(tier, category, nextLevel);
 		
 		if (upgrade != null)
 		{
-			name = upgrade.name;
+			upgradeName = upgrade.name;
 		}
 		
 		PopupButton equipPopupButton = new PopupButton("EQUIP NOW!", gameObject, "GoToFinishedTimedUpgrade");
@@ -796,7 +796,7 @@ public class UpgradesScreenScript : MonoBehaviour
 			"upgradeTimedUpgradeFinished",
 			new iLocHash(new string[]
 				{
-					"upgrade", iLoc.T(name)
+					"upgrade", iLoc.T(upgradeName)
 				})),
 		                                   true, equipPopupButton);
 	}
