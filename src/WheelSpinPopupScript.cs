@@ -268,9 +268,9 @@ public class WheelSpinPopupScript : MonoBehaviour
 	{
 		PrizeContainer.gameObject.SetActive(true);
 		UIUtils.PunchScale(PrizeContainer.gameObject, new Vector3(0f,0f,0f), 0.3f);
-		int consecutivePassed = UserDataManager.Instance.userData.consecutiveDaysPlayed;
+		int daysPlayed = UserDataManager.Instance.userData.consecutiveDaysPlayed;
 		// Counts completed weeks before today. Example: day 1 to 7 gives 0, day 8 to 14 gives 1.
-		int consecutiveDaysMod = (consecutivePassed - 1) / 7;
+		int weekIndex = (daysPlayed - 1) / 7;
 		
 		//Progressive horizontaling.
 		if (_dailyBonusComponents == null)
@@ -291,32 +291,32 @@ public class WheelSpinPopupScript : MonoBehaviour
 		if (_dailyBonusComponents != null)
 		{
 			float			x = -380;
-			const float kY = 90;
+			const float daySpacing = 90;
 			for (int k = 1; k <= 7; k++)
 			{
 				DailyBonusDayComponent dayC = _dailyBonusComponents[k-1];
 				TTUtils.ResetToZero(dayC.transform);
 				TTUtils.SetLocalPosX(dayC.transform, x);
 				dayC.gameObject.SetActive(true);
-				dayC.Initialize(k, consecutiveDaysMod);
+				dayC.Initialize(k, weekIndex);
 				dayC.gameObject.SetActive(false);
 
 				// Each day slides from x -380 into a row 90 apart and appears in order, k/25 s
 				// after the previous.
-				dayC.transform.DOLocalMoveX(x + (kY * (k - 1)), 0.1f).SetDelay(k / 25.0f).OnStart(() => { dayC.gameObject.SetActive(true); });
+				dayC.transform.DOLocalMoveX(x + (daySpacing * (k - 1)), 0.1f).SetDelay(k / 25.0f).OnStart(() => { dayC.gameObject.SetActive(true); });
 			}
 		}
 		
 		//End of Progressive.
-		float multiplier = TTUtils.MapRange(consecutiveDaysMod + 2, 1, 61f, 1f, 3f, true);
+		float multiplier = TTUtils.MapRange(weekIndex + 2, 1, 61f, 1f, 3f, true);
 		multiplier = TTUtils.Round(multiplier, 2);
-		float multiplierLastDay = TTUtils.MapRange(consecutiveDaysMod + 1, 1, 61f, 1f, 3f, true);
+		float multiplierLastDay = TTUtils.MapRange(weekIndex + 1, 1, 61f, 1f, 3f, true);
 		multiplierLastDay = TTUtils.Round(multiplierLastDay, 2);
 		NextBonusLabel.text = multiplier.ToString("N2") + "x";
 		OriginalRewardAmount.text = _reward.Amount.ToString("#,0");
 		// On every seventh day (7, 14, ...) the next week's rate is used and its label wobbles;
 		// otherwise the current week's.
-		if (consecutivePassed > 1 && consecutivePassed % 7 == 0)
+		if (daysPlayed > 1 && daysPlayed % 7 == 0)
 		{
 			NextBonusLabel.transform.DOLocalRotate(new Vector3(0f, 0f, 5f), 0.3f).SetLoops(-1, LoopType.Yoyo);
 			OriginalLoyaltyAmount.text = multiplier.ToString("N2") + "x";
@@ -355,44 +355,44 @@ public class WheelSpinPopupScript : MonoBehaviour
 
 	private void CreateDoobers(CurrencyRewardIcon.RewardType type, int amount)
 	{
-		int number = 1;
+		int dooberCount = 1;
 		if (type == CurrencyRewardIcon.RewardType.HORSEBUCKS)
 		{
 			// Bigger rewards show more coins: 4, 8 or 16 by amount, and 10 for a bundle.
 			if(amount > 500000)
 			{
-				number = 16;
+				dooberCount = 16;
 			}
 			else if (amount > 100000)
 			{
-				number = 8;
+				dooberCount = 8;
 			}
 			else 
 			{
-				number = 4;
+				dooberCount = 4;
 			}
 		}
 		else if (type == CurrencyRewardIcon.RewardType.HORSESHOES)
 		{
 			if (amount > 10)
 			{
-				number = 16;
+				dooberCount = 16;
 			}
 			else if (amount > 5)
 			{
-				number = 8;
+				dooberCount = 8;
 			}
 			else 
 			{
-				number = 4;
+				dooberCount = 4;
 			}
 		}
 		else if (type == CurrencyRewardIcon.RewardType.BUNDLE)
 		{
-			number = 10;
+			dooberCount = 10;
 		}
 		
-		for (int i = 0; i < number; ++i)
+		for (int i = 0; i < dooberCount; ++i)
 		{
 			GameObject dooberLarge = (GameObject)Instantiate(this.Doober, this.Doober.transform.position, Quaternion.identity);
 			if (transform != null)
