@@ -24,47 +24,47 @@ public class CurrencyRewardIcon : MonoBehaviour
 			return;
 		}
 
-		string stringSpriteName = "Cash01";
+		string spriteName = "Cash01";
 		//set cash icon sprite
 		if(rewardType == RewardType.HORSEBUCKS){
-			stringSpriteName = "Cash";
+			spriteName = "Cash";
 			// Thresholds are strict: exactly 5000 stays "Cash01" and 5001 becomes "Cash02". The
 			// horseshoe tiers below work the same way.
 			if(amount > 500000)
-				stringSpriteName += "06";
+				spriteName += "06";
 			else if(amount > 250000)
-				stringSpriteName += "05";
+				spriteName += "05";
 			else if(amount > 100000)
-				stringSpriteName += "04";
+				spriteName += "04";
 			else if(amount > 10000)
-				stringSpriteName += "03";
+				spriteName += "03";
 			else if(amount > 5000)
-				stringSpriteName += "02";
+				spriteName += "02";
 			else
-				stringSpriteName += "01";
+				spriteName += "01";
 
 		}
 		//set horseshoe icon sprite
 		if(rewardType == RewardType.HORSESHOES){
-			stringSpriteName = "Gold";
+			spriteName = "Gold";
 			if(amount > 500)
-				stringSpriteName += "06";
+				spriteName += "06";
 			else if(amount > 250)
-				stringSpriteName += "05";
+				spriteName += "05";
 			else if(amount > 100)
-				stringSpriteName += "04";
+				spriteName += "04";
 			else if(amount > 10)
-				stringSpriteName += "03";
+				spriteName += "03";
 			else if(amount > 5)
-				stringSpriteName += "02";
+				spriteName += "02";
 			else
-				stringSpriteName += "01";
+				spriteName += "01";
 		}
 
 		if(rewardType == RewardType.BUNDLE)
-			stringSpriteName = "GoldAndCash01";
+			spriteName = "GoldAndCash01";
 
-		_image.spriteName = stringSpriteName;
+		_image.spriteName = spriteName;
 	}
 
 	// Use this for initialization
