@@ -33,7 +33,7 @@ public class Doober : MonoBehaviour
 		_animator.speed = 0f;
 	}
 
-	public void DecreaseDoober(DooberType Doober, Vector3 StartPosition)
+	public void DecreaseDoober(DooberType dooberType, Vector3 startPosition)
 	{
 		// why is this sometimes null
 		if (_animator == null)
@@ -41,8 +41,8 @@ public class Doober : MonoBehaviour
 			_animator = DooberImage.gameObject.GetComponent<Animator>();
 		}
 
-		SetDooberImage(Doober);
-		transform.position = StartPosition;
+		SetDooberImage(dooberType);
+		transform.position = startPosition;
 
 		_animator = DooberImage.gameObject.GetComponent<Animator>();
 		// Restarts from normalized time 0 at normal speed, even if an earlier run is still
@@ -51,12 +51,12 @@ public class Doober : MonoBehaviour
 		_animator.speed = 1f;
 	}
 
-	private void SetDooberImage(DooberType Doober)
+	private void SetDooberImage(DooberType dooberType)
 	{
 		// need to reset this as some doobers use colors
 		DooberImage.color = Color.white;
 
-		switch (Doober)
+		switch (dooberType)
 		{
 			case DooberType.CASH:
 				DooberImage.spriteName = Helpers.IconCashSpriteName;
@@ -73,7 +73,7 @@ public class Doober : MonoBehaviour
 		}
 
 		// only the coin currency icons are not pixel perfect
-		if (Doober != DooberType.TOKEN)
+		if (dooberType != DooberType.TOKEN)
 		{
 			// MakePixelPerfect resizes the widget to the new sprite's native size.
 			DooberImage.MakePixelPerfect();
