@@ -82,13 +82,13 @@ public class PopupInterstitialScript : TTPopupBase
 		// bundle no clone is made.
 		for (int i = 0; i < _myBundles.Count; i++)
 		{
-			GameObject newObj = PageDotOne.gameObject;
+			GameObject dot = PageDotOne.gameObject;
 			if (i > 0)
 			{
-				newObj = GameObject.Instantiate(PageDotOne.gameObject) as GameObject;
-				newObj.name = "Dot" + (i + 1);
-				newObj.transform.SetParent(PageDotOne.transform.parent);
-				newObj.transform.ResetToZero();
+				dot = GameObject.Instantiate(PageDotOne.gameObject) as GameObject;
+				dot.name = "Dot" + (i + 1);
+				dot.transform.SetParent(PageDotOne.transform.parent);
+				dot.transform.ResetToZero();
 			}
 		}
 
@@ -138,7 +138,7 @@ public class PopupInterstitialScript : TTPopupBase
 			}
 			else
 			{
-				StatusLabel.text = iLoc.T((LocalizationKey)"LOADING");
+				StatusLabel.text = iLoc.T("LOADING");
 			}
 			
 			LeftArrow.SetActive(false);
@@ -233,7 +233,7 @@ public class PopupInterstitialScript : TTPopupBase
 		if (_curBundle.actualExpirationDate != null)
 		{
 			TimeSpan expiration = _curBundle.actualExpirationDate - TTDateTime.Now;
-			TimeRemainingLabel.text = iLoc.T((LocalizationKey)"expiresInTime", new iLocHash("time", UIUtils.GetLongerTimeStringFromSecs(expiration.TotalSeconds)));
+			TimeRemainingLabel.text = iLoc.T("expiresInTime", new iLocHash("time", UIUtils.GetLongerTimeStringFromSecs(expiration.TotalSeconds)));
 			// Under an hour left, each refresh also plays a tick sound.
 			if(expiration.TotalMinutes < 60)
 			{
@@ -266,8 +266,8 @@ public class PopupInterstitialScript : TTPopupBase
 			{
 				// For external-URL bundles the player must confirm leaving the game; PromptToExit
 				// runs only on YES.
-				PopupButton okBtn = new PopupButton((LocalizationKey)"YES", this.gameObject, "PromptToExit");
-				ScreenManager.Instance.CreateMiniPopup(iLoc.T((LocalizationKey)"exitToTwinSpires"), okBtn, null);
+				PopupButton okBtn = new PopupButton("YES", this.gameObject, "PromptToExit");
+				ScreenManager.Instance.CreateMiniPopup(iLoc.T("exitToTwinSpires"), okBtn, null);
 			}
 			else
 			{
