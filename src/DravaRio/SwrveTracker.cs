@@ -222,7 +222,7 @@ namespace DravaRio
                 // nothing.
                 if (game.Amount < 0)
                 {
-                    int cost = (int)game.Amount < 0 ? -(int)game.Amount : (int)game.Amount;
+                    int cost = game.Amount < 0 ? -game.Amount : game.Amount;
                     SwrveComponent.Instance.SDK.Purchase(customData["product_id"], game.CurrencyName, cost, Convert.ToInt32(customData["quantity"]));
                 }
                 else if(game.Amount > 0)
