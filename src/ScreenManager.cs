@@ -455,9 +455,9 @@ public class ScreenManager : MonoBehaviour {
 
   void DisableAnchorOnGameObject(GameObject go) {
     if (go != null) {
-      UIWidget ww = go.GetComponent<UIWidget>();
-      if (ww != null) {
-        ww.enabled = false;
+      UIWidget widget = go.GetComponent<UIWidget>();
+      if (widget != null) {
+        widget.enabled = false;
       }
     }
   }
@@ -474,7 +474,7 @@ public class ScreenManager : MonoBehaviour {
     popupObj.transform.localScale = Vector3.one;
     popupObj.transform.position = Vector3.zero;
     popupObj.SetActive(true);
-    PopupScript popupScript = popupObj.GetComponent<PopupScript>() as PopupScript;
+    PopupScript popupScript = popupObj.GetComponent<PopupScript>();
     popupScript.InitializeNewPopup(title, body, allowClose, button1, videoBtn, onPopupOpen);
     popupScript.AllowClosing = allowClose && cancelOnBackKey;
 
@@ -531,7 +531,7 @@ public class ScreenManager : MonoBehaviour {
     popupObj.transform.localScale = Vector3.one;
     popupObj.transform.position = Vector3.zero;
     popupObj.SetActive(true);
-    UserPopup userPopup = popupObj.GetComponent<UserPopup>() as UserPopup;
+    UserPopup userPopup = popupObj.GetComponent<UserPopup>();
     userPopup.InitializeNewPopup(userMetaData, allowClose, button1, onPopupOpen, isBlocked);
     AudioManager.instance.PlayPopupOpen();
     FoalManager.Instance.HideFoalPoppit();
@@ -589,33 +589,33 @@ public class ScreenManager : MonoBehaviour {
   }
 
   public void ShowOfferCodePopup() {
-    GameObject obj = (GameObject)Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/PopupOfferCode"));
-    obj.transform.parent = ScreenParentPopup;
-    obj.transform.localScale = Vector3.one;
-    obj.transform.position = Vector3.zero;
-    obj.SetActive(true);
+    GameObject popupObj = (GameObject)Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/PopupOfferCode"));
+    popupObj.transform.parent = ScreenParentPopup;
+    popupObj.transform.localScale = Vector3.one;
+    popupObj.transform.position = Vector3.zero;
+    popupObj.SetActive(true);
     AudioManager.instance.PlayPopupOpen();
     FoalManager.Instance.HideFoalPoppit();
   }
 
   public void CreateMysteryBoxSpeedupPopup() {
-    GameObject obj = (GameObject)Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/MysteryBoxSpeedupPopup"));
-    obj.transform.parent = ScreenParentPopup;
-    obj.transform.localScale = Vector3.one;
-    obj.transform.position = Vector3.zero;
-    obj.SetActive(true);
+    GameObject popupObj = (GameObject)Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/MysteryBoxSpeedupPopup"));
+    popupObj.transform.parent = ScreenParentPopup;
+    popupObj.transform.localScale = Vector3.one;
+    popupObj.transform.position = Vector3.zero;
+    popupObj.SetActive(true);
     AudioManager.instance.PlayPopupOpen();
     FoalManager.Instance.HideFoalPoppit();
   }
 
   public void CreateOnlineStakesInsurancePopup(int betAmount, Action onAdWatchSuccess, Action onClose) {
-    GameObject obj = (GameObject)Instantiate(
+    GameObject popupObj = (GameObject)Instantiate(
       RenmeTec.AssetLoader.Load<GameObject>("Prefabs/PopupOnlineStakesInsurance"));
-    obj.transform.parent = ScreenParentPopup;
-    obj.transform.localScale = Vector3.one;
-    obj.transform.position = Vector3.zero;
-    obj.SetActive(true);
-    PopupOnlineStakesInsurance popup = obj.GetComponent<PopupOnlineStakesInsurance>();
+    popupObj.transform.parent = ScreenParentPopup;
+    popupObj.transform.localScale = Vector3.one;
+    popupObj.transform.position = Vector3.zero;
+    popupObj.SetActive(true);
+    PopupOnlineStakesInsurance popup = popupObj.GetComponent<PopupOnlineStakesInsurance>();
     popup.InitializeNewPopup(betAmount, onAdWatchSuccess, onClose);
     AudioManager.instance.PlayPopupOpen();
     FoalManager.Instance.HideFoalPoppit();
@@ -982,11 +982,11 @@ public class ScreenManager : MonoBehaviour {
   /// so the size is 1138x640.
   /// </summary>
   public Vector2 GetNGUIScreenSize() {
-    Vector2 ret;
+    Vector2 size;
     UIRoot root = gameObject.GetComponent<UIRoot>();
     float ratio = (float)root.activeHeight / Screen.height;
-    ret.x = (float)Math.Ceiling(Screen.width * ratio);
-    ret.y = (float)Math.Ceiling(Screen.height * ratio);
-    return ret;
+    size.x = (float)Math.Ceiling(Screen.width * ratio);
+    size.y = (float)Math.Ceiling(Screen.height * ratio);
+    return size;
   }
 }
