@@ -98,9 +98,9 @@ public class TTRuntime : MonoBehaviour {
         // fallback is what gets returned.
         TTDateTime result = new TTDateTime(DateTime.Now);
 
-        bool flag = TTDateTime.TryParse(strVal, out result);
+        bool parsed = TTDateTime.TryParse(strVal, out result);
 
-        if (!flag)
+        if (!parsed)
         {
             result = fallback;
         }
