@@ -166,9 +166,9 @@ public  class TTDateTime {
     /// <summary>
     /// The argument is a count of minutes.
     /// </summary>
-    public TTDateTime AddMinutes(double hours)
+    public TTDateTime AddMinutes(double minutes)
     {
-        return new TTDateTime(_dt.AddMinutes(hours));
+        return new TTDateTime(_dt.AddMinutes(minutes));
     }
 
     public TTDateTime AddSeconds(double seconds) {
