@@ -51,16 +51,16 @@ public class TTProfanityFilter : MonoBehaviour {
 	/// See if a word is in our custom list of bad words
 	public static bool IsWordProfane(string word)
 	{
-		bool ret = false;
+		bool isProfane = false;
 		List<string> badWords = GetLocalListOfProfaneWords();
 
 		// Only the lowercased input is matched, so the list has to hold lowercase entries.
 		if(badWords.Contains(word.ToLower()))
 		{
-			ret = true;
+			isProfane = true;
 		}
 
-		return ret; 
+		return isProfane; 
 	}
 
 	
