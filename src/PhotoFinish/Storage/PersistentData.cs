@@ -23,7 +23,7 @@ namespace PhotoFinish.Storage
 
         public static event IncompatibleGameSaveHandler OnIncompatibleGameSave;
 
-        private static PersistentData _Instance;
+        private static PersistentData _instance;
 
         private CognitoStorageStrategy _cognitoStorageStrategy;
 
@@ -84,7 +84,7 @@ namespace PhotoFinish.Storage
         public static void SetDirty(bool forceSync = false)
         {
             // Finds the caller one stack frame up, only to name it in the warning.
-            if (_Instance == null || _Instance._cognitoStorageStrategy == null || _Instance._cognitoStorageStrategy._dataSet == null) {
+            if (_instance == null || _instance._cognitoStorageStrategy == null || _instance._cognitoStorageStrategy._dataSet == null) {
                 System.Diagnostics.StackFrame frame = new System.Diagnostics.StackFrame(1);
                 System.Reflection.MethodBase method = frame.GetMethod();
                 Type type = method.DeclaringType;
@@ -115,7 +115,7 @@ namespace PhotoFinish.Storage
         
         protected override void TTAwake()
         {
-            _Instance = this;
+            _instance = this;
         }
         
         public static void DebugStopSyncing()
@@ -132,7 +132,7 @@ namespace PhotoFinish.Storage
         {
             // Saves are held back during gameplay and written once it ends, with all dirty marks
             // merged into one save.
-            if (_Instance._isInitialized && _isDirty && !_isGameplayActive) {
+            if (_instance._isInitialized && _isDirty && !_isGameplayActive) {
 
                 Save(_isSyncRequired);
 
@@ -152,7 +152,7 @@ namespace PhotoFinish.Storage
         private void OnApplicationPause(bool pauseStatus)
         {
             // Only on resume (pauseStatus false); pausing never syncs.
-            if (!pauseStatus && _Instance != null && _Instance._isInitialized && _shouldSyncOnResume)
+            if (!pauseStatus && _instance != null && _instance._isInitialized && _shouldSyncOnResume)
             {
                 Logger.Debug("Calling synchronize because of app resume");
                 Synchronize();
@@ -161,17 +161,17 @@ namespace PhotoFinish.Storage
         
         public static void Initialize(CognitoSyncManager syncManager)
         {
-            // Needs TTAwake to have run first, because _Instance is null before that.
-            _Instance._cognitoStorageStrategy = new CognitoStorageStrategy(syncManager, _Instance.OnDataSync);
+            // Needs TTAwake to have run first, because _instance is null before that.
+            _instance._cognitoStorageStrategy = new CognitoStorageStrategy(syncManager, _instance.OnDataSync);
 
-            _Instance._isInitialized = true;
+            _instance._isInitialized = true;
         }
 
 
         public static void RegisterRecordWriter(RecordWriter writer)
         {
             Logger.Debug("Registering record writer: " + writer.GetType().Name);
-            _Instance._recordWriters.Add(writer);
+            _instance._recordWriters.Add(writer);
         }
 
         public static void Save(bool sync = false)
@@ -179,12 +179,12 @@ namespace PhotoFinish.Storage
             // A new record is built each time, so a field no writer fills is left out of the save.
             MainRecord record = new MainRecord();
 
-            foreach (RecordWriter writer in _Instance._recordWriters)
+            foreach (RecordWriter writer in _instance._recordWriters)
             {
                 writer.WriteRecord(record);
             }
 
-            _Instance._cognitoStorageStrategy.SaveData(record);
+            _instance._cognitoStorageStrategy.SaveData(record);
             // DebugStopSyncing blocks only this post-save sync; direct Synchronize calls still
             // run.
             if (!_debugStopSyncing && sync) {
@@ -195,7 +195,7 @@ namespace PhotoFinish.Storage
 
         public static void HandleIdentityChange()
         {
-            _Instance._cognitoStorageStrategy.HandleIdentityChange();
+            _instance._cognitoStorageStrategy.HandleIdentityChange();
         }
 
         public static void Synchronize()
@@ -204,16 +204,16 @@ namespace PhotoFinish.Storage
             // sync; the delete itself happens in OnDataSync.
             if (PlayerPrefs.HasKey(PlayerPrefKeys.ResetUser) && PlayerPrefs.GetInt(PlayerPrefKeys.ResetUser) == 1) {
                 PlayerPrefs.DeleteKey(PlayerPrefKeys.ResetUser);
-                _Instance._needToReset = true;
+                _instance._needToReset = true;
                 Logger.Warning("Performing reset of persistent data.");
             }
 
-            _Instance._cognitoStorageStrategy.SynchronizeData();
+            _instance._cognitoStorageStrategy.SynchronizeData();
         }
 
         public static void DeleteData()
         {
-            _Instance._cognitoStorageStrategy.DeleteData();
+            _instance._cognitoStorageStrategy.DeleteData();
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace PhotoFinish.Storage
         public static void ForceDataLoadWithoutSync()
         {
             try {
-                _Instance.LoadData();
+                _instance.LoadData();
             } catch (CognitoStorageStrategy.GameSaveIncompatibilityException ignored) {
                 Logger.Exception(ignored);
                 RaiseIncompatibleGameSave();
