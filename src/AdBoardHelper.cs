@@ -43,8 +43,8 @@ public class AdBoardHelper : MonoBehaviour
 				foreach (TextMesh tm in TextMeshes)
                 {
                 	// Each TextMesh must sit two levels below the board object it removes.
-                	GameObject obj = tm.transform.parent.parent.gameObject;
-                    Destroy(obj);
+                	GameObject board = tm.transform.parent.parent.gameObject;
+                    Destroy(board);
 
                 }
 				
