@@ -7,7 +7,7 @@ using UnityEngine;
 public class AudienceHelper : MonoBehaviour 
 {
 
-	string[] names = 
+	string[] clipNames = 
 	{
 		"idle",
 		"applause",
@@ -24,11 +24,11 @@ public class AudienceHelper : MonoBehaviour
 
 		foreach (Animation anim in animations)
 		{
-			var name = names[Random.Range(0,names.Length)];
+			var clipName = clipNames[Random.Range(0,clipNames.Length)];
 			anim.wrapMode = WrapMode.Loop;
-			anim.CrossFade(name);
+			anim.CrossFade(clipName);
 			// Every Animation must hold all six clip names, or this indexer fails.
-			anim[name].time = Random.Range( 0f,3f);
+			anim[clipName].time = Random.Range( 0f,3f);
 		}
 	}
 
