@@ -122,16 +122,16 @@ public class GameplayHudScript : MonoBehaviour
 	{
 		// Keep the plain sprites so they can be hidden; after this, the Whip fields point at the
 		// gold sprites and later show or hide calls act on those.
-		UISprite discard1 = WhipButtonForeground;
-		UISprite discard2 = WhipButtonBackground;
+		UISprite plainForeground = WhipButtonForeground;
+		UISprite plainBackground = WhipButtonBackground;
 
 		WhipButtonForeground = GoldenWhipButtonForeground;
 		WhipButtonBackground = GoldenWhipButtonBackground;
 		WhipButtonForeground.gameObject.SetActive(true);
 		WhipButtonBackground.gameObject.SetActive(true);
 
-		discard1.gameObject.SetActive(false);
-		discard2.gameObject.SetActive(false);
+		plainForeground.gameObject.SetActive(false);
+		plainBackground.gameObject.SetActive(false);
 
 
 		GoldBoostPercentageLabel.gameObject.SetActive(true);
@@ -194,10 +194,10 @@ public class GameplayHudScript : MonoBehaviour
 		{
 			CameraHelper.SetActive(true);
 			GameplayCameraManager.OnCameraSwiped += HandleOnCameraSwiped;
-			Transform swipever = CameraHelper.transform.FindChild("SwipeSprite");
-			if (swipever != null)
+			Transform swipeSprite = CameraHelper.transform.FindChild("SwipeSprite");
+			if (swipeSprite != null)
 			{
-				swipever.DOLocalMoveX(-250, 2f, false).SetEase(Ease.InOutSine).SetLoops(100, LoopType.Restart);
+				swipeSprite.DOLocalMoveX(-250, 2f, false).SetEase(Ease.InOutSine).SetLoops(100, LoopType.Restart);
 			}
 		}
 		else if (FTUEManager.Instance != null && !FTUEManager.Instance.HasLearnedWhipMechanic() && FTUEManager.Instance.IsWhipButtonActive())
@@ -222,7 +222,7 @@ public class GameplayHudScript : MonoBehaviour
 		_lastPos = horse.transform.position;
 		
 		Track.SetIsLongRace(false);
-		float startdisttofinish = Mathf.Abs(Vector3.Distance (FinishLine.Instance.transform.position, horse.transform.position));
+		float startDistToFinish = Mathf.Abs(Vector3.Distance (FinishLine.Instance.transform.position, horse.transform.position));
 		if (UserDataManager.Instance._activeMission.length == RaceType.RaceLength.FULL) {
 			Track.SetIsLongRace(true);
 
@@ -234,11 +234,11 @@ public class GameplayHudScript : MonoBehaviour
 				distToFinish += Mathf.Abs(Vector3.Distance(lanes[i+1].position, lanes[i].position));
 			}
 			
-			distToFinish += startdisttofinish;
+			distToFinish += startDistToFinish;
 		}
 		else
 		{
-			distToFinish = startdisttofinish;
+			distToFinish = startDistToFinish;
 		}
 
 		FinishLine.OnFinishLineCrossed += HandleOnFinishLineCrossed;
@@ -286,11 +286,11 @@ public class GameplayHudScript : MonoBehaviour
 				_outOfStamina = true;
 			}
 
-			float dist = BoostCursor.transform.localPosition.y;
+			float cursorY = BoostCursor.transform.localPosition.y;
 			// The rating is measured from cursor Y 58: the cursor tweens from -110 to 110, so the
 			// offset can run from -168 to +52. Example: stopping at y 80 gives +22, which rates
 			// LATE.
-			float distFromPerfect = dist - 58;
+			float distFromPerfect = cursorY - 58;
 
 			string status = string.Empty;
 			float boost = 1.0f;
@@ -413,19 +413,17 @@ public class GameplayHudScript : MonoBehaviour
 	}
 
 
-	IEnumerator FadeText(UIWidget widg)
+	IEnumerator FadeText(UIWidget widget)
 	{
 		float alpha = 1f;
-		Color origColor = widg.color;
-		Color tempColor = origColor;
-		tempColor.a = 0.4f;
+		Color origColor = widget.color;
 
 		// Fades out over about one second, since alpha drops by deltaTime each frame; the final
 		// alpha of 0 covers the last frame that overshoots.
-		while (alpha > 0f && this.gameObject != null && widg.gameObject != null)
+		while (alpha > 0f && this.gameObject != null && widget.gameObject != null)
 		{
 			origColor.a = alpha;
-			widg.color = origColor;
+			widget.color = origColor;
 
 			alpha -= Time.deltaTime;
 			yield return new WaitForEndOfFrame();
@@ -433,7 +431,7 @@ public class GameplayHudScript : MonoBehaviour
 
 		if (this.gameObject != null) {
 			origColor.a = 0;
-			widg.color = origColor;
+			widget.color = origColor;
 		}
 	}
 
