@@ -85,25 +85,25 @@ public class HorseController : MonoBehaviour
 
     void Awake()
     {
-        Mission m = UserDataManager.Instance._activeMission;
-        string PARTICLE_NAME = "Prefabs/HorseParticles";
+        Mission mission = UserDataManager.Instance._activeMission;
+        string particlePath = "Prefabs/HorseParticles";
 
-        if (m != null)
+        if (mission != null)
         {
-            if (m.weather == RaceType.RaceWeather.RAINY)
+            if (mission.weather == RaceType.RaceWeather.RAINY)
             {
-                PARTICLE_NAME = "Prefabs/HorseRainParticles";
+                particlePath = "Prefabs/HorseRainParticles";
             }
-            else if (m.surface == RaceType.Surface.GRASS)
+            else if (mission.surface == RaceType.Surface.GRASS)
             {
-                PARTICLE_NAME = "Prefabs/HorseGrassParticles";
+                particlePath = "Prefabs/HorseGrassParticles";
             }
 
         }
 
         // Particle prefab by condition: rain wins over grass, and with no active mission the
         // default prefab is used.
-        _horseParticles = Object.Instantiate(RenmeTec.AssetLoader.Load<GameObject>(PARTICLE_NAME));
+        _horseParticles = Object.Instantiate(RenmeTec.AssetLoader.Load<GameObject>(particlePath));
 
         _horseParticles.transform.parent = HorseTransform;
         _horseParticles.transform.localScale = Vector3.one;
@@ -135,13 +135,13 @@ public class HorseController : MonoBehaviour
     /// <summary>
     /// Derives speed, acceleration and stamina from the horse's attributes, picks textures, and
     /// places the horse 20 units behind the first waypoint of its lane. Needs an active mission;
-    /// m.length is read without a null check.
+    /// mission.length is read without a null check.
     /// </summary>
     public void SetupHorse(Horse horse, int laneNum, bool isUserHorse = false, bool isPremiumHorse = false)
     {
         _horse = horse;
         HORSE_NAME = horse.name;
-        Mission m = UserDataManager.Instance._activeMission;
+        Mission mission = UserDataManager.Instance._activeMission;
 
         _physics_top_speed = TTUtils.MapRange(_horse.attr1, Tunables.ATTR1_MIN, Tunables.ATTR1_MAX,
             Tunables.HORSE_PHYSICS_MIN_TOPSPEED, Tunables.HORSE_PHYSICS_MAX_TOPSPEED);
@@ -155,7 +155,7 @@ public class HorseController : MonoBehaviour
 
         // FULL races are longer, so decay and whip effects are scaled down. The user horse gets a
         // smaller cost increase per whip (divided by 6 instead of 4).
-        if (m.length == RaceType.RaceLength.FULL)
+        if (mission.length == RaceType.RaceLength.FULL)
         {
             _physics_top_speed_decay /= 4;
             _physics_whip_speed_boost /= 4;
@@ -175,7 +175,7 @@ public class HorseController : MonoBehaviour
         {
             if (isUserHorse == true)
             {
-                TextureHelper.SetUserHorseTextures(_horse, m.IsReverse());
+                TextureHelper.SetUserHorseTextures(_horse, mission.IsReverse());
             }
             else
             {
@@ -183,19 +183,19 @@ public class HorseController : MonoBehaviour
                     UserDataManager.Instance._activeMission.type == "onlinestakes" ||
                     UserDataManager.Instance._activeMission.type == "seasonal")
                 {
-                    horse.horsecolor = TextureHelper.SetTextures(horse.number, true, horse.jockeycolor, false, true, false, m.IsReverse());
+                    horse.horsecolor = TextureHelper.SetTextures(horse.number, true, horse.jockeycolor, false, true, false, mission.IsReverse());
                 }
                 else if (isPremiumHorse == true)
                 {
-                    horse.horsecolor = TextureHelper.SetTextures(horse.number, true, horse.jockeycolor, false, false, true, m.IsReverse());
+                    horse.horsecolor = TextureHelper.SetTextures(horse.number, true, horse.jockeycolor, false, false, true, mission.IsReverse());
                     horse.breed = "hybrid";
                     // Unlocks this premium texture the first time it is seen. MyPremiumHorse is
                     // set only when it differs from the user's active horse.
                     if (!UserDataManager.Instance.userData.unlockedHorseTextures.Contains(horse.horsecolor))
                     {
                         UserDataManager.Instance.userData.AddUnlockedHorseTexture(horse.horsecolor);
-                        Horse uHorse = UserHorseManager.GetActiveHorse();
-                        if (uHorse.horsecolor != horse.horsecolor)
+                        Horse activeHorse = UserHorseManager.GetActiveHorse();
+                        if (activeHorse.horsecolor != horse.horsecolor)
                         {
                             MyPremiumHorse = PremiumHorseManager.Instance.GetPremiumHorseFromId(horse.horsecolor);
                         }
@@ -203,7 +203,7 @@ public class HorseController : MonoBehaviour
                 }
                 else
                 {
-                    horse.horsecolor = TextureHelper.SetTextures(horse.number, true, horse.jockeycolor, false, false, false, m.IsReverse());
+                    horse.horsecolor = TextureHelper.SetTextures(horse.number, true, horse.jockeycolor, false, false, false, mission.IsReverse());
                 }
             }
         }
@@ -356,8 +356,8 @@ public class HorseController : MonoBehaviour
             if (indicatorGraphic != null)
             {
                 UIUtils.PunchScale(indicatorGraphic.gameObject, new Vector3(0.1f, 0.1f, 0.1f));
-                Renderer render = indicatorGraphic.GetComponent<Renderer>();
-                if (render != null) {
+                Renderer indicatorRenderer = indicatorGraphic.GetComponent<Renderer>();
+                if (indicatorRenderer != null) {
                 }
             }
         }
@@ -409,8 +409,8 @@ public class HorseController : MonoBehaviour
 
     public void UserHorseWhip(float pctEfficient)
     {
-        float eff = GetWhipBoostAmount(pctEfficient);
-        StartCoroutine(DelayedHorseWhip(eff));
+        float efficiency = GetWhipBoostAmount(pctEfficient);
+        StartCoroutine(DelayedHorseWhip(efficiency));
     }
 
     /// <summary>
@@ -613,7 +613,7 @@ public class HorseController : MonoBehaviour
                 if (_waypointIdx > (_waypoints.Length - 1)) _waypointIdx = 0;
                 _curwaypoint = _waypoints[_waypointIdx];
                 // Progress is the waypoint index over the count: 5 of 20 gives 0.25.
-                _curRaceProgressPct = ((float)_waypointIdx / (float)_waypoints.Length);
+                _curRaceProgressPct = ((float)_waypointIdx / _waypoints.Length);
             }
         }
     }
@@ -743,13 +743,13 @@ public class HorseController : MonoBehaviour
 
     public float GetStamina()
     {
-        float stam = _physics_top_speed;
+        float stamina = _physics_top_speed;
         if (IS_USER_HORSE && AwardItemManager.IsAwardItemEquipped(AwardItem.GOLDEN_SADDLE))
         {
-            stam *= 1.1f;
-            Logger.Info("MODIFIED STAMINA! " + stam, "orange");
+            stamina *= 1.1f;
+            Logger.Info("MODIFIED STAMINA! " + stamina, "orange");
         }
-        return stam;
+        return stamina;
     }
 
     public void SetAccelerationMod(float startMeterMod)
