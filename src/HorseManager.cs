@@ -47,12 +47,12 @@ public class HorseManager : MonoBehaviour
 			}
 		}
 		
-		int[] locArray1 = new int[6] {1, 2, 3, 4, 5, 6};
-		int[] locArray = Helpers.instance.ShuffleArray(locArray1);
+		int[] gateNumbers = new int[6] {1, 2, 3, 4, 5, 6};
+		int[] shuffledGates = Helpers.instance.ShuffleArray(gateNumbers);
 		// The roll covers 0-14, but only 0-4 match a CPU index. This gives about a 1-in-3 chance
 		// that one CPU horse is forced, and only after the first-time tutorial is done.
-		int forcedBeatArray = UnityEngine.Random.Range(0, 15);
-		Logger.Info("RANDOM ROLL: " + forcedBeatArray, "cyan");
+		int forcedBeatIdx = UnityEngine.Random.Range(0, 15);
+		Logger.Info("RANDOM ROLL: " + forcedBeatIdx, "cyan");
 
 		Horse[] cpuHorses = GenerateCPUHorses(textures);
 
@@ -61,15 +61,15 @@ public class HorseManager : MonoBehaviour
 			var horseController = HorseControllers[i];
 			Horse horse = cpuHorses[i];
 			horse = UpdateAttribsForCpuHorse(horse, i);
-			horse.number = locArray[i];
+			horse.number = shuffledGates[i];
 			
 			bool forceBeat = false;
-			if (i == forcedBeatArray && FTUEManager.Instance.IsFtueDone())
+			if (i == forcedBeatIdx && FTUEManager.Instance.IsFtueDone())
 			{
 				forceBeat = true;
 			}
 			
-			horseController.SetupHorse(horse, locArray[i], false, forceBeat);
+			horseController.SetupHorse(horse, shuffledGates[i], false, forceBeat);
 			horse.horsecolor = horseController.TextureHelper.GetHorseTextureName();
 			Logger.Info("["+horse.number+"] " + horse.name + "\t" + horse.attr1.ToString("###.000") + "\t" + horse.attr2.ToString("###.000") + "\tfudge: " + FTUEManager.Instance.GetDynamicDifficultyFudge(), "lightblue");
         }
@@ -81,9 +81,9 @@ public class HorseManager : MonoBehaviour
 			userHorse = UserHorseManager.GetHorseByTier(RegionDataManager.Instance.CUR_REGION);
 		}
 		
-		userHorse.number = locArray[5];
+		userHorse.number = shuffledGates[5];
 		
-		HorseControllers[5].SetupHorse(userHorse, locArray[5], true);
+		HorseControllers[5].SetupHorse(userHorse, shuffledGates[5], true);
 		Logger.Info("* [" + userHorse.number + "] " + userHorse.name + "\t" + userHorse.attr1.ToString("###.000") + "\t" + userHorse.attr2.ToString("###.000") + "\tfudge: " + FTUEManager.Instance.GetDynamicDifficultyFudge(), "lightblue");
     }
 
@@ -303,23 +303,23 @@ public class HorseManager : MonoBehaviour
 
 		_winningHorse = winner;
 		
-		var list = new List<Horse>();
+		var otherHorses = new List<Horse>();
 		
-		foreach (LaneData ld in LaneManager.Instance.LaneDataList)
+		foreach (LaneData laneData in LaneManager.Instance.LaneDataList)
 		{
-			if (ld.CurHorseInLane != null)
+			if (laneData.CurHorseInLane != null)
 			{
-				HorseController hc = ld.CurHorseInLane.GetComponentInParent<HorseController>();
+				HorseController hc = laneData.CurHorseInLane.GetComponentInParent<HorseController>();
 				if (hc != null)
 				{
 					Horse h = hc.GetHorse();
 					
 					if (h != null)
 					{
-						h.finishDist = ld.GetDistanceToFinishFromCurHorse();
+						h.finishDist = laneData.GetDistanceToFinishFromCurHorse();
 						if (h != winner)
 						{
-							list.Add(h);
+							otherHorses.Add(h);
 						}
 					}
 				}
@@ -327,25 +327,25 @@ public class HorseManager : MonoBehaviour
 		}
 		// Distances count from the winner, who may be past the line in the step it crossed, so that no
 		// horse that crossed in the same step gets a time before the winner's.
-		foreach (Horse h in list) h.finishDist -= winner.finishDist;
+		foreach (Horse h in otherHorses) h.finishDist -= winner.finishDist;
 		winner.finishDist = 0;
 
 		// Sorted by remaining distance, ascending, so the horse nearest the finish takes 2nd.
-		list.Sort((x, y) => 
+		otherHorses.Sort((x, y) => 
 		{
 			return x.finishDist.CompareTo(y.finishDist);
 		});
 
 		// Place 1 is always the winner passed in; the others start at 2.
-		int idx = 2;
+		int place = 2;
 		
 		string output = "\n1\t [" + winner.number + "]" + winner.name + "\t\t" + UIUtils.GetRaceTimeString(winner.finishTime) + "\t" + winner.finishDist + "\n";
-		foreach (Horse h in list)
+		foreach (Horse h in otherHorses)
 		{
-			h.finishPos = idx;
+			h.finishPos = place;
 			h.finishTime = CalculateFinishTimeFromDistance(h.finishDist);
-			output += idx + "\t [" + h.number + "]" + h.name + "\t\t" + UIUtils.GetRaceTimeString(h.finishTime) + "\t" + h.finishDist + "\n";
-			idx++;
+			output += place + "\t [" + h.number + "]" + h.name + "\t\t" + UIUtils.GetRaceTimeString(h.finishTime) + "\t" + h.finishDist + "\n";
+			place++;
 		}
 		
 		Logger.Debug(output);
@@ -353,16 +353,13 @@ public class HorseManager : MonoBehaviour
 
 	float CalculateFinishTimeFromDistance(float distance)
 	{
-		float finishTime = 10f;
 		float lowBound = _winningHorse.finishTime;
 		float highBound = _winningHorse.finishTime + 25f;
 		// Tier 1 gives 700 and tier 10 gives 1400. Distance 0 maps to the winner's time and
 		// maxDist to the winner's time + 25 s.
 		float maxDist = TTUtils.MapRange(_winningHorse.tier, 1, 10, 700, 1400);
 		
-		finishTime = TTUtils.MapRange(distance, 0, maxDist, lowBound, highBound);
-	
-		return finishTime;
+		return TTUtils.MapRange(distance, 0, maxDist, lowBound, highBound);
 	}
 	
 	public Horse GetWinningHorse()
