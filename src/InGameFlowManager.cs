@@ -184,18 +184,18 @@ public class InGameFlowManager : MonoBehaviour {
 
 // called via link in loading screen
 		// order is important, here. POST to Main
-		public void Finish (string ScreenToLoad = ""){
+		public void Finish (string screenToLoad = ""){
 			// With no screen given, seasonal and training missions go to the live event screen and
 			// all others go to the map.
-			if(ScreenToLoad == string.Empty || ScreenToLoad == null)
+			if(screenToLoad == string.Empty || screenToLoad == null)
 			{
 				if(UserDataManager.Instance._activeMission.type == "seasonal" || UserDataManager.Instance._activeMission.type == "training")
 				{
-					ScreenToLoad = Screens.SCREEN_LIVE_EVENT;
+					screenToLoad = Screens.SCREEN_LIVE_EVENT;
 				}
 				else
 				{
-					ScreenToLoad = Screens.SCREEN_MAP;
+					screenToLoad = Screens.SCREEN_MAP;
 				}
 			}
 			// Restores normal speed, since the game may have been paused at time scale 0.
@@ -221,8 +221,8 @@ public class InGameFlowManager : MonoBehaviour {
 			// Unlock any hidden mission regions if we have enough regions unlocked up to that point
 			Helpers.CheckForRegionUnlock ();
 			}
-			Helpers.instance.FORCE_SCREEN_LOAD = ScreenToLoad;
-			if(ScreenToLoad == Screens.SCREEN_LIVE_EVENT)
+			Helpers.instance.FORCE_SCREEN_LOAD = screenToLoad;
+			if(screenToLoad == Screens.SCREEN_LIVE_EVENT)
 			{
 				ScreenManager.Instance.SetBackgroundVisibility (true, BackgroundManager.Backgrounds.WINNERS_CIRCLE);
 			}
