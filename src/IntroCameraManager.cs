@@ -54,7 +54,7 @@ public class IntroCameraManager : MonoBehaviour
 			// Half of major races play their cameras in reverse order.
 			if(UnityEngine.Random.Range(0f,100f) > 50f)
 			{
-				_camerasForRaceType = Randomize(MajorRaceIntroCameras);
+				_camerasForRaceType = Reversed(MajorRaceIntroCameras);
 			}
 			else
 			{
@@ -73,15 +73,15 @@ public class IntroCameraManager : MonoBehaviour
 	/// <summary>
 	/// Returns a reversed copy; the input array is left untouched.
 	/// </summary>
-	CameraMover[] Randomize(CameraMover[] cams)
+	CameraMover[] Reversed(CameraMover[] cams)
 	{
-		var newArray = new CameraMover[cams.Length];
+		var reversed = new CameraMover[cams.Length];
 		for(int i = 0; i < cams.Length; i++)
 		{
-			newArray[cams.Length - i - 1] = cams[i];
+			reversed[cams.Length - i - 1] = cams[i];
 		}
 
-		return newArray;
+		return reversed;
 	}
 
 	IEnumerator DelayedStart()
@@ -138,19 +138,19 @@ public class IntroCameraManager : MonoBehaviour
 			_curCamera = 0;
 		}		
 
-		var c = _camerasForRaceType[_curCamera];
+		var mover = _camerasForRaceType[_curCamera];
 
-		if(c != null)
+		if(mover != null)
 		{
 			MoveRainToCurCamera();
-			c.gameObject.SetActive(true);
-			c.StartMoving();
+			mover.gameObject.SetActive(true);
+			mover.StartMoving();
 
-			var b = c.gameObject.GetComponent<HexBokeh>();
+			var bokeh = mover.gameObject.GetComponent<HexBokeh>();
 
-			if(b != null)
+			if(bokeh != null)
 			{
-				b.enabled = false;
+				bokeh.enabled = false;
 			}
 		}
 	}
