@@ -22,12 +22,12 @@ public class LiveEventCategoryButton : MonoBehaviour
     /// Locking also stops the sparkles and scale tween; unlocking does not start them again, so
     /// SetActiveEvent has to be called for that.
     /// </summary>
-    public void SetLocked(bool islocked)
+    public void SetLocked(bool isLocked)
     {
-        _isLocked = islocked;
-        Lock.gameObject.SetActive(islocked);
+        _isLocked = isLocked;
+        Lock.gameObject.SetActive(isLocked);
 
-        if (islocked)
+        if (isLocked)
         {
             DisableAnimations();
         }
