@@ -70,9 +70,9 @@ public class LiveEventOverview : TTPopupBase
 		DOTween.Kill(Fader.gameObject);
 		DOTween.To(() => Fader.alpha, x => Fader.alpha = x, 0.0f, 0.5f).SetEase(Ease.OutSine).SetTarget(Fader.gameObject);
 		
-		foreach (GameObject go in TipPages)
+		foreach (GameObject page in TipPages)
 		{
-			go.SetActive(false);
+			page.SetActive(false);
 		}
 
 		// TipPages must have at least as many entries as tips or this indexes out of range.
@@ -125,18 +125,18 @@ public class LiveEventOverview : TTPopupBase
 	/// </summary>
 	private void EnableArrows(GameObject arrow, bool enabled)
 	{
-		UISprite s = arrow.GetComponent<UISprite>();
-		BoxCollider c = arrow.GetComponent<BoxCollider>();
+		UISprite sprite = arrow.GetComponent<UISprite>();
+		BoxCollider arrowCollider = arrow.GetComponent<BoxCollider>();
 		
-		c.enabled = enabled;
+		arrowCollider.enabled = enabled;
 		
 		if(enabled)
 		{
-			s.alpha = 1f;
+			sprite.alpha = 1f;
 		}
 		else
 		{
-			s.alpha = 0.5f;
+			sprite.alpha = 0.5f;
 		}
 	}
 	
