@@ -69,11 +69,11 @@ public class MissionOverrideManager : MonoBehaviour
 
 					// Only the prefixes are stripped; TryParse then rejects anything left that is
 					// not an integer.
-					string accessor = splitKey[0].Replace("tier", string.Empty);
+					string tierStr = splitKey[0].Replace("tier", string.Empty);
 					string raceType = splitKey[1];
 					string raceStr = splitKey[2].Replace("race", string.Empty);
 
-					bool tierGood = Int32.TryParse(accessor, out tier);
+					bool tierGood = Int32.TryParse(tierStr, out tier);
 					bool raceTypeGood = RaceType.IsStringRaceType(raceType);
 					bool raceGood = Int32.TryParse(raceStr, out raceIdx);
 
@@ -133,14 +133,14 @@ public class MissionOverrideManager : MonoBehaviour
 	/// </summary>
 	void SafelyModifyMission(Dictionary<int, Mission> dictionary, int raceIdx, int amount)
 	{
-		var val = new Mission();
+		var mission = new Mission();
 
 		if(dictionary.ContainsKey(raceIdx))
 		{
-			val = dictionary[raceIdx];
-			val.reward = (uint)amount;
+			mission = dictionary[raceIdx];
+			mission.reward = (uint)amount;
 			// Written back so the change holds even when Mission is a value type.
-			dictionary[raceIdx] = val;
+			dictionary[raceIdx] = mission;
 		}
 	}
 }
