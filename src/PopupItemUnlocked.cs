@@ -189,8 +189,8 @@ public class PopupItemUnlocked : TTPopupBase
 
 	void LoadTrophyFromPath(Transform parent, string path)
 	{
-		GameObject newObj = GameObject.Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/Trophies/"+path)) as GameObject;
-		newObj.transform.SetParent(parent);
-		newObj.transform.ResetToZero();
+		GameObject trophy = GameObject.Instantiate(RenmeTec.AssetLoader.Load<GameObject>("Prefabs/Trophies/"+path)) as GameObject;
+		trophy.transform.SetParent(parent);
+		trophy.transform.ResetToZero();
 	}
 }
