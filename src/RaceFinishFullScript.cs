@@ -84,7 +84,7 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// The interstitial needs the runtime flag, a queued request, an install more than three
 		// days old and no purchases. The queue flag clears only in the ad callback.
-		if ((UnityEngine.Object)TTRuntime.Instance != (UnityEngine.Object)null && TTRuntime.Instance.Variables.interstitialsForNonPayers && Helpers.instance.QUEUE_INTERSTITIAL && (TTDateTime.Now - UserDataManager.Instance.userData.installDate).TotalDays > 3.0 && UserDataManager.Instance.userData.totalIAPSpend <= 0)
+		if (TTRuntime.Instance != null && TTRuntime.Instance.Variables.interstitialsForNonPayers && Helpers.instance.QUEUE_INTERSTITIAL && (TTDateTime.Now - UserDataManager.Instance.userData.installDate).TotalDays > 3.0 && UserDataManager.Instance.userData.totalIAPSpend <= 0)
 		{
 			AdManager.Instance.ShowInterstitialAd(delegate
 			{
@@ -122,7 +122,7 @@ public class RaceFinishFullScript : MonoBehaviour
 		if (DidWin())
 		{
 			HorseController userHorseController = HorseManager.Instance.GetUserHorseController();
-			if ((UnityEngine.Object)userHorseController != (UnityEngine.Object)null)
+			if (userHorseController != null)
 			{
 				userHorseController.DoPostRaceCelebration();
 			}
@@ -138,7 +138,7 @@ public class RaceFinishFullScript : MonoBehaviour
 
 	private void PopulateRaceData()
 	{
-		if ((UnityEngine.Object)UserDataManager.Instance != (UnityEngine.Object)null && UserDataManager.Instance._activeMission != null)
+		if (UserDataManager.Instance != null && UserDataManager.Instance._activeMission != null)
 		{
 			Winnings.text = "0";
 			Total.text = "0";
@@ -158,131 +158,130 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		Mission activeMission = UserDataManager.Instance._activeMission;
 		HorseController[] horseControllers = HorseManager.Instance.HorseControllers;
-		Horse[] array = new Horse[7];
-		Horse horse = null;
-		Transform transform = null;
-		HorseController[] array2 = horseControllers;
-		foreach (HorseController horseController in array2)
+		Horse[] horsesByPlace = new Horse[7];
+		Horse userHorse = null;
+		Transform userRowTransform = null;
+		foreach (HorseController horseController in horseControllers)
 		{
-			Horse horse2 = horseController.GetHorse();
+			Horse horse = horseController.GetHorse();
 			// Each horse is stored at the index of its finish position, so positions must be 1 to
 			// 6 and unique; index 0 stays unused and a repeated position overwrites the earlier
 			// horse.
-			array[horse2.finishPos] = horse2;
+			horsesByPlace[horse.finishPos] = horse;
 			if (horseController.IS_USER_HORSE)
 			{
 				// GetResultRowForUserHorse returns null for positions outside 1 to 6, so the user
 				// horse must have finished in 1 to 6 before its row is marked.
-				GetResultRowForUserHorse(horse2).SetIsUserRow();
-				transform = GetResultRowForUserHorse(horse2).transform;
-				horse = horse2;
-				horse2.UpdateFinishStat(horse2.finishPos);
-				horse2.UpdateBigRacesWon(RegionDataManager.Instance.GetRegionDataForTier(RegionDataManager.Instance.CUR_REGION));
-				activeMission.userFinishPos = horse2.finishPos;
+				GetResultRowForUserHorse(horse).SetIsUserRow();
+				userRowTransform = GetResultRowForUserHorse(horse).transform;
+				userHorse = horse;
+				horse.UpdateFinishStat(horse.finishPos);
+				horse.UpdateBigRacesWon(RegionDataManager.Instance.GetRegionDataForTier(RegionDataManager.Instance.CUR_REGION));
+				activeMission.userFinishPos = horse.finishPos;
 				if (UserDataManager.Instance._activeMission.length == RaceType.RaceLength.FULL)
 				{
-					horse2.UpdateBestFullRaceTimeStat(horse2.finishTime);
+					horse.UpdateBestFullRaceTimeStat(horse.finishTime);
 				}
 				else
 				{
-					horse2.UpdateBestSprintRaceTimeStat(horse2.finishTime);
+					horse.UpdateBestSprintRaceTimeStat(horse.finishTime);
 				}
 			}
 		}
-		float num = 0.5f;
-		float num2 = 0.15f;
+		float rowDelay = 0.5f;
+		float rowDelayStep = 0.15f;
 		// Rows appear one after another: the first starts after 0.5 s and each next row 0.15 s
 		// later, so row 6 starts at 1.25 s.
-		ResultRow1.SetData(array[1], 1, UIUtils.GetRaceTimeString(array[1].finishTime), string.Empty, isAnimated: true, num);
-		num += num2;
-		ResultRow2.SetData(array[2], 2, UIUtils.GetRaceTimeString(array[2].finishTime), string.Empty, isAnimated: true, num);
-		num += num2;
-		ResultRow3.SetData(array[3], 3, UIUtils.GetRaceTimeString(array[3].finishTime), string.Empty, isAnimated: true, num);
-		num += num2;
-		ResultRow4.SetData(array[4], 4, UIUtils.GetRaceTimeString(array[4].finishTime), string.Empty, isAnimated: true, num);
-		num += num2;
-		ResultRow5.SetData(array[5], 5, UIUtils.GetRaceTimeString(array[5].finishTime), string.Empty, isAnimated: true, num);
-		num += num2;
-		ResultRow6.SetData(array[6], 6, UIUtils.GetRaceTimeString(array[6].finishTime), string.Empty, isAnimated: true, num);
-		// This relies on the loop having found the user horse; with no user horse, horse and
-		// transform are still null here.
-		UserHighlight.SetData(horse.finishPos, transform, MysteryBoxComponent);
-		float y = Scrim.transform.localPosition.y;
+		ResultRow1.SetData(horsesByPlace[1], 1, UIUtils.GetRaceTimeString(horsesByPlace[1].finishTime), string.Empty, isAnimated: true, rowDelay);
+		rowDelay += rowDelayStep;
+		ResultRow2.SetData(horsesByPlace[2], 2, UIUtils.GetRaceTimeString(horsesByPlace[2].finishTime), string.Empty, isAnimated: true, rowDelay);
+		rowDelay += rowDelayStep;
+		ResultRow3.SetData(horsesByPlace[3], 3, UIUtils.GetRaceTimeString(horsesByPlace[3].finishTime), string.Empty, isAnimated: true, rowDelay);
+		rowDelay += rowDelayStep;
+		ResultRow4.SetData(horsesByPlace[4], 4, UIUtils.GetRaceTimeString(horsesByPlace[4].finishTime), string.Empty, isAnimated: true, rowDelay);
+		rowDelay += rowDelayStep;
+		ResultRow5.SetData(horsesByPlace[5], 5, UIUtils.GetRaceTimeString(horsesByPlace[5].finishTime), string.Empty, isAnimated: true, rowDelay);
+		rowDelay += rowDelayStep;
+		ResultRow6.SetData(horsesByPlace[6], 6, UIUtils.GetRaceTimeString(horsesByPlace[6].finishTime), string.Empty, isAnimated: true, rowDelay);
+		// This relies on the loop having found the user horse; with no user horse, userHorse and
+		// userRowTransform are still null here.
+		UserHighlight.SetData(userHorse.finishPos, userRowTransform, MysteryBoxComponent);
+		float scrimY = Scrim.transform.localPosition.y;
 		UISprite scrimSprite = Scrim.GetComponent<UISprite>();
 		int height = scrimSprite.height;
 		// The scrim starts 768 units lower and 32 high, then slides back to its saved y and grows
 		// back to its saved height, both after 0.25 s.
 		Scrim.transform.localPosition = new Vector3(Scrim.transform.localPosition.x, Scrim.transform.localPosition.y - 768f, Scrim.transform.localPosition.z);
 		scrimSprite.height = 32;
-		Scrim.transform.DOLocalMoveY(y, 0.33f).SetDelay(0.25f);
+		Scrim.transform.DOLocalMoveY(scrimY, 0.33f).SetDelay(0.25f);
 		DOTween.To(() => scrimSprite.height, delegate(int x)
 		{
 			scrimSprite.height = x;
 		}, height, 0.5f).SetDelay(0.25f);
-		Vector3 localPosition = HeaderObject.transform.localPosition;
+		Vector3 headerPos = HeaderObject.transform.localPosition;
 		// Header and right-side panel start 1136 units to the right and slide back to where they
 		// were placed; the right side waits 0.5 s so it follows the header.
-		HeaderObject.transform.localPosition = new Vector3(localPosition.x + 1136f, localPosition.y, localPosition.z);
-		HeaderObject.transform.DOLocalMoveX(localPosition.x, 0.5f).SetDelay(0.1f);
-		Vector3 localPosition2 = RightSideContainer.transform.localPosition;
-		RightSideContainer.transform.localPosition = new Vector3(localPosition2.x + 1136f, localPosition2.y, localPosition2.z);
-		RightSideContainer.transform.DOLocalMoveX(localPosition2.x, 0.33f).SetDelay(0.5f);
+		HeaderObject.transform.localPosition = new Vector3(headerPos.x + 1136f, headerPos.y, headerPos.z);
+		HeaderObject.transform.DOLocalMoveX(headerPos.x, 0.5f).SetDelay(0.1f);
+		Vector3 rightSidePos = RightSideContainer.transform.localPosition;
+		RightSideContainer.transform.localPosition = new Vector3(rightSidePos.x + 1136f, rightSidePos.y, rightSidePos.z);
+		RightSideContainer.transform.DOLocalMoveX(rightSidePos.x, 0.33f).SetDelay(0.5f);
 	}
 
 	private void ReportStakesRaceInfoToAnalytics()
 	{
 		Mission activeMission = UserDataManager.Instance._activeMission;
 		GameAnalyticsSDK.GAResourceFlowType flowType = GameAnalyticsSDK.GAResourceFlowType.Sink;
-		uint num = 0u;
+		uint cashAmount = 0u;
 		if (activeMission.type == "onlinestakes")
 		{
 			OmniataDictionary omniataDictionary = new OmniataDictionary();
 			omniataDictionary.Add("amount_bet", activeMission.wager.BetAmount.ToString());
 			if (DidWin())
 			{
-				num = activeMission.wager.WinAmount;
+				cashAmount = activeMission.wager.WinAmount;
 				flowType = GameAnalyticsSDK.GAResourceFlowType.Source;
 			}
 			else
 			{
-				num = activeMission.wager.BetAmount;
+				cashAmount = activeMission.wager.BetAmount;
 			}
-			int num2 = 1;
-			string text = string.Empty;
+			int cpuHorseNum = 1;
+			string horseKey = string.Empty;
 			HorseController[] horseControllers = HorseManager.Instance.HorseControllers;
 			foreach (HorseController horseController in horseControllers)
 			{
 				Horse horse = horseController.GetHorse();
 				if (horseController.IS_USER_HORSE)
 				{
-					text = "user_horse";
+					horseKey = "user_horse";
 				}
 				else
 				{
-					text = "cpu_horse_" + num2;
-					num2++;
+					horseKey = "cpu_horse_" + cpuHorseNum;
+					cpuHorseNum++;
 				}
-				string value = (horse.attr1 + horse.attr2 + horse.attr3 + horse.attr4 + horse.attr5).ToString();
-				string value2 = horse.attr1.ToString();
-				string value3 = horse.attr2.ToString();
-				string value4 = horse.finishPos.ToString();
-				string value5 = horse.finishTime.ToString();
-				omniataDictionary.Add(text + "_attribs", value);
-				omniataDictionary.Add(text + "_speed", value2);
-				omniataDictionary.Add(text + "_accel", value3);
-				omniataDictionary.Add(text + "_finishpos", value4);
-				omniataDictionary.Add(text + "_finishtime", value5);
+				string attribs = (horse.attr1 + horse.attr2 + horse.attr3 + horse.attr4 + horse.attr5).ToString();
+				string speed = horse.attr1.ToString();
+				string accel = horse.attr2.ToString();
+				string finishPos = horse.finishPos.ToString();
+				string finishTime = horse.finishTime.ToString();
+				omniataDictionary.Add(horseKey + "_attribs", attribs);
+				omniataDictionary.Add(horseKey + "_speed", speed);
+				omniataDictionary.Add(horseKey + "_accel", accel);
+				omniataDictionary.Add(horseKey + "_finishpos", finishPos);
+				omniataDictionary.Add(horseKey + "_finishtime", finishTime);
 			}
 			// The event is sent as a source with the win amount or as a sink with the bet amount.
-			TTAnalyticsManager.Instance.TrackResourceEvent(flowType.ToString().ToLower(), "cash", (int)num, ResourceManager.Category.OnlineStakes, "bet:" + activeMission.wager.BetAmount);
-			long num3 = 0L;
+			TTAnalyticsManager.Instance.TrackResourceEvent(flowType.ToString().ToLower(), "cash", (int)cashAmount, ResourceManager.Category.OnlineStakes, "bet:" + activeMission.wager.BetAmount);
+			long wagerScore = 0L;
 			if (DidWin())
 			{
-				num3 += UserDataManager.Instance._activeMission.GetWagerWinnings();
+				wagerScore += UserDataManager.Instance._activeMission.GetWagerWinnings();
 			}
 			// The leaderboard score is wager winnings (0 on a loss) plus the bonus total already
 			// credited.
-			_myLeaderboardScore = num3 + _raceBonus.GetTotal();
+			_myLeaderboardScore = wagerScore + _raceBonus.GetTotal();
 			ReportEarningsToLeaderboard();
 			if (DebugRaceSimManager.IsEnabled())
 			{
@@ -319,19 +318,19 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// The callback can arrive after this screen is destroyed, so it checks this object and
 		// each referenced widget before use.
-		if (!(this == null) && !(base.gameObject == null))
+		if (!(this == null) && !(gameObject == null))
 		{
 			_isSubmissionPending = false;
-			if ((UnityEngine.Object)SubmittingScoreContainer != (UnityEngine.Object)null)
+			if (SubmittingScoreContainer != null)
 			{
 				SubmittingScoreContainer.SetActive(value: false);
 			}
-			if ((UnityEngine.Object)ContinueButton != (UnityEngine.Object)null)
+			if (ContinueButton != null)
 			{
 				ContinueButton.SetActive(value: true);
 				UIUtils.PunchScale(ContinueButton);
 			}
-			if ((UnityEngine.Object)ContinueButtonIcon != (UnityEngine.Object)null)
+			if (ContinueButtonIcon != null)
 			{
 				ContinueButtonIcon.spriteName = "arrow";
 			}
@@ -363,7 +362,7 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// With either controller missing, this returns 1 rather than 0.
 		float result = 1f;
-		if ((UnityEngine.Object)controllerOne != (UnityEngine.Object)null && (UnityEngine.Object)controllerTwo != (UnityEngine.Object)null)
+		if (controllerOne != null && controllerTwo != null)
 		{
 			result = Vector3.Distance(controllerOne.transform.position, controllerTwo.transform.position);
 		}
@@ -394,10 +393,10 @@ public class RaceFinishFullScript : MonoBehaviour
 			SpecialGraphicContainer.gameObject.SetActive(value: true);
 			for (int i = 0; i < SpecialGraphicContainer.transform.childCount; i++)
 			{
-				UISprite component = SpecialGraphicContainer.GetChild(i).GetComponent<UISprite>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				UISprite sprite = SpecialGraphicContainer.GetChild(i).GetComponent<UISprite>();
+				if (sprite != null)
 				{
-					component.spriteName = TimedSeasonManager.GetSpriteNameFromRaceIndex(activeMission.idx);
+					sprite.spriteName = TimedSeasonManager.GetSpriteNameFromRaceIndex(activeMission.idx);
 				}
 			}
 		}
@@ -407,23 +406,22 @@ public class RaceFinishFullScript : MonoBehaviour
 			CashWinningsContainer.SetActive(value: true);
 			if (DidWin())
 			{
-				uint num = activeMission.reward;
+				uint winnings = activeMission.reward;
 				// A stakes race with a real bet shows wager winnings instead of the mission
 				// reward.
 				if (activeMission.wager != null && activeMission.wager.BetAmount > 0)
 				{
-					num = activeMission.GetWagerWinnings();
+					winnings = activeMission.GetWagerWinnings();
 				}
 				// The "#,###" format prints nothing for 0; a winning race with a zero reward shows
 				// an empty label.
-				Winnings.text = num.ToString("#,###");
-				StartCoroutine(DoCountUpAnimation((int)num + _raceBonus.GetTotal(), Total));
+				Winnings.text = winnings.ToString("#,###");
+				StartCoroutine(DoCountUpAnimation((int)winnings + _raceBonus.GetTotal(), Total));
 			}
 			else
 			{
-				int num2 = 0;
-				Winnings.text = num2.ToString();
-				StartCoroutine(DoCountUpAnimation(num2 + _raceBonus.GetTotal(), Total));
+				Winnings.text = "0";
+				StartCoroutine(DoCountUpAnimation(_raceBonus.GetTotal(), Total));
 			}
 		}
 	}
@@ -439,38 +437,38 @@ public class RaceFinishFullScript : MonoBehaviour
 		// Integer division happens before the random multiply, so CUR_REGION must be nonzero. For
 		// example, 25 missions in region 2 gives 12, then 12 × 10..19, because Range(int, int)
 		// excludes 20.
-		int num = UserDataManager.Instance.userData.totalMissions / RegionDataManager.Instance.CUR_REGION * UnityEngine.Random.Range(10, 20);
-		int num2 = 0;
+		int fameBonus = UserDataManager.Instance.userData.totalMissions / RegionDataManager.Instance.CUR_REGION * UnityEngine.Random.Range(10, 20);
+		int startBonus = 0;
 		if (Helpers.instance._raceStartResult == Helpers.RaceStartResult.GOOD)
 		{
-			num2 = 50;
+			startBonus = 50;
 		}
 		else if (Helpers.instance._raceStartResult == Helpers.RaceStartResult.GREAT)
 		{
-			num2 = 250;
+			startBonus = 250;
 		}
 		else if (Helpers.instance._raceStartResult == Helpers.RaceStartResult.PERFECT)
 		{
-			num2 = 500;
+			startBonus = 500;
 		}
-		int num3 = 0;
-		GameObject gameObject = GameObject.Find("UserHorseContainer");
-		if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+		int finishBonus = 0;
+		GameObject userHorseObject = GameObject.Find("UserHorseContainer");
+		if (userHorseObject != null)
 		{
-			HorseController component = gameObject.GetComponent<HorseController>();
-			if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+			HorseController userHorseController = userHorseObject.GetComponent<HorseController>();
+			if (userHorseController != null)
 			{
 				// A clamped value of 0 gives the full 150 and 1 gives nothing; for example, 0.4
 				// gives (1 - 0.4) × 150 = 90.
-				num3 = (int)((1f - Mathf.Clamp(component._physics_cur_finish, 0f, 1f)) * 150f);
+				finishBonus = (int)((1f - Mathf.Clamp(userHorseController._physics_cur_finish, 0f, 1f)) * 150f);
 			}
 		}
-		uint num4 = 0u;
+		uint oddsBonus = 0u;
 		if (DidWin())
 		{
-			float num5 = 0f;
-			float num6 = 0f;
-			float num7 = 0f;
+			float userAttribSum = 0f;
+			float cpuAttribSum = 0f;
+			float largestAttribGap = 0f;
 			HorseController[] horseControllers = HorseManager.Instance.HorseControllers;
 			foreach (HorseController horseController in horseControllers)
 			{
@@ -479,28 +477,27 @@ public class RaceFinishFullScript : MonoBehaviour
 				{
 					// Only the first four attributes count here, while the analytics sum also adds
 					// attr5.
-					num5 += horse.attr1 + horse.attr2 + horse.attr3 + horse.attr4;
+					userAttribSum += horse.attr1 + horse.attr2 + horse.attr3 + horse.attr4;
 				}
 			}
-			HorseController[] horseControllers2 = HorseManager.Instance.HorseControllers;
-			foreach (HorseController horseController2 in horseControllers2)
+			foreach (HorseController cpuController in horseControllers)
 			{
-				Horse horse2 = horseController2.GetHorse();
-				if (horse2 != null && !horseController2.IS_USER_HORSE)
+				Horse cpuHorse = cpuController.GetHorse();
+				if (cpuHorse != null && !cpuController.IS_USER_HORSE)
 				{
 					// Keeps the largest amount by which any single CPU horse's attribute sum is
 					// above the user's. Stronger horses only: if every opponent is weaker, the
 					// bonus stays 0.
-					num6 = horse2.attr1 + horse2.attr2 + horse2.attr3 + horse2.attr4;
-					if (num5 < num6 && num6 - num5 > num7)
+					cpuAttribSum = cpuHorse.attr1 + cpuHorse.attr2 + cpuHorse.attr3 + cpuHorse.attr4;
+					if (userAttribSum < cpuAttribSum && cpuAttribSum - userAttribSum > largestAttribGap)
 					{
-						num7 = num6 - num5;
+						largestAttribGap = cpuAttribSum - userAttribSum;
 					}
 				}
 			}
 			// The attribute gap is paid at 25 per point; for example, a gap of 3.4 gives floor(85)
 			// = 85.
-			num4 += (uint)Mathf.FloorToInt(num7 * 25f);
+			oddsBonus += (uint)Mathf.FloorToInt(largestAttribGap * 25f);
 		}
 		// A loss with no stake (BetAmount 0) still pays part of the listed win amount: a third for
 		// 3rd, half for 2nd, a quarter for any other place. This replaces, not adds to, the bonus
@@ -509,27 +506,27 @@ public class RaceFinishFullScript : MonoBehaviour
 		{
 			if (activeMission.userFinishPos == 3)
 			{
-				num4 = activeMission.wager.WinAmount / 3u;
+				oddsBonus = activeMission.wager.WinAmount / 3u;
 			}
 			else if (activeMission.userFinishPos == 2)
 			{
-				num4 = activeMission.wager.WinAmount / 2u;
+				oddsBonus = activeMission.wager.WinAmount / 2u;
 			}
 			else
 			{
-				num4 = activeMission.wager.WinAmount / 4u;
+				oddsBonus = activeMission.wager.WinAmount / 4u;
 			}
 		}
 		// Labels show only the bonus parts; the wager part is kept in _raceBonus.Wager, outside
 		// _raceBonus.GetTotal, since the mission's completion pays it.
-		SetBonusText(Finish, num3);
-		SetBonusText(Fame, num);
-		SetBonusText(StartLabel, num2);
-		SetBonusText(Odds, (int)num4);
-		_raceBonus.Fame = num;
-		_raceBonus.Start = num2;
-		_raceBonus.Odds = (int)num4;
-		_raceBonus.Finish = num3;
+		SetBonusText(Finish, finishBonus);
+		SetBonusText(Fame, fameBonus);
+		SetBonusText(StartLabel, startBonus);
+		SetBonusText(Odds, (int)oddsBonus);
+		_raceBonus.Fame = fameBonus;
+		_raceBonus.Start = startBonus;
+		_raceBonus.Odds = (int)oddsBonus;
+		_raceBonus.Finish = finishBonus;
 		TTEventNames.RaceAction action;
 		if (DidWin())
 		{
@@ -557,11 +554,11 @@ public class RaceFinishFullScript : MonoBehaviour
 		ResourceManager.Instance.AddCash(_raceBonus.GetTotal(), ResourceManager.Category.RaceBonus, "R" + UserDataManager.Instance._activeMission.region + "L" + UserDataManager.Instance._activeMission.idx);
 	}
 
-	private void SetBonusText(UILabel lbl, int num)
+	private void SetBonusText(UILabel label, int amount)
 	{
-		if ((UnityEngine.Object)lbl != (UnityEngine.Object)null)
+		if (label != null)
 		{
-			lbl.text = string.Empty + string.Format("{0:n0}", num);
+			label.text = string.Empty + string.Format("{0:n0}", amount);
 		}
 	}
 
@@ -591,7 +588,7 @@ public class RaceFinishFullScript : MonoBehaviour
 
 	private void OnContinueClicked(GameObject btn)
 	{
-		if ((UnityEngine.Object)AudioManager.instance != (UnityEngine.Object)null)
+		if (AudioManager.instance != null)
 		{
 			AudioManager.instance.PlayButtonSound();
 		}
@@ -600,9 +597,9 @@ public class RaceFinishFullScript : MonoBehaviour
 		{
 			// The popup buttons call methods on this object by name, so renaming
 			// ReportEarningsToLeaderboard or DelayedContinue breaks them silently.
-			PopupButton btn2 = new PopupButton((LocalizationKey)"TRY AGAIN", base.gameObject, "ReportEarningsToLeaderboard");
-			PopupButton btn3 = new PopupButton((LocalizationKey)"EXIT RACE", base.gameObject, "DelayedContinue");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"RACE RESULTS"), iLoc.T((LocalizationKey)"lblScoreSubmitFail"), false, btn2, btn3);
+			PopupButton retryButton = new PopupButton((LocalizationKey)"TRY AGAIN", gameObject, "ReportEarningsToLeaderboard");
+			PopupButton exitButton = new PopupButton((LocalizationKey)"EXIT RACE", gameObject, "DelayedContinue");
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"RACE RESULTS"), iLoc.T((LocalizationKey)"lblScoreSubmitFail"), false, retryButton, exitButton);
 		}
 		else
 		{
@@ -642,11 +639,11 @@ public class RaceFinishFullScript : MonoBehaviour
 		}
 		else if (activeMission.type == "onlinestakes")
 		{
-			int @int = PlayerPrefs.GetInt(PlayerPrefKeys.NumWagerBuybacksToday, 0);
+			int buybacksToday = PlayerPrefs.GetInt(PlayerPrefKeys.NumWagerBuybacksToday, 0);
 			int wagerBuyBackTimesPerDay = TTRuntime.Instance.Variables.wagerBuyBackTimesPerDay;
 			// Buyback is offered only after a lost stake with a real bet while today's count is
 			// below the daily limit; otherwise it goes straight to the stakes leaderboard.
-			if (!isCompleted && activeMission.wager.BetAmount > 0 && @int < wagerBuyBackTimesPerDay)
+			if (!isCompleted && activeMission.wager.BetAmount > 0 && buybacksToday < wagerBuyBackTimesPerDay)
 			{
 				ScreenManager.Instance.CreateOnlineStakesInsurancePopup(GetBuyBackAmount(), OnWagerVideoSuccess, ExitToLeaderboard);
 			}
@@ -655,15 +652,15 @@ public class RaceFinishFullScript : MonoBehaviour
 				ExitToLeaderboard();
 			}
 		}
-		else if ((UnityEngine.Object)PremiumHorseManager.Instance.LastHorseControllerSeen != (UnityEngine.Object)null)
+		else if (PremiumHorseManager.Instance.LastHorseControllerSeen != null)
 		{
 			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONE_TIME_HORSE_OFFER, "TWEEN_NONE", isAdditive: true);
 		}
 		else if (!UserDataManager.Instance._activeMission.isCompleted && UserDataManager.Instance._activeMission.type != "onlinestakes")
 		{
-			PopupButton btn = new PopupButton((LocalizationKey)"YES!", base.gameObject, "BeginAdFlow");
-			PopupButton btn2 = new PopupButton((LocalizationKey)"NO THANKS", base.gameObject, "ExitScreen");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"TRY AGAIN?"), iLoc.T((LocalizationKey)"popupWatchAdAfterLoss"), false, btn, btn2);
+			PopupButton yesButton = new PopupButton((LocalizationKey)"YES!", gameObject, "BeginAdFlow");
+			PopupButton noButton = new PopupButton((LocalizationKey)"NO THANKS", gameObject, "ExitScreen");
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"TRY AGAIN?"), iLoc.T((LocalizationKey)"popupWatchAdAfterLoss"), false, yesButton, noButton);
 		}
 		else
 		{
@@ -675,9 +672,9 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// The count is kept in PlayerPrefs and increased before paying, so the limit check in
 		// DelayedContinue sees this buyback.
-		int num = PlayerPrefs.GetInt(PlayerPrefKeys.NumWagerBuybacksToday, 0);
-		num++;
-		PlayerPrefs.SetInt(PlayerPrefKeys.NumWagerBuybacksToday, num);
+		int buybacksToday = PlayerPrefs.GetInt(PlayerPrefKeys.NumWagerBuybacksToday, 0);
+		buybacksToday++;
+		PlayerPrefs.SetInt(PlayerPrefKeys.NumWagerBuybacksToday, buybacksToday);
 		ResourceManager.Instance.AddCash(GetBuyBackAmount(), ResourceManager.Category.ADS, "getwagerback");
 		ExitToLeaderboard();
 	}
@@ -691,14 +688,14 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		if (success)
 		{
-			PopupButton btn = new PopupButton((LocalizationKey)"READY", base.gameObject, "RestartRace");
-			ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"TIME TO RACE", iLoc.T((LocalizationKey)"popupWatchAdComplete"), btn, false, false);
+			PopupButton readyButton = new PopupButton((LocalizationKey)"READY", gameObject, "RestartRace");
+			ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"TIME TO RACE", iLoc.T((LocalizationKey)"popupWatchAdComplete"), readyButton, false, false);
 		}
 		else
 		{
-			PopupButton btn2 = new PopupButton((LocalizationKey)"TRY AGAIN?", base.gameObject, "BeginAdFlow");
-			PopupButton btn3 = new PopupButton((LocalizationKey)"NO THANKS", base.gameObject, "ExitScreen");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"VIDEO INCOMPLETE"), iLoc.T((LocalizationKey)"popupWatchAdIncomplete"), false, btn2, btn3);
+			PopupButton retryButton = new PopupButton((LocalizationKey)"TRY AGAIN?", gameObject, "BeginAdFlow");
+			PopupButton noButton = new PopupButton((LocalizationKey)"NO THANKS", gameObject, "ExitScreen");
+			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"VIDEO INCOMPLETE"), iLoc.T((LocalizationKey)"popupWatchAdIncomplete"), false, retryButton, noButton);
 		}
 	}
 
@@ -726,9 +723,8 @@ public class RaceFinishFullScript : MonoBehaviour
 	{
 		// The refund is the bet times a percentage, rounded down, then limited to
 		// 0..wagerBuyBackCap. For example, a 1000 bet at 0.25 with a cap of 200 pays 200.
-		int num = Mathf.FloorToInt((float)UserDataManager.Instance._activeMission.wager.BetAmount * TTRuntime.Instance.Variables.wagerBuyBackPercentage);
-		num = Mathf.Clamp(num, 0, TTRuntime.Instance.Variables.wagerBuyBackCap);
-		return num;
+		int refund = Mathf.FloorToInt(UserDataManager.Instance._activeMission.wager.BetAmount * TTRuntime.Instance.Variables.wagerBuyBackPercentage);
+		return Mathf.Clamp(refund, 0, TTRuntime.Instance.Variables.wagerBuyBackCap);
 	}
 
 	public void OnDoubleWinningsSelected()
