@@ -166,14 +166,14 @@ public class RegionDataManager : RecordWriter
 	/// </summary>
 	private void LoadMissionData(string configData)
 	{
-		string[] rowarr = configData.Split('\n');
+		string[] rows = configData.Split('\n');
 
-		foreach (string row in rowarr)
+		foreach (string row in rows)
 		{
-			string[] colarr = row.Split('~');
-			if (colarr.Length > 14)
+			string[] columns = row.Split('~');
+			if (columns.Length > 14)
 			{
-				Mission m = CreateMissionStruct(colarr);
+				Mission m = CreateMissionStruct(columns);
 				AddMissionToRegionData(m);
 			}
 		}
@@ -475,7 +475,7 @@ public class RegionDataManager : RecordWriter
     /// </summary>
     public int GetCurrentMajorMissionIndex(int idx = -1)
     {
-        int Value = 1;
+        int majorIdx = 1;
         int tIdx = idx;
         if(idx < 0)
             tIdx = CUR_REGION;
@@ -484,9 +484,9 @@ public class RegionDataManager : RecordWriter
         {
             RegionData rd = RegionDataHash[tIdx];
             if (rd != null && rd.MajorRaces.Count >= rd.curIdxMajor)
-                Value = rd.curIdxMajor;
+                majorIdx = rd.curIdxMajor;
         }
-        return Value;
+        return majorIdx;
     }
 
 	/// <summary>
@@ -615,37 +615,37 @@ public class RegionDataManager : RecordWriter
 	public int GetCurRaceTypeIndexForRegion(string type, int region)
 	{
 		RegionData rd = RegionDataHash[region];
-		int rd_idx = 1;
+		int raceIdx = 1;
 		if (rd != null)
 		{
 			switch (type)
 			{
 			case "ftue":
-				rd_idx = rd.curIdxFTUE;
+				raceIdx = rd.curIdxFTUE;
 				break;
 			case "circuit":
-				rd_idx = rd.curIdxCircuit;
+				raceIdx = rd.curIdxCircuit;
 				break;
 			case "major":
-				rd_idx = rd.curIdxMajor;
+				raceIdx = rd.curIdxMajor;
 				break;
 			case "onlinestakes":
-				rd_idx = rd.curIdxOnlineStakes;
+				raceIdx = rd.curIdxOnlineStakes;
 				break;
 			case "championship":
-				rd_idx = rd.curIdxChampionship;
+				raceIdx = rd.curIdxChampionship;
 				break;
 			case "training":
-				rd_idx = rd.curIdxTraining;
+				raceIdx = rd.curIdxTraining;
 				break;
 			case "seasonal":
-				rd_idx = rd.curIdxSeasonal;
+				raceIdx = rd.curIdxSeasonal;
 				break;
 			default:
 				break;
 			}
 		}
-		return rd_idx;
+		return raceIdx;
 	}
 
 	public void SetCurRaceTypeIndexForRegion(string type, int region, int index)
@@ -781,13 +781,13 @@ public class RegionDataManager : RecordWriter
 
 		RegionData rd = RegionDataHash[regionIdx];
 
-		bool DidCompleteBoth = false;
+		bool didCompleteBoth = false;
 
 		if (rd != null)
 		{
 			if (rd.curIdxMajor > rd.MajorRaces.Count && rd.curIdxCircuit > rd.CircuitRaces.Count)
 			{
-				DidCompleteBoth = true;
+				didCompleteBoth = true;
 			}
 		}
 		else
@@ -795,7 +795,7 @@ public class RegionDataManager : RecordWriter
 			TTAnalyticsManager.Instance.TrackCustomEvent(TTAMEventType.Error, "region_data_manager", "Checking DidCompleteCircuitAndPremierInRegion() on regionIdx " + regionIdx);
 		}
 
-		return DidCompleteBoth;
+		return didCompleteBoth;
 	}
 
     /// <summary>
@@ -918,11 +918,8 @@ public class RegionDataManager : RecordWriter
 		if (regionIdx < 0)
 			regionIdx = CUR_REGION;
 
-		bool seenPopup = true;
 		RegionData rd = RegionDataHash[regionIdx];
-		seenPopup = rd.sawBreedingPopup;
-
-		return seenPopup;
+		return rd.sawBreedingPopup;
 	}
 	public void SetHasSeenRegionBreedingPopup(int regionIdx = -1)
 	{
