@@ -68,10 +68,10 @@ public class TimedSeasonManager
 
     public static void BeginSeason()
     {
-        TTDateTime earnCheck = TTDateTime.Now;
+        TTDateTime finishDate = TTDateTime.Now;
         // set the expiration time
-        earnCheck = earnCheck.AddHours(525);
-        UserDataManager.Instance.userData.timedSeasonOneFinishDate = earnCheck;
+        finishDate = finishDate.AddHours(525);
+        UserDataManager.Instance.userData.timedSeasonOneFinishDate = finishDate;
         // Notifications are created after the finish date is stored.
         NotificationManager.Instance.CreateSeasonNotifications();
     }
@@ -235,15 +235,13 @@ public class TimedSeasonManager
     public static TimeSpan TimeRemainingUntilEventExpiration()
     {
         // Negative after expiry. Before the season starts it measures up to the year-2100 marker.
-        TimeSpan retSpan = UserDataManager.Instance.userData.timedSeasonOneFinishDate - TTDateTime.Now;
-        return retSpan;
+        return UserDataManager.Instance.userData.timedSeasonOneFinishDate - TTDateTime.Now;
     }
 
     public static List<int> GetRaceIndexesWithMysteryBoxes()
     {
         // A new list is built on each call, so callers may change it. There are four boxes in each
         // 25-race series.
-        List<int> retList = new List<int> { 2, 10, 18, 24, 27, 35, 43, 49, 52, 60, 68, 74 };
-        return retList;
+        return new List<int> { 2, 10, 18, 24, 27, 35, 43, 49, 52, 60, 68, 74 };
     }
 }
