@@ -87,23 +87,23 @@ public class UserResultRowHighlight : MonoBehaviour
 		}
 	}
 
-	public void SetDepth(int BaseDepth)
+	public void SetDepth(int baseDepth)
 	{
-		// Place art sits above BaseDepth (+16, +17); crowns and label sit just below it, over
+		// Place art sits above baseDepth (+16, +17); crowns and label sit just below it, over
 		// CrownBG at -6.
 		if(PlaceBG)
-			PlaceBG.depth = BaseDepth + 16;
+			PlaceBG.depth = baseDepth + 16;
 		
 		if (PlaceBevel)
-			PlaceBevel.depth = BaseDepth + 17;
+			PlaceBevel.depth = baseDepth + 17;
 
 		if (CrownBG)
-			CrownBG.depth = BaseDepth - 6;
+			CrownBG.depth = baseDepth - 6;
 
-			CrownOne.depth = BaseDepth - 5;
-			CrownTwo.depth = BaseDepth - 5;
-			CrownThree.depth = BaseDepth - 5;
-			ResultLabel.depth = BaseDepth -5;
+			CrownOne.depth = baseDepth - 5;
+			CrownTwo.depth = baseDepth - 5;
+			CrownThree.depth = baseDepth - 5;
+			ResultLabel.depth = baseDepth -5;
 	}
 
 	void OnSequenceBegin ()
