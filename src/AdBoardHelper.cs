@@ -19,7 +19,7 @@ public class AdBoardHelper : MonoBehaviour
 				CountryEnum country = TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION);
 				// The key is built from the lower-cased country name, so each country needs a
 				// matching "championship" entry.
-				string txt = (string)iLoc.T((LocalizationKey)("championship"+country.ToString().ToLower()), null);
+				string txt = iLoc.T((LocalizationKey)("championship"+country.ToString().ToLower()), null);
 				foreach (TextMesh tm in TextMeshes)
 				{
 					tm.text = txt;
