@@ -19,7 +19,7 @@ public class AdBoardHelper : MonoBehaviour
 				CountryEnum country = TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION);
 				// The key is built from the lower-cased country name, so each country needs a
 				// matching "championship" entry.
-				string txt = (string)iLoc.T((LocalizationKey)("championship"+country.ToString().ToLower()), null);
+				string txt = iLoc.T((LocalizationKey)("championship"+country.ToString().ToLower()), null);
 				foreach (TextMesh tm in TextMeshes)
 				{
 					tm.text = txt;
@@ -43,8 +43,8 @@ public class AdBoardHelper : MonoBehaviour
 				foreach (TextMesh tm in TextMeshes)
                 {
                 	// Each TextMesh must sit two levels below the board object it removes.
-                	GameObject obj = tm.transform.parent.parent.gameObject;
-                    Destroy(obj);
+                	GameObject board = tm.transform.parent.parent.gameObject;
+                    Destroy(board);
 
                 }
 				
