@@ -107,7 +107,7 @@ public class TimedEnergyManager : MonoBehaviour
         {
             UserDataManager.Instance.userData.lastEnergyFill = TTDateTime.Now;
             newspan = setSpan;
-            Logger.Debug("Resetting 10 minutes in span");
+            Logger.Debug("Resetting " + minutesBetweenFills + " minutes in span");
         }
         return newspan;
     }
